@@ -1,0 +1,120 @@
+using System;
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.SqlServer.MessageBox;
+using OCLC.PDFWrapper;
+
+namespace SOLRINOR
+{
+    static class Program
+    {
+        /// <summary>
+        /// Kept in a static field so the named mutex lives as long as the process.
+        /// </summary>
+        private static Mutex mutexSOLRINOR;
+
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            bool createdNew;
+            // The named mutex enforces a single instance. If another process already created
+            // "SOLRINOR", this one exits at once.
+            mutexSOLRINOR = new Mutex(false, "SOLRINOR", out createdNew);
+            if (!createdNew)
+            {
+                //another instance is already running
+                dmPdfWrapper.Destroy();
+                Environment.Exit(0);
+                return;
+            }
+
+            // Accepts a server certificate only when there are no SSL policy errors.
+            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateRemoteCertificate);
+            Application.ThreadException += new ThreadExceptionEventHandler(CurrentDomain_UnhandledException);
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+
+            // The main form is created before the splash thread starts.
+            FormParent mainForm = FormParent.Instance;
+
+            Thread splashThread = new Thread(new ThreadStart(FormSplashScreen.DisplaySplashScreen));
+            splashThread.Start();
+            // Busy-waits until the splash form reports it has loaded, so RefershSplash has a form
+            // to refresh.
+            while (!FormSplashScreen.SplashFormLoaded)
+            {
+                Thread.Sleep(0);
+            }
+
+            FormSplashScreen.RefershSplash();
+            initLibraries();
+            FormSplashScreen.RefershSplash();
+
+            Application.Run(mainForm);
+
+            // TypeInitializationException from the wrapper singletons during shutdown is ignored.
+            try
+            {
+                CaldaLix.dmImageLibWrapper.StopLogging();
+                if (null != dmPdfWrapper.Instance)
+                {
+                    dmPdfWrapper.Instance.Dispose();
+                    dmPdfWrapper.Destroy();
+                }
+                if (null != dmOCRWrapper.Instance)
+                {
+                    dmOCRWrapper.Instance.Dispose();
+                }
+            }
+            catch (TypeInitializationException)
+            {
+            }
+        }
+
+        private static void initLibraries()
+        {
+            SpellCheck.Instance.Initialize();
+            CaldaLix.dmImageLibWrapper.StartLogging();
+        }
+
+        private static bool ValidateRemoteCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        {
+            return sslPolicyErrors == SslPolicyErrors.None;
+        }
+
+        /// <summary>
+        /// Any unhandled exception shows its details and then always ends the process with exit
+        /// code 1.
+        /// </summary>
+        private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            try
+            {
+                ExceptionMessageBox box = new ExceptionMessageBox((Exception)e.ExceptionObject);
+                box.Show(null);
+            }
+            finally
+            {
+                Environment.Exit(1);
+            }
+        }
+
+        private static void CurrentDomain_UnhandledException(object sender, ThreadExceptionEventArgs e)
+        {
+            try
+            {
+                ExceptionMessageBox box = new ExceptionMessageBox(e.Exception);
+                box.Show(null);
+            }
+            finally
+            {
+                Environment.Exit(1);
+            }
+        }
+    }
+}
