@@ -591,7 +591,7 @@ namespace SOLRINOR
 
     #region DelimitedTextException exception class
 
-    public class DelimitedTextException : ApplicationException
+    public partial class DelimitedTextException : ApplicationException
     {
         const int MaxErrorLength = 1024;
 

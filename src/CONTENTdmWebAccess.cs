@@ -14,6 +14,7 @@ namespace SOLRINOR
         public const string HeaderStart = "<!--start of data-->";
         public const string HeaderEnd = "<!--end of data-->";
         #endregion
+        public const int BUFFER_SIZE_1024 = 1024;
 
         #region CheckResponse
         /// <summary>

@@ -8,8 +8,6 @@ using OCLC.PDFWrapper;
 using System.Diagnostics;
 using System.Threading;
 using SOLRINOR.Localization;
-using TransferProject.AutoUpdateApplication;
-using CONTENTdm.BatchProcessing;
 using CONTENTdm.Interfaces;
 using SOLRINOR.Resources;
 using CaldaLix;

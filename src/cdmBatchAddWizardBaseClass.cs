@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using SOLRINOR.Localization;
 using SOLRINOR.Resources;
-using CONTENTdm.BatchProcessing;
 using CONTENTdm.Interfaces;
 
 namespace SOLRINOR
@@ -15,9 +14,10 @@ namespace SOLRINOR
 
         /// <summary>
         /// Null means the delimited file maps neither CISOFILENAME nor CISOURL, and setMaps then
-        /// skips the one-object check.
+        /// skips the one-object check. Item, Page and Compound name Object (local files) for items,
+        /// compound object pages and compound objects.
         /// </summary>
-        public enum EnumObjectType { Object, URL, Null }
+        public enum EnumObjectType { Object, URL, Null, Item = Object, Page = Object, Compound = Object }
 
         [System.ComponentModel.TypeConverterAttribute(typeof(SOLRINOR.Localization.LocalizedEnumConverter))]
         public enum WizardType { NewProject = 0,

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Configuration;
 using System.Threading;
 using CONTENTdm.Interfaces;
-using ucs.Windows.Forms;
 using SOLRINOR.Resources;
 
 namespace SOLRINOR

@@ -1,5 +1,4 @@
 using System;
-using SOLRINOR.Contracts.Interfaces;
 
 namespace SOLRINOR
 {

@@ -16,6 +16,7 @@ namespace SOLRINOR
     public class cdmCollection
     {
         public const int MaxProfilesPerCollection = 20; 
+        public const int PAGE_TITLE_MAX_LENGTH = 256;
         private static TraceSwitch tsCollection = new TraceSwitch("tsCollection", "TraceSwitch for cdmCollection class");
         private string p_collectionName;
         private string p_collectionAlias;

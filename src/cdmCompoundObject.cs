@@ -7,7 +7,6 @@ using System.Net;
 using System.Threading;
 using System.Diagnostics;
 using System.Security.Permissions;
-using dmValidationLib;
 using CONTENTdm.Interfaces;
 using System.ComponentModel;
 using System.Xml;

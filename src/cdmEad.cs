@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading;
 using System.Security.Permissions;
 using CONTENTdm.Interfaces;
-using CONTENTdm.Interfaces.cdmTypeClass;
+using static CONTENTdm.Interfaces.cdmTypeClass;
 
 
 namespace SOLRINOR

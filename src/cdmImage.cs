@@ -11,7 +11,7 @@ using System.Collections.Generic;
 
 using CaldaLix;
 using SOLRINOR.ImageRights;
-using CONTENTdm.Interfaces.cdmTypeClass;
+using static CONTENTdm.Interfaces.cdmTypeClass;
 
 using SOLRINOR.Resources;
 

@@ -7,7 +7,6 @@ using System.Net;
 using System.Text;
 using System.Web;
 using System.Xml;
-using SOLRINOR.Forms;
 using SOLRINOR.Resources;
 
 namespace SOLRINOR 

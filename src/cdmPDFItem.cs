@@ -4,7 +4,6 @@ using System.Xml;
 using System.Threading;
 using System.Diagnostics;
 using OCLC.PDFWrapper;
-using Microsoft.ExceptionMessageBox;
 
 namespace SOLRINOR
 {

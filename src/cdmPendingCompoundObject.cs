@@ -1,5 +1,4 @@
 using CONTENTdm.Interfaces;
-using CONTENTdm.Interfaces.ExtensionMethods;
 using Common;
 using System;
 using System.Collections.Generic;
@@ -56,7 +55,7 @@ namespace SOLRINOR {
         private bool p_PageIgnorePrefix;
         private cdmBatchAddWizardCompoundObjects.EnumPageTitles p_PageTitleMethod;
         private cdmBatchAddWizardBaseClass.EnumObjectType p_ItemType;
-        private CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts p_TranscriptMethod;
+        private cdmItem.EnumPageTranscripts p_TranscriptMethod;
         private string p_TranscriptDirectory;
         private bool p_CreatePDF;
         private uint p_CurrentPageNumber;
@@ -76,7 +75,7 @@ namespace SOLRINOR {
             set { p_ProgressDialog = value; }
         }
 
-        public CONTENTdm.Interfaces.cdmCompoundObject CompoundObject {
+        public cdmCompoundObject CompoundObject {
             get { return p_CompoundObject; }
             private set { p_CompoundObject = value; }
         }
@@ -165,7 +164,7 @@ namespace SOLRINOR {
             set { p_ItemType = value; }
         }
 
-        public CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts TranscriptMethod {
+        public cdmItem.EnumPageTranscripts TranscriptMethod {
             get { return p_TranscriptMethod; }
             set { p_TranscriptMethod = value; }
         }
@@ -210,7 +209,7 @@ namespace SOLRINOR {
         public cdmPendingCompoundObject() {
             this.ItemType = cdmBatchAddWizardBaseClass.EnumObjectType.Object;
             this.CompoundObjectMetadataRecord = 1;
-            this.TranscriptMethod = CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.NoTranscripts;
+            this.TranscriptMethod = cdmItem.EnumPageTranscripts.NoTranscripts;
         }
 
         /// <summary>
@@ -231,13 +230,13 @@ namespace SOLRINOR {
                             // value also yields Postcard.
                             int cmpdType = Convert.ToInt32(reader.ReadString());
                             if(cmpdType == 0) {
-                                CompoundObjectType = CONTENTdm.Interfaces.cdmCompoundObject.CompoundObjectType.Document;
+                                CompoundObjectType = cdmCompoundObject.CompoundObjectType.Document;
                             } else if (1 == cmpdType) {
-                                CompoundObjectType = CONTENTdm.Interfaces.cdmCompoundObject.CompoundObjectType.Monograph;
+                                CompoundObjectType = cdmCompoundObject.CompoundObjectType.Monograph;
                             } else if (2 == cmpdType) {
-                                CompoundObjectType = CONTENTdm.Interfaces.cdmCompoundObject.CompoundObjectType.Postcard;
+                                CompoundObjectType = cdmCompoundObject.CompoundObjectType.Postcard;
                             } else {
-                                CompoundObjectType = CONTENTdm.Interfaces.cdmCompoundObject.CompoundObjectType.Postcard;
+                                CompoundObjectType = cdmCompoundObject.CompoundObjectType.Postcard;
                             }
                             break;
 
@@ -266,11 +265,11 @@ namespace SOLRINOR {
                             // value means OCR, matching the writer's 0/1/2.
                             int ftsType = Convert.ToInt32(reader.ReadString());
                             if(ftsType == 0) {
-                                TranscriptMethod = CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.NoTranscripts;
+                                TranscriptMethod = cdmItem.EnumPageTranscripts.NoTranscripts;
                             } else if (1 == ftsType) {
-                                TranscriptMethod = CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.Directory;
+                                TranscriptMethod = cdmItem.EnumPageTranscripts.Directory;
                             } else {
-                                TranscriptMethod = CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.OCR;
+                                TranscriptMethod = cdmItem.EnumPageTranscripts.OCR;
                             }
                             break;
 
@@ -354,7 +353,7 @@ namespace SOLRINOR {
         }
 
         public string CheckTranscriptDirectory() {
-            if (CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.Directory == TranscriptMethod) {
+            if (cdmItem.EnumPageTranscripts.Directory == TranscriptMethod) {
                 if (!Directory.Exists(TranscriptDirectory)) {
                     return String.Format(SOLRINOR.Resources.ErrorMessages.DirectoryNotFound, TranscriptDirectory);
                 }
@@ -365,7 +364,7 @@ namespace SOLRINOR {
         public string CheckWarningsTranscriptDirectory() {
             string warningString = null;
 
-            if (CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.Directory == TranscriptMethod) {
+            if (cdmItem.EnumPageTranscripts.Directory == TranscriptMethod) {
                 // A missing transcript directory is reported by CheckTranscriptDirectory, so no
                 // per-file warnings are produced here.
                 if (CheckTranscriptDirectory() != null) {
@@ -574,7 +573,7 @@ namespace SOLRINOR {
                 DelimitedImport.GetDelimitedRecord(CompoundObjectMetadataFile, (uint)CompoundObjectMetadataRecord, out currentRecord, cdmProfile.Instance.TabDelimitedIsUtf8);
                 string[] fieldArray = currentRecord.Split(DelimitedImport.Delimiter);
                 foreach (int fieldNum in Fields) {
-                    if (CONTENTdm.Interfaces.cdmCompoundObject.CompoundObjectType.Monograph == CompoundObjectType) {
+                    if (cdmCompoundObject.CompoundObjectType.Monograph == CompoundObjectType) {
                         // Monograph records are read two columns further on. For example, field 0
                         // reads column 2 and field 3 reads column 5.
                         Title += CONTENTdmWebAccess.UnescapeXml(fieldArray[fieldNum + 2]);
@@ -694,9 +693,9 @@ namespace SOLRINOR {
             xmlWriter.WriteElementString("page_root", PageTitleRoot);
             xmlWriter.WriteElementString("page_start", PageTitleStart.ToString());
 
-            if (CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.Directory == TranscriptMethod) {
+            if (cdmItem.EnumPageTranscripts.Directory == TranscriptMethod) {
                 xmlWriter.WriteElementString("fts_type", "1");
-            } else if (CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.OCR == TranscriptMethod) {
+            } else if (cdmItem.EnumPageTranscripts.OCR == TranscriptMethod) {
                 xmlWriter.WriteElementString("fts_type", "2");
             } else {
                 xmlWriter.WriteElementString("fts_type", "0");
@@ -831,7 +830,7 @@ namespace SOLRINOR {
             }
         }
 
-        private string createPDF(CONTENTdm.Interfaces.cdmCompoundObject document, String[] importFileList, CONTENTdm.Interfaces.IProgress progress) {
+        private string createPDF(cdmCompoundObject document, String[] importFileList, CONTENTdm.Interfaces.IProgress progress) {
             string pdfPath = System.IO.Path.Combine(CompoundObjectDirectory, "index.pdf");
 
             List<String> importFileListPDF = new List<string>();
@@ -855,7 +854,7 @@ namespace SOLRINOR {
 
             // OCR builds go through dmOCRWrapper, which is given the document itself. Other builds
             // use PdfFile with the collection cache location.
-            if (CONTENTdm.Interfaces.cdmItem.EnumPageTranscripts.OCR == TranscriptMethod && CreatePDF) {
+            if (cdmItem.EnumPageTranscripts.OCR == TranscriptMethod && CreatePDF) {
                 progress.TextTemplateItems = SOLRINOR.Resources.ApplicationStrings.ProgressCreateingPrintPDF;
                 dmOCRWrapper.Instance.CreatePDF(pdfPath, importFileListPDF.ToArray(), document, cdmProfile.Instance.PDFQuality);
                 return pdfPath;
@@ -1026,7 +1025,7 @@ namespace SOLRINOR {
                 }
 
                 System.IAsyncResult cpdAsync;
-                CONTENTdm.Interfaces.cdmDocument document;
+                cdmDocument document;
                 if (cdmCompoundObject.CompoundObjectType.Document == CompoundObjectType) {
                     if (null == documentMetadata) {
                         cpdAsync = cdmDocument.BeginCreateNewDocument(null, Title, p_PagesToAdd.ToArray(), cdmProfile.Instance.Collection, CompoundObjectDirectory);
@@ -1179,7 +1178,7 @@ namespace SOLRINOR {
 
                 String dmdFile = System.IO.Path.Combine(this.CompoundObjectDirectory, "index.cpd.desc");
                 String indexFilePath = System.IO.Path.Combine(this.CompoundObjectDirectory, "index.cpd");
-                CONTENTdm.Interfaces.cdmDocument document;
+                cdmDocument document;
                 System.IAsyncResult cpdAsync;
                 if (cdmCompoundObject.CompoundObjectType.Document == CompoundObjectType) {
                     cpdAsync = cdmDocument.BeginCreateNewDocument(null, p_PagesToAdd.ToArray(), p_ItemMap.ToArray(), cdmProfile.Instance.Collection, this.CompoundObjectDirectory, dmdFile, indexFilePath);
@@ -1448,7 +1447,7 @@ namespace SOLRINOR {
                 string indexFilePath = System.IO.Path.Combine(this.CompoundObjectDirectory, "index.cpd");
                 if (cdmCompoundObject.CompoundObjectType.Monograph == CompoundObjectType) {
                     
-                    CONTENTdm.Interfaces.cdmMonograph mono = new cdmMonograph(cdmProfile.Instance.Collection);
+                    cdmMonograph mono = new cdmMonograph(cdmProfile.Instance.Collection);
                     System.IAsyncResult cpdAsync = mono.BeginCreateNewDocument(null, p_PagesToAdd.ToArray(), p_ItemMap.ToArray(), this.CompoundObjectDirectory, dmdFile, indexFilePath);
                     mono.EndCreateDocument(cpdAsync);
 

@@ -17,7 +17,6 @@ namespace SOLRINOR {
   using CONTENTdm.Interfaces;
 
   using Common;
-  using dmInterfaces;
 
   using dmUploadManager;
   using MetadataTemplates;

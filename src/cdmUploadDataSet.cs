@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Configuration;
 using System.Windows.Forms;
 
-using dmWebServices;
 
 namespace SOLRINOR
 {

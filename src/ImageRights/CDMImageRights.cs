@@ -8,7 +8,6 @@ using System.Text;
 using System.Diagnostics;
 using System.Drawing;
 using SOLRINOR.Resources;
-using CONTENTdmWebAccess = CONTENTdm.CONTENTdmWebAccess;
 
 
 namespace SOLRINOR.ImageRights {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Diagnostics;
 using SOLRINOR;
 using SOLRINOR.ImageRights;
-using Contentdm;
 
 namespace SOLRINOR.ImageRights
 {

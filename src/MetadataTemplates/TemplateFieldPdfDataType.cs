@@ -1,6 +1,5 @@
 namespace SOLRINOR.MetadataTemplates {
     using System;
-    using CONTENTdm.BatchProcessing;
     using OCLC.PDFWrapper;
 
     /// <summary>

@@ -1076,7 +1076,7 @@ namespace SOLRINOR.MetadataTemplates {
     {
       p_TemplateName = TemplateNames.Image;
       p_FileTypes = new cdmFileType.FileType[6]{ 
-        cdmFileType.FileType.JPG2,
+        cdmFileType.FileType.JPEG,
         cdmFileType.FileType.BMP,
         cdmFileType.FileType.GIF,
         cdmFileType.FileType.TIF,
@@ -1096,7 +1096,7 @@ namespace SOLRINOR.MetadataTemplates {
     /// </summary>
     public cdmTemplateCollectionJpeg( cdmMetadata[] metadataFields ) : base( metadataFields )
     {
-      p_FileTypes = new cdmFileType.FileType[1] { cdmFileType.FileType.JPG2 };
+      p_FileTypes = new cdmFileType.FileType[1] { cdmFileType.FileType.JPEG };
       Active = false;
 
       p_TemplateName = TemplateNames.JPG;
@@ -1126,7 +1126,7 @@ namespace SOLRINOR.MetadataTemplates {
     private void AssignDefaultImageFileTypes()
     {
       p_TemplateName = TemplateNames.JPG;
-      p_FileTypes = new cdmFileType.FileType[1] { cdmFileType.FileType.JPG2 };
+      p_FileTypes = new cdmFileType.FileType[1] { cdmFileType.FileType.JPEG };
     }
 
     

@@ -360,7 +360,7 @@ namespace SOLRINOR.MetadataTemplates
         public override string Apply(string[] parameters)
         {
             // File must be set before this is called, because the parameters are not read here.
-            cdmFileType.FileTypeInfo info = cdmFileType.GetFileTypeInformation(File);
+            cdmFileType.FileTypeInformation info = cdmFileType.GetFileTypeInformation(File);
             return info.MimeType.ToString();
         }
     }
