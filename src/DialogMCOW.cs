@@ -385,7 +385,7 @@ namespace SOLRINOR
         {
             cdmMCOW mcow = cdmProfile.Instance.MCOW;
 
-            String title = p_profile.Collection.GetTitle();
+            String title = p_profile.Collection.GetTitle().FieldName;
 
             // Nothing is stored until the mapping frame exists, so MCOW keeps its previous maps.
             if (null == p_metadataMap)

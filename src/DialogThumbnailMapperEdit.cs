@@ -126,7 +126,7 @@ namespace SOLRINOR
             System.Windows.Forms.DialogResult result = openFileDialogChooseThumbnail.ShowDialog (this);
 			if (System.Windows.Forms.DialogResult.OK == result)
 			{
-				if (cdmFileType.FileType.Thumbnail == cdmFileType.GetFileType(openFileDialogChooseThumbnail.FileName))
+				if (cdmFileType.FileType.JPEG == cdmFileType.GetFileType(openFileDialogChooseThumbnail.FileName))
 				{
 					//copy the file into the thumbnail mapper directory
 

@@ -114,9 +114,9 @@ namespace SOLRINOR
                 panelImage.Visible = true;
                 toolStripItemViewer.Visible = true;
                 // The file type is judged from the extension alone. The name only carries that
-                // extension. Flip and rotate are offered only for BinaryWithCompoundView.
+                // extension. Flip and rotate are offered only for JPEG.
                 string tempFileName = "temp" + ((cdmImage)p_CurrentItem).Extension;
-                if (cdmFileType.FileType.BinaryWithCompoundView == cdmFileType.GetFileType(tempFileName))
+                if (cdmFileType.FileType.JPEG == cdmFileType.GetFileType(tempFileName))
                 {
                     toolStripButtonFlipHorizantal.Enabled = true;
                     toolStripButtonFlipVertical.Enabled = true;

@@ -134,7 +134,7 @@ namespace SOLRINOR
 				linkLabelCommunity1.Text = SOLRINOR.Resources.ErrorMessages.CommunityError;
 				// An empty LinkArea makes no part of the message clickable. Tag stays null, so a
 				// click falls through the null check in linkLabelCommunity_LinkClicked.
-				linkLabelCommunity1.LinkArea = new LinkArea(0, 0);
+				linkLabelCommunity1.Links.Clear();
 				linkLabelCommunity1.Image = null;
 				// The first link stretches to the bottom of the third so the error text has room
 				// to wrap.
@@ -249,7 +249,7 @@ namespace SOLRINOR
 							linkLabelCommunity1.MouseLeave -= new EventHandler(linkLabelCommunity_MouseLeave);
 							linkLabelCommunity1.Cursor = Cursors.Default;
 							linkLabelCommunity1.Text = SOLRINOR.Resources.ErrorMessages.CommunityError;
-							linkLabelCommunity1.LinkArea = new LinkArea(0, 0);
+							linkLabelCommunity1.Links.Clear();
 							linkLabelCommunity1.Image = null;
 							linkLabelCommunity1.Height = linkLabelCommunity3.Bottom - linkLabelCommunity1.Top;
 
@@ -280,7 +280,7 @@ namespace SOLRINOR
 							linkLabelCommunity1.MouseLeave -= new EventHandler(linkLabelCommunity_MouseLeave);
 							linkLabelCommunity1.Cursor = Cursors.Default;
 							linkLabelCommunity1.Text = SOLRINOR.Resources.ErrorMessages.CommunityError;
-							linkLabelCommunity1.LinkArea = new LinkArea(0, 0);
+							linkLabelCommunity1.Links.Clear();
 							linkLabelCommunity1.Image = null;
 							linkLabelCommunity1.Height = linkLabelCommunity3.Bottom - linkLabelCommunity1.Top;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using CONTENTdm.Dimarc;
 using System.Net;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -12,11 +11,9 @@ using System.Threading;
 using ProjectClient.AutoUpdate;
 using System.Reflection;
 using System.Xml;
-using ProjectClient.RegistryUtilities;
 using JoesWindowsControls;
 using CONTENTdm.Interfaces;
 using System.Drawing.Text;
-using Microsoft.Samples.WinForms.ColumnFilter;
 
 
 namespace SOLRINOR

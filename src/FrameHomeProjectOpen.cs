@@ -68,7 +68,7 @@ namespace SOLRINOR
 
             // Set up project info labels
             // Set image
-            if (cdmProfile.Instance.ProfileType == eProfileTypes.ptProject)
+            if (cdmProfile.Instance.ProfileType == cdmProfile.PROFILE_TYPE.local)
             {
                 // Profile type ptProject gets the user icon; every other type gets the group icon.
                 this.labelProjectName.Image = global::SOLRINOR.Properties.Resources.user_16x16;

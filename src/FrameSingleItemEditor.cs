@@ -12,12 +12,9 @@ using System.Windows.Forms;
 using System.Xml;
 using CONTENTdm.Interfaces;
 using CaldaLix;
-using ZenredorWindowsControls;
-using ZenredorWindowsControls.Forms;
 using Microsoft.Samples.WinForms.Extras;
 using SOLRINOR.Properties;
 using SOLRINOR.Resources;
-using Ocr;
 using VELTARIX.PDFWrapper;
 
 

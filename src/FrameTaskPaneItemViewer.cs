@@ -51,7 +51,7 @@ namespace SOLRINOR
             labelItemEditing.Font = new Font(font.Name, font.Size, FontStyle.Bold);
             labelOtherTasks.Font = new Font(font.Name, font.Size, FontStyle.Bold);
 
-            if (cdmProfile.Instance.ProfileType == cdmProfile.ProfileTypeEnum.PUBLIC)
+            if (cdmProfile.Instance.ProfileType == cdmProfile.PROFILE_TYPE.local)
                 labelProjectName.Image = Properties.Resources.user_16x16;
             else
                 labelProjectName.Image = Properties.Resources.group_16x16;

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Windows.Forms;
-using VELTARIX.Contentdm;
 using SOLRINOR.Properties;
 using SOLRINOR.Resources;
 using System.Xml;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Resources;
 using System.Windows.Forms;
-using VELTARIX.Contentdm;
 using SOLRINOR.Properties;
 using Microsoft.Samples.WinForms.Extras;
 using SOLRINOR.Resources;

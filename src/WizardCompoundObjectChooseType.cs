@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using VELTARIX.Contentdm;
 using SOLRINOR.Resources;
 
 namespace SOLRINOR
@@ -34,19 +33,19 @@ namespace SOLRINOR
 			// When no type button is checked, the stored compound object type is left unchanged.
 			if (radioButtonDocument.Checked)
 			{
-				p_batchAddWiz.CompoundObjectType = VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.Document;
+				p_batchAddWiz.CompoundObjectType = cdmCompoundObject.CompoundObjectType.Document;
 			}
 			else if (radioButtonMonograph.Checked)
 			{
-				p_batchAddWiz.CompoundObjectType = VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.Monograph;
+				p_batchAddWiz.CompoundObjectType = cdmCompoundObject.CompoundObjectType.Monograph;
 			}
 			else if (radioButtonPictureCube.Checked)
 			{
-				p_batchAddWiz.CompoundObjectType = VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.PictureCube;
+				p_batchAddWiz.CompoundObjectType = cdmCompoundObject.CompoundObjectType.PictureCube;
 			}
 			else if (radioButtonPostcard.Checked)
 			{
-				p_batchAddWiz.CompoundObjectType = VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.Postcard;
+				p_batchAddWiz.CompoundObjectType = cdmCompoundObject.CompoundObjectType.Postcard;
 			}
 
 			// Without a tab-delimited file, items always come from local files, so the object type
@@ -69,16 +68,16 @@ namespace SOLRINOR
 			// Any value outside the four listed types falls back to Document.
 			switch (p_batchAddWiz.CompoundObjectType)
 			{
-				case VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.Document:
+				case cdmCompoundObject.CompoundObjectType.Document:
 					radioButtonDocument.Checked = true;
 					break;
-				case VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.Monograph:
+				case cdmCompoundObject.CompoundObjectType.Monograph:
 					radioButtonMonograph.Checked = true;
 					break;
-				case VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.PictureCube:
+				case cdmCompoundObject.CompoundObjectType.PictureCube:
 					radioButtonPictureCube.Checked = true;
 					break;
-				case VELTARIX.Contentdm.cdmCompoundObject.CompoundObjectType.Postcard:
+				case cdmCompoundObject.CompoundObjectType.Postcard:
 					radioButtonPostcard.Checked = true;
 					break;
 				default:

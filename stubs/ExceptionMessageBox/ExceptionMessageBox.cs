@@ -139,6 +139,7 @@ namespace Microsoft.SqlServer.MessageBox
             dialog.Controls.Add(top);
             dialog.AcceptButton = ok;
             dialog.CancelButton = ok;
+            dialog.ActiveControl = ok;
             return dialog;
         }
     }
