@@ -819,9 +819,13 @@ namespace SOLRINOR
 					else
 					{
 						Trace.WriteLineIf(tsDerivativeImageSettings.TraceVerbose, String.Format("cdmDerivativeImageSettings::GenerateDisplayImage attempting to create JPEG file"));
-						// The non-JPEG 2000 path uses only the display width and height. Tile,
-						// level, layer and compression settings are ignored.
+						// The non-JPEG 2000 path uses only the display size and JPEG quality. Tile,
+						// level, layer and JPEG 2000 compression settings are ignored.
 						CaldaLix.dmImageLibWrapper.ScaleImage(src, outFile, this.DisplayWidth, this.DisplayHeight);
+						// The scaled display JPEG is written again at the project's JPEG quality.
+						outputFormat = CaldaLix.dmImageLibWrapper.CreateFileFormat(0u);
+						CaldaLix.dmImageLibWrapper.SetJPEGQuality((int)JPEGQuality, outputFormat);
+						CaldaLix.dmImageLibWrapper.ConvertImageFormat(outFile, outFile, outputFormat);
 					}
 				}
 				catch(CaldaLix.ImageLibraryException ex)

@@ -212,8 +212,8 @@ namespace SOLRINOR
             Cursor = Cursors.WaitCursor;
             try
             {
-                IAsyncResult result = right.BeginDeleteImageRights(null);
-                right.EndDeleteImageRights(result);
+                // Off the UI thread: under Mono a request begun there completes through it.
+                FormParent.RunOffUiThread(delegate { right.EndDeleteImageRights(right.BeginDeleteImageRights(null)); });
             }
             catch (System.Net.WebException we)
             {

@@ -138,7 +138,7 @@ namespace SOLRINOR
             {
                 foreach (ProfileInformation pi in profiles)
                 {
-                    if (pi.ProfileName == (string)listBoxProjects.SelectedItem)
+                    if (string.Equals(pi.ProfileName, (string)listBoxProjects.SelectedItem, StringComparison.OrdinalIgnoreCase))
                     {
                         return pi;
                     }

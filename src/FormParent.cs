@@ -40,6 +40,7 @@ namespace SOLRINOR
         private Splitter splitterUploadManager;
         private Form p_HomeFrame;
         private FrameAdministration p_Administration;
+        private FrameFind p_Find;
         private TabPage tabPageAdministration;
 
         private MenuStrip menuStripMain;
@@ -229,6 +230,7 @@ namespace SOLRINOR
             tabControlMain.BringToFront();
 
             openMruProject();
+            ProjectClient.AutoUpdate.UpdateCheck.BeginCheck(this);
 
             if (OnInitializeComplete != null)
             {
@@ -372,7 +374,10 @@ namespace SOLRINOR
 
         public void gotoFindTab(cdmQueryResultSet results)
         {
-            // LATER STEP (find issue): hand the results to the find frame hosted in tabPageFind.
+            if (p_Find != null)
+            {
+                p_Find.ShowResults(results);
+            }
             gotoFindTab();
         }
 
@@ -576,8 +581,12 @@ namespace SOLRINOR
                 {
                     Cursor = Cursors.Default;
                     SOLRINORMessageBox.ShowError(ex.Message);
-                    setHomeFrame(delegate { return new FrameHomeNew(this); });
-                    return;
+                    // A failure after the profile was made (e.g. its spelling lists) leaves it open.
+                    if (cdmProfile.Instance == null)
+                    {
+                        setHomeFrame(delegate { return new FrameHomeNew(this); });
+                        return;
+                    }
                 }
                 Cursor = Cursors.Default;
             }
@@ -653,7 +662,7 @@ namespace SOLRINOR
                 {
                     foreach (ProfileInformation pi in profiles)
                     {
-                        if (pi.ProfileName == mru.ProfileName)
+                        if (string.Equals(pi.ProfileName, mru.ProfileName, StringComparison.OrdinalIgnoreCase))
                         {
                             found = pi;
                         }
@@ -703,7 +712,16 @@ namespace SOLRINOR
                 {
                     profileInfo.ProfileCollection.server.SetCredentials(profileInfo.Username, cdmOptionsGlobal.Decrypt(profileInfo.Password));
                 }
-                fetchMetadataFields(profileInfo.ProfileCollection);
+                cdmCollection coll = profileInfo.ProfileCollection;
+                if (string.IsNullOrEmpty(coll.CollectionName))
+                {
+                    // No name recorded: the server's collection list has it.
+                    cdmServer server = coll.server;
+                    RunOffUiThread(delegate { server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null)); });
+                    cdmCollection named = server.GetCollection(coll.CollectionAlias);
+                    coll.CollectionName = named == null ? coll.CollectionAlias : named.CollectionName;
+                }
+                fetchMetadataFields(coll);
                 cdmProfile.LoadProfile(profileInfo);
             }
             catch (Exception ex) when (ex is InvalidOperationException || ex is XmlException
@@ -846,6 +864,11 @@ namespace SOLRINOR
                 workspace.Dispose();
                 workspace = null;
             }
+            if (p_Find != null)
+            {
+                p_Find.Dispose();
+                p_Find = null;
+            }
             tabControlMain.TabPages.Remove(tabPageProject);
             tabControlMain.TabPages.Remove(tabPageFind);
 
@@ -879,10 +902,12 @@ namespace SOLRINOR
             workspace = new FrameWorkspace();
             hostFrame(workspace, tabPageProject);
             workspace.LoadView();
-            // LATER STEP (find issue): host the find frame in tabPageFind here.
+            p_Find = new FrameFind();
+            hostFrame(p_Find, tabPageFind);
 
             closeProjectToolStripMenuItem.Enabled = true;
             projectSettingsToolStripMenuItem.Enabled = true;
+            importEadToolStripMenuItem.Enabled = true;
             setHomeFrame(delegate { return new FrameHome(this); });
         }
 
@@ -1032,8 +1057,12 @@ namespace SOLRINOR
 
         private void importEadToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // LATER STEP (EAD issue): new cdmBatchAddEAD(cdmProfile.Instance, this).StartWizard(),
-            // then workspace.LoadView() and GotoProjectSpreadsheetTab().
+            using (cdmBatchAddEAD wizard = new cdmBatchAddEAD(cdmProfile.Instance, this))
+            {
+                wizard.StartWizard();
+            }
+            workspace.LoadView();
+            GotoProjectSpreadsheetTab();
         }
 
         private void projectSettingsToolStripMenuItem_Click(object sender, EventArgs e)

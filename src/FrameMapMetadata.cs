@@ -124,10 +124,10 @@ namespace SOLRINOR
             {
                 rowIndx = dataGridViewMetadataMap.Rows.Add();
                 dataGridViewMetadataMap.Rows[rowIndx].Cells[0].Value = delimName;
-                dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)columnFldsComboBxCol.Items[delimNameIndx]).FieldName;
+                dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)MetadataFields[delimNameIndx]).FieldName;
                 // The Tag holds the chosen cdmMetadata. GetMaps and GetDataTypes read the Tag, not
                 // the displayed text.
-                dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Tag = (cdmMetadata)columnFldsComboBxCol.Items[delimNameIndx];
+                dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Tag = (cdmMetadata)MetadataFields[delimNameIndx];
 
                 if (cdmBatchAddWizardBaseClass.EnumObjectType.Null == p_MapObject)
                 {
@@ -135,11 +135,11 @@ namespace SOLRINOR
                     // repeats that item. With 5 collection fields and an object entry, Items.Count
                     // is 7 and the cap is 3, so rows 0 to 3 get fields 0 to 3 and later rows keep
                     // field 3.
-                    if (delimNameIndx < columnFldsComboBxCol.Items.Count - 3) ++delimNameIndx;
+                    if (delimNameIndx < MetadataFields.Length - 3) ++delimNameIndx;
                 }
                 else
                 {
-                    if (delimNameIndx < columnFldsComboBxCol.Items.Count - 4) ++delimNameIndx;
+                    if (delimNameIndx < MetadataFields.Length - 4) ++delimNameIndx;
                 }
             }
 
@@ -148,7 +148,7 @@ namespace SOLRINOR
             // least one row, or Rows[0] is out of range.
             if (cdmBatchAddWizardBaseClass.EnumObjectType.Null != p_MapObject)
             {
-                dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)columnFldsComboBxCol.Items[columnFldsComboBxCol.Items.Count-2]).FieldName;
+                dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)MetadataFields[MetadataFields.Length-2]).FieldName;
                 dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Tag = MetadataFields[MetadataFields.Length - 2];
             }
         }
@@ -210,11 +210,11 @@ namespace SOLRINOR
                 }
                 catch (System.Collections.Generic.KeyNotFoundException)
                 {
-                    dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)columnFldsComboBxCol.Items[columnFldsComboBxCol.Items.Count - 1]).FieldName;
+                    dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)MetadataFields[MetadataFields.Length - 1]).FieldName;
                 }
                 catch (ApplicationException)
                 {
-                    dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)columnFldsComboBxCol.Items[columnFldsComboBxCol.Items.Count - 1]).FieldName;
+                    dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = ((cdmMetadata)MetadataFields[MetadataFields.Length - 1]).FieldName;
                 }
             }
         }

@@ -39,6 +39,9 @@ namespace SOLRINOR
             Application.ThreadException += new ThreadExceptionEventHandler(CurrentDomain_UnhandledException);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 
+            // Under Mono, HttpWebRequest.BeginGetResponse resumes on the caller's Windows Forms
+            // context, so a UI thread blocked in an End... call never gets the reply.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             // The main form is created before the splash thread starts.
             FormParent mainForm = FormParent.Instance;
 

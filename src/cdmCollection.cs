@@ -1010,7 +1010,7 @@ namespace SOLRINOR
                     rkApp = rkServer;
                 }
 
-                rkApp = rkApp.OpenSubKey(CollectionAlias, false);
+                rkApp = rkApp.OpenSubKey(CollectionAlias.TrimStart('/'), false);
             }
             catch (NullReferenceException ex)
             {
@@ -1081,10 +1081,10 @@ namespace SOLRINOR
                 // between are not closed.
                 rkPRoject = rkApp.OpenSubKey(serverURL, true);
 
-                rkApp = rkPRoject.OpenSubKey(CollectionAlias, true);
+                rkApp = rkPRoject.OpenSubKey(CollectionAlias.TrimStart('/'), true);
                 if (rkApp == null)
                 {
-                    rkApp = rkPRoject.CreateSubKey(CollectionAlias);
+                    rkApp = rkPRoject.CreateSubKey(CollectionAlias.TrimStart('/'));
                 }
                 rkApp.SetValue("Last Accessed", DateTime.Now);
                 rkApp.SetValue("Collection Name", CollectionName);
@@ -1124,10 +1124,10 @@ namespace SOLRINOR
             {
                 rkApp = cdmOptionsGlobal.OpenProjectRegistryKey();
                 rkProject = rkApp.OpenSubKey(serverURL, true);
-                rkCollection = rkProject.OpenSubKey(CollectionAlias, true);
+                rkCollection = rkProject.OpenSubKey(CollectionAlias.TrimStart('/'), true);
                 if (rkCollection == null)
                 {
-                    rkApp = rkProject.CreateSubKey(CollectionAlias);
+                    rkApp = rkProject.CreateSubKey(CollectionAlias.TrimStart('/'));
                 }
                 else
                 {
@@ -1203,10 +1203,10 @@ namespace SOLRINOR
                     cdmOptionsGlobal.Instance.AddURLtoHistory(new Uri(serverURL), false);
                 }
 
-                rkCollection = rkServer.OpenSubKey(CollectionAlias, true);
+                rkCollection = rkServer.OpenSubKey(CollectionAlias.TrimStart('/'), true);
                 if (rkCollection == null)
                 {
-                    rkApp = rkServer.CreateSubKey(CollectionAlias);
+                    rkApp = rkServer.CreateSubKey(CollectionAlias.TrimStart('/'));
                 }
                 else
                 {
@@ -1315,7 +1315,7 @@ namespace SOLRINOR
 
                 rkServer = rkProject.OpenSubKey(profileToDelete.ProfileCollection.serverURL, true);
 
-                rkApp = rkServer.OpenSubKey(profileToDelete.ProfileCollection.CollectionAlias, true);
+                rkApp = rkServer.OpenSubKey(profileToDelete.ProfileCollection.CollectionAlias.TrimStart('/'), true);
 
                 rkApp.DeleteSubKeyTree(profileToDelete.ProfileName);
 
@@ -1329,7 +1329,7 @@ namespace SOLRINOR
                     rkApp.Close();
                     rkApp = null;
 
-                    rkServer.DeleteSubKey(profileToDelete.ProfileCollection.CollectionAlias);
+                    rkServer.DeleteSubKey(profileToDelete.ProfileCollection.CollectionAlias.TrimStart('/'));
                 }
                 names = rkServer.GetSubKeyNames();
                 if (names.Length == 0)

@@ -3122,7 +3122,9 @@ namespace SOLRINOR
                 {
                     // The text is decoded as UTF-8 only once the stream reports 0 bytes, so
                     // multi-byte characters split across chunks are decoded whole.
-                    rs.requestData = new StringBuilder(Encoding.UTF8.GetString(rs.DataBuffer, 0, rs.DataBufferSize));
+                    // A saved document starts with the UTF-8 byte order mark, which Trim() no
+                    // longer removes on .NET 4, so it is dropped here.
+                    rs.requestData = new StringBuilder(Encoding.UTF8.GetString(rs.DataBuffer, 0, rs.DataBufferSize).TrimStart('\uFEFF'));
                     async.SetAsCompleted(null, false);
                 }
             }

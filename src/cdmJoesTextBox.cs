@@ -140,7 +140,15 @@ namespace SOLRINOR
             // Before InitializeEditingControl runs there is no textbox, so nothing is positioned.
             if (null != this.textbox)
             { 
-                base.PositionEditingPanel(cellBounds, cellClip, cellStyle, singleVerticalBorderAdded, singleHorizontalBorderAdded, isFirstDisplayedColumn, isFirstDisplayedRow);
+                try
+                {
+                    base.PositionEditingPanel(cellBounds, cellClip, cellStyle, singleVerticalBorderAdded, singleHorizontalBorderAdded, isFirstDisplayedColumn, isFirstDisplayedRow);
+                }
+                catch (NotImplementedException)
+                {
+                    // Mono's grid has no editing panel: the control is placed as a plain cell's is.
+                    base.PositionEditingControl(setLocation, setSize, cellBounds, cellClip, cellStyle, singleVerticalBorderAdded, singleHorizontalBorderAdded, isFirstDisplayedColumn, isFirstDisplayedRow);
+                }
                 // The textbox is placed at the cell's top-left corner, and setLocation and setSize
                 // are not consulted.
                 textbox.Location = new Point(cellBounds.X, cellBounds.Y);

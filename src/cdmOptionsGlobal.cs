@@ -255,7 +255,7 @@ namespace SOLRINOR
                     int i = 0;
                     foreach (string tmps in subkeynames)
                     {
-                        colls[i].CollectionAlias = tmps;
+                        colls[i].CollectionAlias = "/" + tmps;
                         appKey1 = savedCollections.OpenSubKey(tmps);
                         colls[i].CollectionName = (String)appKey1.GetValue("Collection Name");
                         appKey1.Close();
@@ -301,7 +301,7 @@ namespace SOLRINOR
                     savedCollections = savedCollections.OpenSubKey(Application.CompanyName, false);
                     appKey1 = savedCollections.OpenSubKey(Application.ProductName, false);
                     savedCollections = appKey1.OpenSubKey(serverurl);
-                    savedCollections = savedCollections.OpenSubKey(collectionAlias);
+                    savedCollections = savedCollections.OpenSubKey(collectionAlias.TrimStart('/'));
                     int numSubkeys = savedCollections.SubKeyCount;
                     profname = new string[numSubkeys];
                     profname = savedCollections.GetSubKeyNames();

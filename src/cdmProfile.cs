@@ -2590,9 +2590,9 @@ namespace SOLRINOR {
         // The server key must already exist under the product key. If it does not, regServer is
         // null and the next line throws NullReferenceException.
         regServer = regsoft.OpenSubKey(serverurl, true);
-        regSubKey = regServer.OpenSubKey(collection, true);
+        regSubKey = regServer.OpenSubKey(collection.TrimStart('/'), true);
         if (regSubKey == null) {
-          regSubKey = regServer.CreateSubKey(collection);
+          regSubKey = regServer.CreateSubKey(collection.TrimStart('/'));
         }
         // SetValue stores a DateTime as its string form.
         regSubKey.SetValue("Last Accessed", DateTime.Now);
@@ -2699,7 +2699,7 @@ namespace SOLRINOR {
         // Only the last three levels are opened writable, which is enough to set values on the
         // profile key.
         regsoft = regsoft.OpenSubKey(serverURL, true);
-        regsoft = regsoft.OpenSubKey(collectionAlias, true);
+        regsoft = regsoft.OpenSubKey(collectionAlias.TrimStart('/'), true);
         regsoft = regsoft.OpenSubKey(profileName, true);
 
 
@@ -2736,7 +2736,7 @@ namespace SOLRINOR {
         regsoft = regsoft.OpenSubKey(Application.ProductName, false);
 
         regsoft = regsoft.OpenSubKey(serverURL, true);
-        regsoft = regsoft.OpenSubKey(collectionAlias, true);
+        regsoft = regsoft.OpenSubKey(collectionAlias.TrimStart('/'), true);
         regsoft = regsoft.OpenSubKey(profileName, true);
 
 

@@ -247,9 +247,7 @@ namespace StandInServer
                 {
                     path = folder;
                 }
-                // Aliases are given without the leading "/": the client takes both forms, and it keeps
-                // each alias as a registry key name, which Mono's registry would read as an absolute path.
-                xml.AppendFormat("<collection><collection_name>{0}</collection_name><collection_alias>{1}</collection_alias><collection_path>{2}</collection_path><collection_fullres><fullres_enabled>{3}</fullres_enabled></collection_fullres></collection>\n",
+                xml.AppendFormat("<collection><collection_name>{0}</collection_name><collection_alias>/{1}</collection_alias><collection_path>{2}</collection_path><collection_fullres><fullres_enabled>{3}</fullres_enabled></collection_fullres></collection>\n",
                     DataStore.Escape(this.CollectionName(folder, alias)), DataStore.Escape(alias), DataStore.Escape(path),
                     this.SettingValue(folder, "fullres.xml", "enabled", "0"));
             }
