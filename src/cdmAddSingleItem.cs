@@ -191,11 +191,6 @@ namespace SOLRINOR {
 
                     ThreadPool.QueueUserWorkItem(new WaitCallback(ImportFromDirectory));
 
-                    // This second assignment replaces the progress object after the worker is
-                    // queued. The worker reads the field when it refreshes progress, so it may see
-                    // either instance depending on timing.
-                    this.progress = new DialogSingleOperationProgress(String.Format("Adding Item {0}", FilesToImport[0]));
-
                     ((DialogSingleOperationProgress)progress).ShowDialog(FormParent.Instance);
 
                     // Make the summary dialog
