@@ -212,8 +212,7 @@ namespace SOLRINOR
             Cursor = Cursors.WaitCursor;
             try
             {
-                // Off the UI thread: under Mono a request begun there completes through it.
-                FormParent.RunOffUiThread(delegate { right.EndDeleteImageRights(right.BeginDeleteImageRights(null)); });
+                right.EndDeleteImageRights(right.BeginDeleteImageRights(null));
             }
             catch (System.Net.WebException we)
             {

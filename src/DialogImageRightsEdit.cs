@@ -600,8 +600,8 @@ namespace SOLRINOR
 
         // EndSave right after BeginSave blocks until the save finishes, so the dialog waits on the
         // server.
-        // Off the UI thread: under Mono a request begun there completes through it.
-        FormParent.RunOffUiThread(delegate { result = newImageRight.BeginSave(null); newImageRight.EndSave(result); });
+        result = newImageRight.BeginSave(null);
+        newImageRight.EndSave(result);
 
       }catch(System.Net.WebException we){
         SOLRINORMessageBox.ShowError(CONTENTdmWebAccess.GetWebExceptionErrorMessage(we ) );
@@ -718,7 +718,8 @@ namespace SOLRINOR
         // rather than a new one when it is saved.
         imageRight.IsNewImageRight       = false;
         
-        FormParent.RunOffUiThread(delegate { result = imageRight.BeginSave(null); imageRight.EndSave(result); });
+        result = imageRight.BeginSave(null);
+        imageRight.EndSave(result);
         ImageRightToEdit=imageRight;
 
       }catch(System.Net.WebException we){

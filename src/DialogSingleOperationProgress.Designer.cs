@@ -6,6 +6,12 @@ namespace SOLRINOR
 
         protected override void Dispose(bool disposing)
         {
+            // Workers end this modal dialog by disposing it. Under Mono only a closed dialog
+            // re-enables the windows its ShowDialog disabled, so it is closed first.
+            if (disposing && Modal && Visible)
+            {
+                DialogResult = System.Windows.Forms.DialogResult.OK;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -60,6 +60,7 @@ namespace SOLRINOR
         private ToolStripMenuItem copyToolStripMenuItem;
         private ToolStripMenuItem pasteToolStripMenuItem;
         private ToolStripMenuItem fillToolStripMenuItem;
+        private ToolStripMenuItem findAndReplaceToolStripMenuItem;
         private ToolStripMenuItem itemToolStripMenuItem;
         private ToolStripMenuItem saveItemToolStripMenuItem;
         private ToolStripMenuItem spellCheckToolStripMenuItem;
@@ -306,7 +307,19 @@ namespace SOLRINOR
         {
             if (p_HomeFrame != null)
             {
-                p_HomeFrame.Dispose();
+                // The old frame may be running the link click that led here (Mono touches the
+                // link after Click), so it is disposed once that event is over; the community
+                // is released now and kept by the new frame when the old one's Dispose lets go.
+                Form old = p_HomeFrame;
+                old.Hide();
+                tabPageHome.Controls.Remove(old);
+                FrameCommunity.Instance.Parent = null;
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    Control holder = FrameCommunity.Instance.Parent;
+                    old.Dispose();
+                    FrameCommunity.Instance.Parent = holder;
+                });
                 p_HomeFrame = null;
             }
             p_HomeFrame = createFrame();
@@ -354,6 +367,15 @@ namespace SOLRINOR
             EnableEditMenu = true;
             EnableItemMenu = page == tabPageProject || getEditor(page) != null;
             setItemCommandsEnabled(getEditor(page) != null);
+            if (page == tabPageProject && workspace != null)
+            {
+                workspace.ActivateMenusAndButtons();
+            }
+            else
+            {
+                // The spreadsheet's commands are off on the other tabs.
+                EnableReplaceMultipleItems = EnableUploadForApproval = false;
+            }
         }
 
         public void GotoProjectSpreadsheetTab()
@@ -476,6 +498,14 @@ namespace SOLRINOR
         private FrameSingleItemEditor activeEditor
         {
             get { return getEditor(tabControlMain.SelectedTab); }
+        }
+
+        /// <summary>
+        /// The project spreadsheet when its tab is the selected one.
+        /// </summary>
+        private FrameWorkspace activeWorkspace
+        {
+            get { return tabControlMain.SelectedTab == tabPageProject ? workspace : null; }
         }
 
         #endregion
@@ -767,6 +797,14 @@ namespace SOLRINOR
                 }
                 file = dialog.FileName;
             }
+            OpenSharedProject(file);
+        }
+
+        /// <summary>
+        /// Opens the shared project or imports the exported one whose information file is file.
+        /// </summary>
+        public void OpenSharedProject(string file)
+        {
             bool exported = string.Equals(Path.GetFileName(file), "ExportFileInfo.xml", StringComparison.OrdinalIgnoreCase);
 
             string user = null;
@@ -968,6 +1006,11 @@ namespace SOLRINOR
 
         private void cutToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (activeWorkspace != null)
+            {
+                activeWorkspace.Cut();
+                return;
+            }
             TextBoxBase box = focusedControl as TextBoxBase;
             if (box != null)
             {
@@ -977,6 +1020,11 @@ namespace SOLRINOR
 
         private void copyToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (activeWorkspace != null)
+            {
+                activeWorkspace.Copy();
+                return;
+            }
             Control c = focusedControl;
             if (c is TextBoxBase)
             {
@@ -990,6 +1038,11 @@ namespace SOLRINOR
 
         private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (activeWorkspace != null)
+            {
+                activeWorkspace.Paste();
+                return;
+            }
             TextBoxBase box = focusedControl as TextBoxBase;
             if (box != null)
             {
@@ -999,8 +1052,19 @@ namespace SOLRINOR
 
         private void fillToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // LATER STEP (project spreadsheet issue): FrameWorkspace fills the selected cells; it
-            // is the only frame that enables this command.
+            // The spreadsheet is the only frame that enables this command.
+            if (activeWorkspace != null)
+            {
+                activeWorkspace.FillSelectedCells();
+            }
+        }
+
+        private void findAndReplaceToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (activeWorkspace != null)
+            {
+                activeWorkspace.FindAndReplace();
+            }
         }
 
         private void saveItemToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1045,14 +1109,18 @@ namespace SOLRINOR
 
         private void replaceMultipleItemsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // LATER STEP (replace-many issue): new cdmBatchReplaceWizard(selected workspace items,
-            // cdmProfile.Instance, this).StartWizard(), then workspace.LoadView().
+            if (activeWorkspace != null)
+            {
+                activeWorkspace.ReplaceMultipleItems();
+            }
         }
 
         private void uploadForApprovalToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // LATER STEP (project spreadsheet issue): the workspace adds its selected items to
-            // cdmProfile.Instance.UploadItems.
+            if (workspace != null)
+            {
+                workspace.UploadSelectedItemsForApproval();
+            }
         }
 
         private void importEadToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1142,12 +1210,14 @@ namespace SOLRINOR
             pasteToolStripMenuItem = menuItem("&Paste", pasteToolStripMenuItem_Click);
             pasteToolStripMenuItem.ShortcutKeys = Keys.Control | Keys.V;
             fillToolStripMenuItem = menuItem("&Fill", fillToolStripMenuItem_Click);
+            findAndReplaceToolStripMenuItem = menuItem("Find and &Replace...", findAndReplaceToolStripMenuItem_Click);
+            findAndReplaceToolStripMenuItem.ShortcutKeys = Keys.Control | Keys.H;
             cutToolStripMenuItem.Enabled = copyToolStripMenuItem.Enabled = pasteToolStripMenuItem.Enabled = false;
             fillToolStripMenuItem.Enabled = false;
             editToolStripMenuItem = menuItem("&Edit", null);
             editToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 cutToolStripMenuItem, copyToolStripMenuItem, pasteToolStripMenuItem,
-                new ToolStripSeparator(), fillToolStripMenuItem });
+                new ToolStripSeparator(), fillToolStripMenuItem, findAndReplaceToolStripMenuItem });
             editToolStripMenuItem.Enabled = false;
 
             saveItemToolStripMenuItem = menuItem("&Save", saveItemToolStripMenuItem_Click);

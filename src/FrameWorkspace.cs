@@ -1091,6 +1091,11 @@ namespace SOLRINOR
         {
             int count = dataGridViewWorkspace.Rows.Count;
             toolStripLabelCount.Text = (1 == count) ? "1 item in this project" : string.Format("{0} items in this project", count);
+            if (Visible)
+            {
+                // The Item menu's commands for many items follow the row count on the shown tab.
+                ActivateMenusAndButtons();
+            }
         }
 
         /// <summary>

@@ -305,6 +305,15 @@ namespace SOLRINOR
                     int numSubkeys = savedCollections.SubKeyCount;
                     profname = new string[numSubkeys];
                     profname = savedCollections.GetSubKeyNames();
+                    // Mono's registry keeps key names in lower case: the name as typed is the
+                    // key's "Profile Name" value.
+                    for (int i = 0; i < profname.Length; i++)
+                    {
+                        using (RegistryKey profileKey = savedCollections.OpenSubKey(profname[i]))
+                        {
+                            profname[i] = (profileKey == null ? null : profileKey.GetValue("Profile Name") as string) ?? profname[i];
+                        }
+                    }
                 }
                 finally
                 {

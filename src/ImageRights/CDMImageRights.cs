@@ -17,7 +17,7 @@ namespace SOLRINOR.ImageRights {
     /// since access should only be allowed through the cdmImageRightsCollection object.
     /// </summary>
     internal static class cdmImageRightsFactory {
-        public static cdmImageRights CreateImageRights(XmlReader reader) {
+        public static cdmImageRights CreateImageRights(XmlReader reader, string profileLocation) {
             string element;
             string fileName = "";
             string type = "";
@@ -109,9 +109,9 @@ namespace SOLRINOR.ImageRights {
             // Anything whose type is neither watermark nor brand, including a missing type,
             // becomes a band built from the font and colour values or their defaults.
             if ("watermark" == type) {
-                newImageRights = new cdmWatermark(name, fileName, opacity, cdmProfile.Instance.ProfileLocation);
+                newImageRights = new cdmWatermark(name, fileName, opacity, profileLocation);
             } else if ("brand" == type) {
-                newImageRights = new cdmBrand(name, fileName,cdmProfile.Instance.ProfileLocation );
+                newImageRights = new cdmBrand(name, fileName,profileLocation );
             } else {
                 FontStyle fontStyle = FontStyle.Regular;
 
@@ -215,6 +215,10 @@ namespace SOLRINOR.ImageRights {
         /// </summary>
         private List<cdmImageRights> innerCollection;
 
+        // The project that asked for the list; a project being created is not yet cdmProfile.Instance
+        // when its list arrives.
+        private string p_ProfileLocation;
+
         /// <summary>
         /// Returns the maximum number of ImageRights that are allowed.
         /// </summary>
@@ -286,6 +290,7 @@ namespace SOLRINOR.ImageRights {
         /// EndGetImageRights with it to parse the data into this collection.
         /// </summary>
         public IAsyncResult BeginGetImageRights(cdmProfile profile, AsyncCallback callback) {
+            p_ProfileLocation = profile.ProfileLocation;
 
             // The server URL is joined directly with the script path, so it has to end with a
             // slash for the address to be valid.
@@ -390,7 +395,7 @@ namespace SOLRINOR.ImageRights {
                                     // element, so a malformed entry cannot move the main reader
                                     // past its siblings.
                                     XmlReader subTree = reader.ReadSubtree();
-                                    cdmImageRights imageRights = cdmImageRightsFactory.CreateImageRights(subTree);
+                                    cdmImageRights imageRights = cdmImageRightsFactory.CreateImageRights(subTree, p_ProfileLocation);
 
                                     Add(imageRights);
                                 } catch (ArgumentOutOfRangeException ex) {

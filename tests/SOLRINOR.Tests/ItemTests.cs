@@ -167,6 +167,160 @@ namespace SOLRINOR.Tests
             Assert.Equal(before + 3, p_Project.Profile.WorkspaceItems.NumItems);
         }
 
+        [Fact]
+        public void ItemsReplacedFromAFolderByTheirTitleShowTheNewFileAndAmbiguousOrMissingFilesAreReported()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string dir = newFolder();
+            cdmItem[] items = new cdmItem[3];
+            for (int i = 0; i < 3; i++)
+            {
+                string file = Path.Combine(dir, tag + "-" + i + ".jpg");
+                writeJpeg(file, Color.Red, "Acme Camera");
+                items[i] = addSingle(file);
+            }
+            uint count = p_Project.Profile.WorkspaceItems.NumItems;
+            // Item 0 has one new file, item 1 two (one name, two extensions), item 2 none.
+            string replacements = newFolder();
+            writeJpeg(Path.Combine(replacements, tag + "-0.jpg"), Color.Blue, "Acme Camera");
+            writeJpeg(Path.Combine(replacements, tag + "-1.jpg"), Color.Blue, "Acme Camera");
+            writeJpeg(Path.Combine(replacements, tag + "-1.jpeg"), Color.Blue, "Acme Camera");
+
+            // Item > Replace multiple items on the rows: the folder and the Title field, Next, Finish.
+            cdmBatchReplaceWizard wizard = null;
+            ProjectFixture.Ui(delegate
+            {
+                ProjectFixture.WhenShown<WizardReplaceItems1>(delegate (WizardReplaceItems1 page)
+                {
+                    ProjectFixture.WhenShown<WizardFinalDialog>(delegate (WizardFinalDialog final)
+                    {
+                        ProjectFixture.WhenShown<DialogSummary>(delegate (DialogSummary summary) { summary.Close(); });
+                        button(final, "Finish").PerformClick();
+                    });
+                    allControls(page).OfType<TextBox>().Single().Text = replacements;
+                    allControls(page).OfType<ComboBox>().Single().SelectedItem = "Title";
+                    button(page, "Next >").PerformClick();
+                });
+                wizard = new cdmBatchReplaceWizard(items, cdmProfile.Instance, FormParent.Instance);
+                wizard.StartWizard();
+            });
+
+            Assert.Equal(count, p_Project.Profile.WorkspaceItems.NumItems);
+            cdmItem replaced = p_Project.Profile.WorkspaceItems.GetItem(count - 2);
+            Assert.NotSame(items[0], replaced);
+            Assert.True(colorOf(replaced.ObjectFileName).B > 200);
+            Assert.Same(items[1], p_Project.Profile.WorkspaceItems.GetItem(count - 1));
+            Assert.Single(wizard.Errors);
+            Assert.Contains(tag + "-1", wizard.Errors[0]);
+            Assert.Single(wizard.Warnings);
+            Assert.Contains(tag + "-2", wizard.Warnings[0]);
+        }
+
+        [Fact]
+        public void AnImageRightAppliedInTheViewerIsTheItemsAndIsDrawnOnTheShownImage()
+        {
+            string file = Path.Combine(newFolder(), "tower.jpg");
+            writeJpeg(file, Color.Gray, "Acme Camera");
+            cdmItem item = addSingle(file);
+            FormItemViewer viewer = null;
+            ProjectFixture.Ui(delegate
+            {
+                viewer = new FormItemViewer(item);
+                viewer.LoadItem(item);
+                viewer.Show();
+            });
+            try
+            {
+                Image plain = shownImage(viewer, null);
+                Assert.Equal(0, spread(plain));
+
+                // The viewer's Image Rights button: the collection's sample watermark, OK.
+                ProjectFixture.Ui(delegate
+                {
+                    ProjectFixture.WhenShown<DialogApplyImageRights>(delegate (DialogApplyImageRights dialog)
+                    {
+                        ListBox rights = allControls(dialog).OfType<ListBox>().Single();
+                        rights.SelectedIndex = rights.Items.Cast<string>().ToList().FindIndex(r => r.StartsWith("Sample watermark"));
+                        button(dialog, "OK").PerformClick();
+                    });
+                    viewer.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>())
+                        .Single(b => b.Name == "toolStripButtonEditImageRights").PerformClick();
+                });
+
+                Assert.Equal("1", item.GetMetadata("dmimage").FieldValue);
+                Assert.True(spread(shownImage(viewer, plain)) > 40);
+            }
+            finally
+            {
+                ProjectFixture.Ui(delegate { viewer.Close(); viewer.Dispose(); });
+            }
+        }
+
+        [Fact]
+        public void TheBatchAddPagesImportATabDelimitedFileWithTheDefaultMapping()
+        {
+            string dir = newFolder();
+            StringBuilder text = new StringBuilder("Title\tSubject\tFile\n");
+            for (int i = 0; i < 2; i++)
+            {
+                writeJpeg(Path.Combine(dir, "page" + i + ".jpg"), Color.Green, "Acme Camera");
+                text.AppendFormat("Page {0}\tLeaves\tpage{0}.jpg\n", i);
+            }
+            string delimited = Path.Combine(newFolder(), "pages.txt");
+            File.WriteAllText(delimited, text.ToString());
+            uint before = p_Project.Profile.WorkspaceItems.NumItems;
+
+            // The home page's Add Multiple Items link, each page filled and left with Next; the
+            // mapping page builds its grid in FrameMapMetadata, which the import above does not reach.
+            cdmBatchAddWizardItems batch = null;
+            ProjectFixture.Ui(delegate
+            {
+                ProjectFixture.WhenShown<WizardBatchAddItems>(delegate (WizardBatchAddItems source)
+                {
+                    ProjectFixture.WhenShown<WizardBatchAddItemsItemType>(delegate (WizardBatchAddItemsItemType type)
+                    {
+                        Action<Form> display = delegate (Form page)
+                        {
+                            ProjectFixture.WhenShown<WizardMetadataMapper>(delegate (WizardMetadataMapper mapper)
+                            {
+                                ProjectFixture.WhenShown<WizardFinalDialog>(delegate (WizardFinalDialog final)
+                                {
+                                    ProjectFixture.WhenShown<DialogSummary>(delegate (DialogSummary summary) { summary.Close(); });
+                                    button(final, "Finish").PerformClick();
+                                });
+                                button(mapper, "Next >").PerformClick();
+                            });
+                            button(page, "Next >").PerformClick();
+                        };
+                        if (cdmProfile.Instance.ArchiveFileManager.Enabled)
+                        {
+                            ProjectFixture.WhenShown<WizardBatchAddFullResArchive>(display);
+                        }
+                        else
+                        {
+                            ProjectFixture.WhenShown<WizardBatchAddFullResNoArchive>(display);
+                        }
+                        named<RadioButton>(type, "radioButtonImportFiles").Checked = true;
+                        named<TextBox>(type, "textBoxImportDirectory").Text = dir;
+                        button(type, "Next >").PerformClick();
+                    });
+                    named<RadioButton>(source, "radioButtonTabDelimited").Checked = true;
+                    named<TextBox>(source, "textBoxAsciiFile").Text = delimited;
+                    button(source, "Next >").PerformClick();
+                });
+                batch = new cdmBatchAddWizardItems(cdmProfile.Instance, ProjectFixture.Parent);
+                batch.StartWizard();
+                batch.Dispose();
+            });
+
+            Assert.Empty(batch.Errors);
+            Assert.Equal(before + 2, p_Project.Profile.WorkspaceItems.NumItems);
+            cdmItem[] added = Enumerable.Range(1, 2).Select(i => p_Project.Profile.WorkspaceItems.GetItem(before + (uint)i))
+                .OrderBy(item => item.GetMetadata("title").FieldValue).ToArray();
+            Assert.Equal(new[] { "Page 0", "Page 1" }, added.Select(item => item.GetMetadata("title").FieldValue));
+            Assert.All(added, item => Assert.Equal("Leaves", item.GetMetadata("subjec").FieldValue));
+        }
+
         /// <summary>
         /// What the batch-add pages set for a tab-delimited import of items (file, folder, item
         /// type, display images, metadata map), then the import the final page starts.
@@ -212,6 +366,45 @@ namespace SOLRINOR.Tests
             Assert.Empty(add.Errors);
             Assert.Equal(before + 1, p_Project.Profile.WorkspaceItems.NumItems);
             return p_Project.Profile.WorkspaceItems.GetItem(before + 1);
+        }
+
+        /// <summary>
+        /// The viewer's picture once one other than previous has arrived (it is fetched in the background).
+        /// </summary>
+        private static Image shownImage(FormItemViewer viewer, Image previous)
+        {
+            Image shown = null;
+            for (int i = 0; i < 100 && (shown == null || shown == previous); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                ProjectFixture.Ui(delegate { shown = allControls(viewer).OfType<PictureBox>().Single().Image; });
+            }
+            Assert.NotNull(shown);
+            Assert.NotSame(previous, shown);
+            return shown;
+        }
+
+        /// <summary>
+        /// The difference between the brightest and the darkest pixel's green value.
+        /// </summary>
+        private static int spread(Image image)
+        {
+            int min = 255;
+            int max = 0;
+            ProjectFixture.Ui(delegate
+            {
+                Bitmap bmp = (Bitmap)image;
+                for (int x = 0; x < bmp.Width; x++)
+                {
+                    for (int y = 0; y < bmp.Height; y++)
+                    {
+                        int g = bmp.GetPixel(x, y).G;
+                        min = Math.Min(min, g);
+                        max = Math.Max(max, g);
+                    }
+                }
+            });
+            return max - min;
         }
 
         private static Color colorOf(string imageFile)
