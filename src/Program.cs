@@ -42,6 +42,10 @@ namespace SOLRINOR
             // Under Mono, HttpWebRequest.BeginGetResponse resumes on the caller's Windows Forms
             // context, so a UI thread blocked in an End... call never gets the reply.
             WindowsFormsSynchronizationContext.AutoInstall = false;
+            // Under Mono the first HttpUtility call without an encoder set loads System.Web's
+            // configuration, after which ConfigurationManager no longer sees the exe's sections
+            // (exif, iptc, appSettings).
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
             // The main form is created before the splash thread starts.
             FormParent mainForm = FormParent.Instance;
 

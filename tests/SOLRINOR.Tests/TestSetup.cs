@@ -14,12 +14,14 @@ namespace SOLRINOR.Tests
     {
         /// <summary>
         /// What Program.Main does before any form is made: web replies are not posted back to a
-        /// Windows Forms thread (under Mono a thread blocked in an End... call would never get them).
+        /// Windows Forms thread (under Mono a thread blocked in an End... call would never get them),
+        /// and the URL encoder is set before System.Web could load its configuration.
         /// </summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Initialize()
         {
             WindowsFormsSynchronizationContext.AutoInstall = false;
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
         }
     }
 }

@@ -1,0 +1,413 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SOLRINOR;
+using SOLRINOR.ImageRights;
+using SOLRINOR.MetadataTemplates;
+using Xunit;
+
+namespace SOLRINOR.Tests
+{
+    /// <summary>
+    /// Project settings, export and import, image rights and the thumbnail mapper, driven through
+    /// the dialogs' own save code on the open project.
+    /// </summary>
+    [Collection("Project")]
+    public class SettingsTests
+    {
+        private readonly ProjectFixture p_Project;
+
+        public SettingsTests(ProjectFixture project)
+        {
+            p_Project = project;
+            // The settings downloads of a new project (thumbnail map, image rights, templates) end on their own.
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!project.Profile.ProjectLoaded && DateTime.Now < end)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
+        [Fact]
+        public void ChangedDisplaySizeAndJpegQualityAreSavedAndUsedByTheNextAddedImage()
+        {
+            ProjectFixture.Ui(delegate
+            {
+                using (DialogProjectSettings dialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.ImagesAndIcons))
+                {
+                    dialog.Show(ProjectFixture.Parent);
+                    control<ComboBox>(dialog, "comboBoxDerivativeImageType").SelectedItem = cdmFileType.FileType.JPEG;
+                    control<ComboBox>(dialog, "comboBoxDisplayDimensions").SelectedIndex = 1;
+                    control<TextBox>(dialog, "textBoxJPEGQuality").Text = "55";
+                    ((Button)dialog.AcceptButton).PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+            });
+            cdmProfile profile = p_Project.Profile;
+            Assert.Equal(800u, profile.DerivativeImageSettings.DisplayWidth);
+            Assert.Equal(55u, profile.DerivativeImageSettings.JPEGQuality);
+
+            string source = Path.Combine(newFolder(), "wide.jpg");
+            writeJpeg(source, 1600, 1200, Color.DarkOliveGreen);
+            IAsyncResult async = cdmImage.BeginCreateNewImage(delegate { }, source, profile.Collection, null,
+                profile.ArchiveFileManager.Enabled, true, profile.ProfileLocation, true,
+                cdmItem.EnumPageTranscripts.NoTranscripts, null, null);
+            Assert.True(async.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)));
+            cdmImage image = cdmImage.EndCreateImage(async);
+
+            using (Image display = Image.FromFile(image.ObjectFileName))
+            {
+                Assert.Equal(new Size(800, 600), display.Size);
+            }
+            // libjpeg scales its base luminance table (first entry 16) by 200 - 2 * quality percent.
+            Assert.Equal(16 * 90 / 100, firstQuantizer(image.ObjectFileName));
+        }
+
+        [Fact]
+        public void AnExportedProjectIsImportedAgainWithTheSameSettings()
+        {
+            cdmProfile profile = p_Project.Profile;
+            profile.DerivativeImageSettings.DisplayWidth = 720;
+            profile.DerivativeImageSettings.DisplayHeight = 540;
+            profile.DerivativeImageSettings.JPEGQuality = 42;
+            profile.SaveProfile();
+            string name = profile.ProfileName;
+            string folder = newFolder();
+            List<string> messages = new List<string>();
+
+            ProjectFixture.Ui(delegate
+            {
+                using (DialogExportProject dialog = new DialogExportProject())
+                {
+                    dialog.Show(ProjectFixture.Parent);
+                    control<TextBox>(dialog, null).Text = folder;
+                    using (closeMessageBoxes(messages))
+                    {
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    }
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+            });
+            string exported = Path.Combine(folder, name);
+            Assert.True(File.Exists(Path.Combine(exported, "ExportFileInfo.xml")));
+
+            // On another computer: the project is not there yet. Import as FormParent.OpenSharedProject does.
+            ProfileInformation original = profile.Collection.GetCollectionProfiles().Single(pi => pi.ProfileName == name);
+            ProjectFixture.Ui(delegate
+            {
+                cdmProfile.Instance.Dispose();
+                cdmProfile.Instance = null;
+            });
+            cdmProfile.DeleteProfile(original);
+
+            ProfileInformation exportInfo = cdmProfile.GetExportedProfileInformation(exported, false, "admin", "admin");
+            cdmProfile.ImportProfile(exported, exportInfo.ProfileName, exportInfo);
+            ProfileInformation imported = exportInfo.ProfileCollection.GetCollectionProfiles().Single(pi => pi.ProfileName == name);
+            // What FormParent.OpenExistingProject does before it puts up the project's frames.
+            imported.ProfileCollection.server.SetCredentials("admin", "admin");
+            imported.ProfileCollection.EndFetchMetadataFields(imported.ProfileCollection.BeginFetchMetadataFields(null));
+            ProjectFixture.Ui(delegate { cdmProfile.LoadProfile(imported); });
+
+            Assert.Equal(name, cdmProfile.Instance.ProfileName);
+            Assert.Equal(720u, cdmProfile.Instance.DerivativeImageSettings.DisplayWidth);
+            Assert.Equal(540u, cdmProfile.Instance.DerivativeImageSettings.DisplayHeight);
+            Assert.Equal(42u, cdmProfile.Instance.DerivativeImageSettings.JPEGQuality);
+        }
+
+        [Fact]
+        public void AWatermarkMadeInTheDialogIsStoredOnTheServerAndAnEmptyNameIsRefused()
+        {
+            string name = "Mark " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            List<string> messages = makeWatermark("", name);
+
+            Assert.Single(messages);
+            Assert.Contains(errorMessage("NoImageRightsNameSpecified"), messages[0]);
+            // The image rights dialog downloads the rights again after a save.
+            Assert.True(p_Project.Profile.Collection.ImageRights.IsImageRightWithName(name));
+            cdmImageRightsCollection onServer = new cdmImageRightsCollection();
+            onServer.EndGetImageRights(onServer.BeginGetImageRights(p_Project.Profile, null));
+            Assert.True(onServer.IsImageRightWithName(name));
+        }
+
+        [Fact]
+        public void AFixedValueInTheJpegTemplateFillsThatFieldOnTheNextAddedItem()
+        {
+            string value = "Harbour Board " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            cdmTemplateCollection template = p_Project.Profile.GetTemplateCollection(cdmTemplateCollection.TemplateNames.JPG);
+            AbstractTemplateFieldDataType text = template.DefaultTextTypes.OfType<cdmTemplateFieldDataTypeText>().First();
+            try
+            {
+                // Project Settings at the templates frame: JPEG checked, Edit, the Creator row
+                // set to text with a value, OK in both dialogs.
+                ProjectFixture.Ui(delegate
+                {
+                    using (DialogProjectSettings dialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.MetadataTemplates))
+                    {
+                        dialog.Show(ProjectFixture.Parent);
+                        ListViewItem jpg = control<ListView>(dialog, null).Items.Cast<ListViewItem>()
+                            .Single(i => cdmTemplateCollection.TemplateNames.JPG.Equals(i.Tag));
+                        jpg.Checked = true;
+                        jpg.Selected = true;
+                        ProjectFixture.WhenShown<DialogTemplateCreator>(delegate (DialogTemplateCreator creator)
+                        {
+                            DataGridViewRow row = control<DataGridView>(creator, null).Rows.Cast<DataGridViewRow>()
+                                .Single(r => ((ITemplateFieldEx)r.Tag).NickName == "creato");
+                            // What the type column's drop-down leaves when Text is picked.
+                            row.Cells[1].Value = text.Name;
+                            row.Cells[1].Tag = text;
+                            row.Cells[3].Value = value;
+                            ((Button)creator.AcceptButton).PerformClick();
+                        });
+                        allControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();
+                        ((Button)dialog.AcceptButton).PerformClick();
+                        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    }
+                });
+                Assert.True(template.Active);
+
+                string file = Path.Combine(newFolder(), "quay.jpg");
+                writeJpeg(file, 64, 48, Color.Teal);
+                cdmItem item = addItems(file)[0];
+                Assert.Equal(value, item.GetMetadata("creato").FieldValue);
+            }
+            finally
+            {
+                template.SetField("creato", 0, "", null);
+            }
+        }
+
+        [Fact]
+        public void AThumbnailMapEntryGivesAPdfItemItsIconAndWithGenerationOffAJpegItsMappedIcon()
+        {
+            cdmProfile profile = p_Project.Profile;
+            string dir = newFolder();
+            string pdf = Path.Combine(dir, "letter.pdf");
+            File.WriteAllText(pdf, onePagePdf());
+            string jpeg = Path.Combine(dir, "plain.jpg");
+            writeJpeg(jpeg, 64, 48, Color.Red);
+            bool convert = profile.ConvertPDF;
+            try
+            {
+                ProjectFixture.Ui(delegate
+                {
+                    using (DialogThumbnailMapper dialog = new DialogThumbnailMapper())
+                    {
+                        dialog.Show(ProjectFixture.Parent);
+                        control<CheckBox>(dialog, "checkBoxAutoGenerate").Checked = false;
+                        ((Button)dialog.AcceptButton).PerformClick();
+                        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    }
+                });
+                Assert.False(profile.ThumbnailMapper.AutoGenerate);
+                Assert.Equal("pdf.gif", Path.GetFileName(profile.ThumbnailMapper.GetMappedThumbnail("letter.pdf")));
+
+                profile.ConvertPDF = false;
+                cdmItem[] items = addItems(pdf, jpeg);
+                foreach (cdmItem item in items)
+                {
+                    string source = item is cdmPDFItem ? pdf : jpeg;
+                    string expected = Path.Combine(dir, "expected" + Path.GetFileName(source) + ".jpg");
+                    CaldaLix.dmImageLibWrapper.GetIcon(profile.ThumbnailMapper.GetMappedThumbnail(source), expected, false);
+                    Assert.Equal(File.ReadAllBytes(expected), File.ReadAllBytes(item.IconFileName));
+                }
+                Assert.Single(items.OfType<cdmPDFItem>());
+            }
+            finally
+            {
+                profile.ConvertPDF = convert;
+                profile.ThumbnailMapper.AutoGenerate = true;
+                profile.ThumbnailMapper.Save();
+            }
+        }
+
+        /// <summary>
+        /// Adds files as the home page's Add Item link does: the add dialog gets the files and OK,
+        /// the summary is closed; returns the new workspace items.
+        /// </summary>
+        private cdmItem[] addItems(params string[] files)
+        {
+            cdmLocalDataSet workspace = p_Project.Profile.WorkspaceItems;
+            uint before = workspace.NumItems;
+            cdmAddSingleItem add = null;
+            ProjectFixture.Ui(delegate
+            {
+                ProjectFixture.WhenShown<DialogAddItems>(delegate (DialogAddItems dialog)
+                {
+                    ListBox list = control<ListBox>(dialog, null);
+                    list.Items.AddRange(files);
+                    list.SelectedIndex = 0;
+                    ((Button)dialog.AcceptButton).PerformClick();
+                });
+                ProjectFixture.WhenShown<DialogSummary>(delegate (DialogSummary summary) { summary.Close(); });
+                add = new cdmAddSingleItem();
+                add.StartWizard(ProjectFixture.Parent);
+            });
+            Assert.Empty(add.Errors);
+            Assert.Equal(before + (uint)files.Length, workspace.NumItems);
+            return Enumerable.Range(1, files.Length).Select(i => workspace.GetItem(before + (uint)i)).ToArray();
+        }
+
+        /// <summary>
+        /// Adds a watermark as the image rights dialog's Add button does, trying each name in
+        /// turn with OK; returns the texts of the message boxes shown.
+        /// </summary>
+        private static List<string> makeWatermark(params string[] names)
+        {
+            string mark = Path.Combine(newFolder(), "mark.jpg");
+            writeJpeg(mark, 40, 20, Color.Black);
+            List<string> messages = new List<string>();
+            ProjectFixture.Ui(delegate
+            {
+                using (DialogImageRights dialog = new DialogImageRights())
+                {
+                    dialog.Show(ProjectFixture.Parent);
+                    ProjectFixture.WhenShown<DialogImageRightsEdit>(delegate (DialogImageRightsEdit edit)
+                    {
+                        control<TextBox>(edit, "textBoxWatermarkImageFile").Text = mark;
+                        using (closeMessageBoxes(messages))
+                        {
+                            foreach (string name in names)
+                            {
+                                control<TextBox>(edit, "textBoxWatermarkName").Text = name;
+                                ((Button)edit.AcceptButton).PerformClick();
+                            }
+                        }
+                        Assert.Equal(DialogResult.OK, edit.DialogResult);
+                    });
+                    allControls(dialog).OfType<Button>().Single(b => b.Text == "&Add...").PerformClick();
+                    dialog.Close();
+                }
+            });
+            return messages;
+        }
+
+        private static void writeJpeg(string file, int width, int height, Color color)
+        {
+            using (Bitmap bmp = new Bitmap(width, height))
+            {
+                using (Graphics g = Graphics.FromImage(bmp))
+                {
+                    g.Clear(color);
+                }
+                bmp.Save(file, ImageFormat.Jpeg);
+            }
+        }
+
+        private static IEnumerable<Control> allControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in allControls(c))
+                {
+                    yield return child;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A PDF of one empty page with its cross-reference table.
+        /// </summary>
+        private static string onePagePdf()
+        {
+            string[] objects =
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>"
+            };
+            System.Text.StringBuilder pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+            List<int> offsets = new List<int>();
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.AppendFormat("{0} 0 obj\n{1}\nendobj\n", i + 1, objects[i]);
+            }
+            int xref = pdf.Length;
+            pdf.AppendFormat("xref\n0 {0}\n0000000000 65535 f \n", objects.Length + 1);
+            foreach (int offset in offsets)
+            {
+                pdf.AppendFormat("{0:D10} 00000 n \n", offset);
+            }
+            pdf.AppendFormat("trailer\n<< /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", objects.Length + 1, xref);
+            return pdf.ToString();
+        }
+
+        private static string errorMessage(string key)
+        {
+            return new System.Resources.ResourceManager("SOLRINOR.Resources.ErrorMessages", typeof(cdmProfile).Assembly).GetString(key);
+        }
+
+        private static T control<T>(Control parent, string name) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T && (name == null || c.Name == name))
+                {
+                    return (T)c;
+                }
+                T inner = control<T>(c, name);
+                if (inner != null)
+                {
+                    return inner;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Closes every message box that opens until disposed (from a UI timer) and keeps its text.
+        /// </summary>
+        private static IDisposable closeMessageBoxes(List<string> texts)
+        {
+            FieldInfo text = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)
+                .GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (text.DeclaringType.IsInstanceOfType(f) && f.Visible)
+                    {
+                        lock (texts)
+                        {
+                            texts.Add((string)text.GetValue(f));
+                        }
+                        f.Close();
+                    }
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>
+        /// The first value of a JPEG's first quantization table.
+        /// </summary>
+        private static int firstQuantizer(string jpeg)
+        {
+            byte[] data = File.ReadAllBytes(jpeg);
+            for (int i = 2; i + 5 < data.Length; i++)
+            {
+                if (0xFF == data[i] && 0xDB == data[i + 1])
+                {
+                    return data[i + 5];
+                }
+            }
+            return -1;
+        }
+
+        private static string newFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "solrinor-settings-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+}
