@@ -122,11 +122,8 @@ namespace SOLRINOR
             Cursor = Cursors.WaitCursor;
             try
             {
-                FormParent.RunOffUiThread(delegate
-                {
-                    IAsyncResult result = server.BeginLogin(null, null);
-                    server.EndLogin(result);
-                });
+                IAsyncResult result = server.BeginLogin(null, null);
+                server.EndLogin(result);
             }
             catch (WebException ex)
             {

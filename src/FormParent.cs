@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
-using System.Runtime.ExceptionServices;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using SOLRINOR.Resources;
@@ -628,11 +626,8 @@ namespace SOLRINOR
         /// </summary>
         private static void fetchMetadataFields(cdmCollection coll)
         {
-            RunOffUiThread(delegate
-            {
-                IAsyncResult result = coll.BeginFetchMetadataFields(null);
-                coll.EndFetchMetadataFields(result);
-            });
+            IAsyncResult result = coll.BeginFetchMetadataFields(null);
+            coll.EndFetchMetadataFields(result);
         }
 
         private static bool isForward(WizardTemplate.WizardResultType result)
@@ -747,7 +742,7 @@ namespace SOLRINOR
                 {
                     // No name recorded: the server's collection list has it.
                     cdmServer server = coll.server;
-                    RunOffUiThread(delegate { server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null)); });
+                    server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null));
                     cdmCollection named = server.GetCollection(coll.CollectionAlias);
                     coll.CollectionName = named == null ? coll.CollectionAlias : named.CollectionName;
                 }
@@ -818,8 +813,7 @@ namespace SOLRINOR
                     if (exported)
                     {
                         string directory = Path.GetDirectoryName(file);
-                        ProfileInformation exportInfo = null;
-                        RunOffUiThread(delegate { exportInfo = cdmProfile.GetExportedProfileInformation(directory, false, user, pass); });
+                        ProfileInformation exportInfo = cdmProfile.GetExportedProfileInformation(directory, false, user, pass);
                         cdmProfile.ImportProfile(directory, exportInfo.ProfileName, exportInfo);
                         foreach (ProfileInformation local in exportInfo.ProfileCollection.GetCollectionProfiles())
                         {
@@ -835,7 +829,7 @@ namespace SOLRINOR
                     }
                     else
                     {
-                        RunOffUiThread(delegate { pi = cdmProfile.ImportSharedProfile(file, user, pass); });
+                        pi = cdmProfile.ImportSharedProfile(file, user, pass);
                     }
                 }
                 catch (WebException ex)
@@ -1160,23 +1154,6 @@ namespace SOLRINOR
         }
 
         #endregion
-
-        /// <summary>
-        /// Runs a blocking Begin/End web call on a pool thread and waits for it, rethrowing what it
-        /// threw. Under Mono a request begun on the UI thread finishes through that thread, so a
-        /// Begin/End pair made there waits forever.
-        /// </summary>
-        internal static void RunOffUiThread(Action action)
-        {
-            try
-            {
-                Task.Run(action).Wait();
-            }
-            catch (AggregateException ex)
-            {
-                ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-            }
-        }
 
         private static ToolStripMenuItem menuItem(string text, EventHandler click)
         {
