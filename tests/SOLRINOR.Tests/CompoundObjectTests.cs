@@ -49,7 +49,7 @@ namespace SOLRINOR.Tests
         [Fact]
         public void FolderOfThreeImagesBecomesOneDocumentWithThreePagesAndItsCpd()
         {
-            string scans = makePages(Path.Combine(p_Dir, "Letter one"), 3);
+            string scans = ModelSupport.MakePageImages(Path.Combine(p_Dir, "Letter one"), 3);
 
             cdmBatchAddWizardCompoundObjects wizard = queueWizard(0);
             wizard.CompoundObjectType = cdmCompoundObject.CompoundObjectType.Document;
@@ -77,8 +77,8 @@ namespace SOLRINOR.Tests
         public void DirectoryStructureOfTwoFoldersBecomesTwoObjects()
         {
             string root = Path.Combine(p_Dir, "batch");
-            makePages(Path.Combine(root, "Diary 1901", "scans"), 2);
-            makePages(Path.Combine(root, "Diary 1902", "scans"), 3);
+            ModelSupport.MakePageImages(Path.Combine(root, "Diary 1901", "scans"), 2);
+            ModelSupport.MakePageImages(Path.Combine(root, "Diary 1902", "scans"), 3);
 
             cdmBatchAddWizardDirectoryStructure wizard = (cdmBatchAddWizardDirectoryStructure)queueWizard(1);
             wizard.CompoundObjectType = cdmCompoundObject.CompoundObjectType.Document;
@@ -105,8 +105,8 @@ namespace SOLRINOR.Tests
         public void ObjectListBuildsTheObjectsItNamesAndReportsAMissingFolder()
         {
             string scans = Path.Combine(p_Dir, "scans");
-            makePages(Path.Combine(scans, "box1"), 2);
-            makePages(Path.Combine(scans, "box2"), 1);
+            ModelSupport.MakePageImages(Path.Combine(scans, "box1"), 2);
+            ModelSupport.MakePageImages(Path.Combine(scans, "box2"), 1);
             string list = Path.Combine(p_Dir, "objects.txt");
             File.WriteAllText(list, "Title\tFolder\r\nFirst box\tbox1\r\nSecond box\tbox2\r\nLost box\tbox3\r\n");
 
@@ -120,7 +120,7 @@ namespace SOLRINOR.Tests
             wizard.PageTranscripts = cdmItem.EnumPageTranscripts.NoTranscripts;
             wizard.StartImport();
             string missing = Path.Combine(scans, "box3");
-            Assert.Equal(string.Format(message("DirectoryNotFound"), missing), Assert.Single(wizard.Errors));
+            Assert.Equal(string.Format(ModelSupport.ErrorMessage("DirectoryNotFound"), missing), Assert.Single(wizard.Errors));
             Assert.Equal(3, cdmProfile.Instance.MCOW.PendingCompoundObjects.Length);
 
             // The queue dialog maps the list's columns on its second tab (Title to the title
@@ -138,7 +138,7 @@ namespace SOLRINOR.Tests
 
             Assert.Equal(new[] { "First box", "Second box" }, built.Select(c => c.Title).ToArray());
             Assert.Equal(2, built[0].Pages.Length);
-            Assert.Equal(string.Format(message("DirectoryNotFound"), missing), Assert.Single(cdmProfile.Instance.MCOW.Errors));
+            Assert.Equal(string.Format(ModelSupport.ErrorMessage("DirectoryNotFound"), missing), Assert.Single(cdmProfile.Instance.MCOW.Errors));
             Assert.Equal(missing, Assert.Single(cdmProfile.Instance.MCOW.PendingCompoundObjects).ScanDirectory);
         }
 
@@ -184,8 +184,8 @@ namespace SOLRINOR.Tests
         {
             WorkspaceSupport.OpenInMainWindow();
             string book = Path.Combine(p_Dir, "Annual report");
-            makePages(Path.Combine(book, "Part A"), 2);
-            makePages(Path.Combine(book, "Part B"), 1);
+            ModelSupport.MakePageImages(Path.Combine(book, "Part A"), 2);
+            ModelSupport.MakePageImages(Path.Combine(book, "Part B"), 1);
             cdmBatchAddWizardCompoundObjects wizard = queueWizard(0);
             wizard.CompoundObjectType = cdmCompoundObject.CompoundObjectType.Monograph;
             wizard.ImportUsingAscii = false;
@@ -442,14 +442,6 @@ namespace SOLRINOR.Tests
         }
 
         /// <summary>
-        /// One of the program's error messages, from its string resources.
-        /// </summary>
-        private static string message(string name)
-        {
-            return new ResourceManager("SOLRINOR.Resources.ErrorMessages", typeof(cdmProfile).Assembly).GetString(name);
-        }
-
-        /// <summary>
         /// A PDF with one line of text (Helvetica, not embedded) on each page.
         /// </summary>
         private static void writePdf(string path, params string[] pageTexts)
@@ -467,37 +459,7 @@ namespace SOLRINOR.Tests
                 string stream = "BT /F1 12 Tf 20 100 Td (" + text + ") Tj ET";
                 objects.Add(string.Format("<< /Length {0} >>\nstream\n{1}\nendstream", stream.Length, stream));
             }
-            StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
-            List<int> offsets = new List<int>();
-            for (int i = 0; i < objects.Count; i++)
-            {
-                offsets.Add(pdf.Length);
-                pdf.AppendFormat("{0} 0 obj\n{1}\nendobj\n", i + 1, objects[i]);
-            }
-            int xref = pdf.Length;
-            pdf.AppendFormat("xref\n0 {0}\n0000000000 65535 f \n", objects.Count + 1);
-            foreach (int offset in offsets)
-            {
-                pdf.AppendFormat("{0:D10} 00000 n \n", offset);
-            }
-            pdf.AppendFormat("trailer\n<< /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", objects.Count + 1, xref);
-            File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
-        }
-
-        private static string makePages(string dir, int count)
-        {
-            Directory.CreateDirectory(dir);
-            for (int i = 1; i <= count; i++)
-            {
-                using (Bitmap page = new Bitmap(60, 80))
-                using (Graphics g = Graphics.FromImage(page))
-                {
-                    g.Clear(Color.White);
-                    g.DrawString(i.ToString(), SystemFonts.DefaultFont, Brushes.Black, 10, 10);
-                    page.Save(Path.Combine(dir, "page" + i + ".jpg"), ImageFormat.Jpeg);
-                }
-            }
-            return dir;
+            File.WriteAllText(path, ModelSupport.PdfFromObjects(objects), Encoding.ASCII);
         }
     }
 }

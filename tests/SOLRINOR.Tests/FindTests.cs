@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using ProjectClient.AutoUpdate;
 using SOLRINOR;
 using Xunit;
+using static SOLRINOR.Tests.WorkspaceSupport;
 
 namespace SOLRINOR.Tests
 {
@@ -42,7 +43,7 @@ namespace SOLRINOR.Tests
             Assert.Equal(new[] { "1", "3" }, search("Berg"));
 
             Assert.Empty(search("nosuchwordanywhere"));
-            Assert.Equal("No items found.", ui(() => control<Label>(find, "labelStatus").Text));
+            Assert.Equal("No items found.", ui(() => FindControl<Label>(find, "labelStatus").Text));
         }
 
         [Fact]
@@ -142,22 +143,22 @@ namespace SOLRINOR.Tests
             {
                 ProjectFixture.WhenShown<DialogInputBox>(delegate (DialogInputBox box)
                 {
-                    control<TextBox>(box, null).Text = name;
+                    FindControl<TextBox>(box, null).Text = name;
                     box.DialogResult = DialogResult.OK;
                 });
                 call(find, "buttonSaveSearch_Click");
             });
 
             WorkspaceSupport.OpenInMainWindow(true);
-            ComboBox saved = control<ComboBox>(find, "comboBoxSavedSearches");
+            ComboBox saved = FindControl<ComboBox>(find, "comboBoxSavedSearches");
             runQuery(delegate
             {
-                control<TextBox>(find, "textBoxTerm1").Text = "";
+                FindControl<TextBox>(find, "textBoxTerm1").Text = "";
                 saved.SelectedIndex = saved.Items.Cast<cdmProfile.SavedSearch>().ToList().FindIndex(s => s.Name == name);
                 call(find, "comboBoxSavedSearches_SelectionChangeCommitted");
             });
             Assert.Equal(found, ui(() => pointers(grid)));
-            Assert.Equal("Berg", ui(() => control<TextBox>(find, "textBoxTerm1").Text));
+            Assert.Equal("Berg", ui(() => FindControl<TextBox>(find, "textBoxTerm1").Text));
         }
 
         [Fact]
@@ -203,8 +204,8 @@ namespace SOLRINOR.Tests
                     ProjectFixture.WhenShown<DialogAutoUpdatesReady2Install>(delegate (DialogAutoUpdatesReady2Install dialog)
                     {
                         shown++;
-                        control<CheckBox>(dialog, "checkBoxCheckForUpdates").Checked = true;
-                        control<Button>(dialog, "buttonNoInstallLater").PerformClick();
+                        FindControl<CheckBox>(dialog, "checkBoxCheckForUpdates").Checked = true;
+                        FindControl<Button>(dialog, "buttonNoInstallLater").PerformClick();
                     });
                     UpdateCheck.BeginCheck(ProjectFixture.Parent);
                 });
@@ -253,24 +254,7 @@ namespace SOLRINOR.Tests
 
         private static DataGridView gridOf(FrameFind frame)
         {
-            return control<DataGridView>(frame, "dataGridViewResults");
-        }
-
-        private static T control<T>(Control parent, string name) where T : Control
-        {
-            return AllControls(parent).OfType<T>().First(c => name == null || c.Name == name);
-        }
-
-        private static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control child in AllControls(c))
-                {
-                    yield return child;
-                }
-            }
+            return FindControl<DataGridView>(frame, "dataGridViewResults");
         }
 
         private static void call(object target, string method)
@@ -339,7 +323,7 @@ namespace SOLRINOR.Tests
         {
             runQuery(frame, delegate
             {
-                control<TextBox>(frame, "textBoxTerm1").Text = word;
+                FindControl<TextBox>(frame, "textBoxTerm1").Text = word;
                 call(frame, "buttonSearch_Click");
             });
             return ui(() => pointers(gridOf(frame)));
@@ -355,9 +339,9 @@ namespace SOLRINOR.Tests
             {
                 ProjectFixture.WhenShown<DialogSearchSortOrder>(delegate (DialogSearchSortOrder dialog)
                 {
-                    ListBox fields = control<ListBox>(dialog, "listBoxFields");
-                    ListBox order = control<ListBox>(dialog, "listBoxSortOrder");
-                    control<CheckBox>(dialog, "checkBoxRelevency").Checked = true;
+                    ListBox fields = FindControl<ListBox>(dialog, "listBoxFields");
+                    ListBox order = FindControl<ListBox>(dialog, "listBoxSortOrder");
+                    FindControl<CheckBox>(dialog, "checkBoxRelevency").Checked = true;
                     while (order.Items.Count > 0)
                     {
                         order.SelectedIndex = 0;
@@ -368,7 +352,7 @@ namespace SOLRINOR.Tests
                         fields.SelectedIndex = fields.Items.Cast<cdmMetadata>().ToList().FindIndex(m => m.NickName == nick);
                         call(dialog, "buttonAdd_Click");
                     }
-                    control<CheckBox>(dialog, "checkBoxRelevency").Checked = false;
+                    FindControl<CheckBox>(dialog, "checkBoxRelevency").Checked = false;
                     call(dialog, "buttonOK_Click");
                 });
                 call(find, "buttonSortOrder_Click");

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using SOLRINOR;
 using SOLRINOR.MetadataTemplates;
 using Xunit;
+using static SOLRINOR.Tests.WorkspaceSupport;
 
 namespace SOLRINOR.Tests
 {
@@ -29,7 +30,7 @@ namespace SOLRINOR.Tests
         [Fact]
         public void AnImageAddedAsASingleItemHasItsThumbnailAndTemplateMetadata()
         {
-            string file = Path.Combine(newFolder(), "harbour.jpg");
+            string file = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "harbour.jpg");
             writeJpeg(file, Color.SteelBlue, "Acme Camera");
             cdmTemplateCollection template = p_Project.Profile.GetTemplateCollection(cdmTemplateCollection.TemplateNames.JPG);
             template.Active = true;
@@ -48,7 +49,7 @@ namespace SOLRINOR.Tests
         [Fact]
         public void AReplacedFileAndAReplacedThumbnailShowAndTheViewerRotatesTheImage()
         {
-            string dir = newFolder();
+            string dir = ModelSupport.NewDirectory("solrinor-items-");
             string first = Path.Combine(dir, "first.jpg");
             string second = Path.Combine(dir, "second.jpg");
             writeJpeg(first, Color.Red, "Acme Camera");
@@ -98,7 +99,7 @@ namespace SOLRINOR.Tests
         [Fact]
         public void PermissionsGivenToAUserAreTheItemsOwnAndReopenWithIt()
         {
-            string file = Path.Combine(newFolder(), "gate.jpg");
+            string file = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "gate.jpg");
             writeJpeg(file, Color.Gray, "Acme Camera");
             cdmItem item = addSingle(file);
             string permissions = null;
@@ -108,7 +109,7 @@ namespace SOLRINOR.Tests
             {
                 ProjectFixture.WhenShown<DialogInputBox>(delegate (DialogInputBox input)
                 {
-                    allControls(input).OfType<TextBox>().Single().Text = "editor";
+                    AllControls(input).OfType<TextBox>().Single().Text = "editor";
                     button(input, "OK").PerformClick();
                 });
                 ProjectFixture.WhenShown<DialogPermissions>(delegate (DialogPermissions dialog)
@@ -134,7 +135,7 @@ namespace SOLRINOR.Tests
         [Fact]
         public void AFolderAndATabDelimitedFileAddThreeItemsWithMappedMetadataAndAMissingColumnIsRefused()
         {
-            string dir = newFolder();
+            string dir = ModelSupport.NewDirectory("solrinor-items-");
             Color[] colors = { Color.Red, Color.Green, Color.Blue };
             StringBuilder text = new StringBuilder("Title\tDescription\tFile\n");
             for (int i = 0; i < 3; i++)
@@ -142,7 +143,7 @@ namespace SOLRINOR.Tests
                 writeJpeg(Path.Combine(dir, "scan" + i + ".jpg"), colors[i], "Acme Camera");
                 text.AppendFormat("Scan {0}\t{1} square\tscan{0}.jpg\n", i, colors[i].Name);
             }
-            string delimited = Path.Combine(newFolder(), "items.txt");
+            string delimited = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "items.txt");
             File.WriteAllText(delimited, text.ToString());
             uint before = p_Project.Profile.WorkspaceItems.NumItems;
 
@@ -171,7 +172,7 @@ namespace SOLRINOR.Tests
         public void ItemsReplacedFromAFolderByTheirTitleShowTheNewFileAndAmbiguousOrMissingFilesAreReported()
         {
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-            string dir = newFolder();
+            string dir = ModelSupport.NewDirectory("solrinor-items-");
             cdmItem[] items = new cdmItem[3];
             for (int i = 0; i < 3; i++)
             {
@@ -181,7 +182,7 @@ namespace SOLRINOR.Tests
             }
             uint count = p_Project.Profile.WorkspaceItems.NumItems;
             // Item 0 has one new file, item 1 two (one name, two extensions), item 2 none.
-            string replacements = newFolder();
+            string replacements = ModelSupport.NewDirectory("solrinor-items-");
             writeJpeg(Path.Combine(replacements, tag + "-0.jpg"), Color.Blue, "Acme Camera");
             writeJpeg(Path.Combine(replacements, tag + "-1.jpg"), Color.Blue, "Acme Camera");
             writeJpeg(Path.Combine(replacements, tag + "-1.jpeg"), Color.Blue, "Acme Camera");
@@ -197,8 +198,8 @@ namespace SOLRINOR.Tests
                         ProjectFixture.WhenShown<DialogSummary>(delegate (DialogSummary summary) { summary.Close(); });
                         button(final, "Finish").PerformClick();
                     });
-                    allControls(page).OfType<TextBox>().Single().Text = replacements;
-                    allControls(page).OfType<ComboBox>().Single().SelectedItem = "Title";
+                    AllControls(page).OfType<TextBox>().Single().Text = replacements;
+                    AllControls(page).OfType<ComboBox>().Single().SelectedItem = "Title";
                     button(page, "Next >").PerformClick();
                 });
                 wizard = new cdmBatchReplaceWizard(items, cdmProfile.Instance, FormParent.Instance);
@@ -219,7 +220,7 @@ namespace SOLRINOR.Tests
         [Fact]
         public void AnImageRightAppliedInTheViewerIsTheItemsAndIsDrawnOnTheShownImage()
         {
-            string file = Path.Combine(newFolder(), "tower.jpg");
+            string file = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "tower.jpg");
             writeJpeg(file, Color.Gray, "Acme Camera");
             cdmItem item = addSingle(file);
             FormItemViewer viewer = null;
@@ -239,7 +240,7 @@ namespace SOLRINOR.Tests
                 {
                     ProjectFixture.WhenShown<DialogApplyImageRights>(delegate (DialogApplyImageRights dialog)
                     {
-                        ListBox rights = allControls(dialog).OfType<ListBox>().Single();
+                        ListBox rights = AllControls(dialog).OfType<ListBox>().Single();
                         rights.SelectedIndex = rights.Items.Cast<string>().ToList().FindIndex(r => r.StartsWith("Sample watermark"));
                         button(dialog, "OK").PerformClick();
                     });
@@ -259,14 +260,14 @@ namespace SOLRINOR.Tests
         [Fact]
         public void TheBatchAddPagesImportATabDelimitedFileWithTheDefaultMapping()
         {
-            string dir = newFolder();
+            string dir = ModelSupport.NewDirectory("solrinor-items-");
             StringBuilder text = new StringBuilder("Title\tSubject\tFile\n");
             for (int i = 0; i < 2; i++)
             {
                 writeJpeg(Path.Combine(dir, "page" + i + ".jpg"), Color.Green, "Acme Camera");
                 text.AppendFormat("Page {0}\tLeaves\tpage{0}.jpg\n", i);
             }
-            string delimited = Path.Combine(newFolder(), "pages.txt");
+            string delimited = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "pages.txt");
             File.WriteAllText(delimited, text.ToString());
             uint before = p_Project.Profile.WorkspaceItems.NumItems;
 
@@ -377,7 +378,7 @@ namespace SOLRINOR.Tests
             for (int i = 0; i < 100 && (shown == null || shown == previous); i++)
             {
                 System.Threading.Thread.Sleep(100);
-                ProjectFixture.Ui(delegate { shown = allControls(viewer).OfType<PictureBox>().Single().Image; });
+                ProjectFixture.Ui(delegate { shown = AllControls(viewer).OfType<PictureBox>().Single().Image; });
             }
             Assert.NotNull(shown);
             Assert.NotSame(previous, shown);
@@ -417,31 +418,12 @@ namespace SOLRINOR.Tests
 
         private static T named<T>(Control parent, string name) where T : Control
         {
-            return allControls(parent).OfType<T>().Single(c => c.Name == name);
+            return AllControls(parent).OfType<T>().Single(c => c.Name == name);
         }
 
         private static Button button(Form form, string text)
         {
-            return allControls(form).OfType<Button>().First(b => b.Text.Replace("&", "") == text);
-        }
-
-        private static IEnumerable<Control> allControls(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control child in allControls(c))
-                {
-                    yield return child;
-                }
-            }
-        }
-
-        private static string newFolder()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "solrinor-items-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
+            return AllControls(form).OfType<Button>().First(b => b.Text.Replace("&", "") == text);
         }
 
         /// <summary>
@@ -449,34 +431,8 @@ namespace SOLRINOR.Tests
         /// </summary>
         private static void writeJpeg(string path, Color color, string make)
         {
-            byte[] jpeg;
-            using (Bitmap bmp = new Bitmap(64, 48))
-            using (MemoryStream ms = new MemoryStream())
-            {
-                using (Graphics g = Graphics.FromImage(bmp))
-                {
-                    g.Clear(color);
-                }
-                bmp.Save(ms, ImageFormat.Jpeg);
-                jpeg = ms.ToArray();
-            }
-            byte[] text = Encoding.ASCII.GetBytes(make + "\0");
-            List<byte> tiff = new List<byte> { 0x49, 0x49, 0x2A, 0x00, 8, 0, 0, 0, 1, 0 };
-            tiff.AddRange(new byte[] { 0x0F, 0x01, 2, 0 });
-            tiff.AddRange(BitConverter.GetBytes(text.Length));
-            tiff.AddRange(BitConverter.GetBytes(8 + 2 + 12 + 4));
-            tiff.AddRange(new byte[] { 0, 0, 0, 0 });
-            tiff.AddRange(text);
-            List<byte> app1 = new List<byte>(Encoding.ASCII.GetBytes("Exif\0\0"));
-            app1.AddRange(tiff);
-            int length = app1.Count + 2;
-            using (FileStream fs = File.Create(path))
-            {
-                fs.Write(jpeg, 0, 2);
-                fs.Write(new byte[] { 0xFF, 0xE1, (byte)(length >> 8), (byte)length }, 0, 4);
-                fs.Write(app1.ToArray(), 0, app1.Count);
-                fs.Write(jpeg, 2, jpeg.Length - 2);
-            }
+            ModelSupport.WriteJpeg(path, 64, 48, color);
+            ModelSupport.AddExifText(path, 0x010F, make);
         }
     }
 }

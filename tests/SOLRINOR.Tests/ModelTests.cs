@@ -11,6 +11,7 @@ using Common;
 using SOLRINOR;
 using SOLRINOR.MetadataTemplates;
 using Xunit;
+using static SOLRINOR.Tests.WorkspaceSupport;
 
 namespace SOLRINOR.Tests
 {
@@ -232,18 +233,6 @@ namespace SOLRINOR.Tests
                 Assert.Equal(WizardTemplate.WizardResultType.Next, page.WizardResult);
                 Assert.Equal(cdmBatchAddWizardBaseClass.EnumObjectType.Object, batch.ObjectType);
                 Assert.Equal(importDir, batch.AsciiImportDirectory);
-            }
-        }
-
-        private static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control inner in AllControls(c))
-                {
-                    yield return inner;
-                }
             }
         }
     }

@@ -100,45 +100,13 @@ namespace SOLRINOR.Tests
             Assert.Throws<FileNotFoundException>(() => dmImageLibWrapper.ScaleImage(Path.Combine(dir, "none.jpg"), small, 10, 10));
         }
 
-        /// <summary>
-        /// Puts an EXIF block (APP1) holding one IFD0 text tag right after the JPEG's start marker.
-        /// </summary>
-        private static void AddExifText(string jpeg, ushort tag, string text)
-        {
-            byte[] value = Encoding.ASCII.GetBytes(text + "\0");
-            MemoryStream tiff = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(tiff);
-            w.Write(new byte[] { (byte)'I', (byte)'I', 42, 0 });
-            w.Write(8u);                // IFD0 offset
-            w.Write((ushort)1);         // one entry
-            w.Write(tag);
-            w.Write((ushort)2);         // ASCII
-            w.Write((uint)value.Length);
-            w.Write(26u);               // value offset: 8 + 2 + 12 + 4
-            w.Write(0u);                // no next IFD
-            w.Write(value);
-            w.Flush();
-
-            byte[] body = tiff.ToArray();
-            byte[] original = File.ReadAllBytes(jpeg);
-            int length = 2 + 6 + body.Length;
-            using (FileStream f = File.Create(jpeg))
-            {
-                f.Write(original, 0, 2);
-                f.Write(new byte[] { 0xFF, 0xE1, (byte)(length >> 8), (byte)length }, 0, 4);
-                f.Write(Encoding.ASCII.GetBytes("Exif\0\0"), 0, 6);
-                f.Write(body, 0, body.Length);
-                f.Write(original, 2, original.Length - 2);
-            }
-        }
-
         [Fact]
         public void TemplatesFillFieldsFromExifImageSizeAndChecksum()
         {
             cdmCollection coll = p_Project.Profile.Collection;
             string dir = ModelSupport.NewDirectory();
             string jpeg = NewPicture(dir, "camera.jpg", ImageFormat.Jpeg);
-            AddExifText(jpeg, 0x013B, "Ansel Adams");   // Artist
+            ModelSupport.AddExifText(jpeg, 0x013B, "Ansel Adams");   // Artist
             string plain = NewPicture(dir, "plain.jpg", ImageFormat.Jpeg);
             string digits = Path.Combine(dir, "digits.txt");
             File.WriteAllText(digits, "123456789");

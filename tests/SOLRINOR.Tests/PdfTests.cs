@@ -50,21 +50,7 @@ namespace SOLRINOR.Tests
             objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>");
             objects.Add(string.Format("<< /Title ({0}) /Author ({1}) >>", title, author));
 
-            StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
-            List<int> offsets = new List<int>();
-            for (int i = 0; i < objects.Count; i++)
-            {
-                offsets.Add(pdf.Length);
-                pdf.AppendFormat("{0} 0 obj\n{1}\nendobj\n", i + 1, objects[i]);
-            }
-            int xref = pdf.Length;
-            pdf.AppendFormat("xref\n0 {0}\n0000000000 65535 f \n", objects.Count + 1);
-            foreach (int offset in offsets)
-            {
-                pdf.AppendFormat("{0:D10} 00000 n \n", offset);
-            }
-            pdf.AppendFormat("trailer\n<< /Size {0} /Root 1 0 R /Info {1} 0 R >>\nstartxref\n{2}\n%%EOF\n", objects.Count + 1, info, xref);
-            File.WriteAllBytes(file, Encoding.ASCII.GetBytes(pdf.ToString()));
+            File.WriteAllBytes(file, Encoding.ASCII.GetBytes(ModelSupport.PdfFromObjects(objects, " /Info " + info + " 0 R")));
             return file;
         }
 

@@ -208,11 +208,7 @@ namespace SOLRINOR.Tests
             FrameSingleItemEditor editor = OpenTab(item);
             Ui(delegate
             {
-                DataGridViewRow row = FieldRow(editor, "descri");
-                row.DataGridView.CurrentCell = row.Cells[1];
-                row.DataGridView.BeginEdit(false);
-                row.DataGridView.EditingControl.Text = "unsaved description";
-                row.DataGridView.EndEdit();
+                EditField(editor, "descri", "unsaved description");
             });
 
             // Without an unsaved change nothing would ask and Exit would close the shared window.
@@ -395,11 +391,6 @@ namespace SOLRINOR.Tests
                 }
             }
             throw new MissingMethodException(owner.GetType().Name, method);
-        }
-
-        private static void Ui(Action action)
-        {
-            ProjectFixture.Ui(action);
         }
 
         #endregion

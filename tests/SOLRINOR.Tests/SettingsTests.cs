@@ -10,6 +10,7 @@ using SOLRINOR;
 using SOLRINOR.ImageRights;
 using SOLRINOR.MetadataTemplates;
 using Xunit;
+using static SOLRINOR.Tests.WorkspaceSupport;
 
 namespace SOLRINOR.Tests
 {
@@ -41,9 +42,9 @@ namespace SOLRINOR.Tests
                 using (DialogProjectSettings dialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.ImagesAndIcons))
                 {
                     dialog.Show(ProjectFixture.Parent);
-                    control<ComboBox>(dialog, "comboBoxDerivativeImageType").SelectedItem = cdmFileType.FileType.JPEG;
-                    control<ComboBox>(dialog, "comboBoxDisplayDimensions").SelectedIndex = 1;
-                    control<TextBox>(dialog, "textBoxJPEGQuality").Text = "55";
+                    FindControl<ComboBox>(dialog, "comboBoxDerivativeImageType").SelectedItem = cdmFileType.FileType.JPEG;
+                    FindControl<ComboBox>(dialog, "comboBoxDisplayDimensions").SelectedIndex = 1;
+                    FindControl<TextBox>(dialog, "textBoxJPEGQuality").Text = "55";
                     ((Button)dialog.AcceptButton).PerformClick();
                     Assert.Equal(DialogResult.OK, dialog.DialogResult);
                 }
@@ -52,8 +53,8 @@ namespace SOLRINOR.Tests
             Assert.Equal(800u, profile.DerivativeImageSettings.DisplayWidth);
             Assert.Equal(55u, profile.DerivativeImageSettings.JPEGQuality);
 
-            string source = Path.Combine(newFolder(), "wide.jpg");
-            writeJpeg(source, 1600, 1200, Color.DarkOliveGreen);
+            string source = Path.Combine(ModelSupport.NewDirectory("solrinor-settings-"), "wide.jpg");
+            ModelSupport.WriteJpeg(source, 1600, 1200, Color.DarkOliveGreen);
             IAsyncResult async = cdmImage.BeginCreateNewImage(delegate { }, source, profile.Collection, null,
                 profile.ArchiveFileManager.Enabled, true, profile.ProfileLocation, true,
                 cdmItem.EnumPageTranscripts.NoTranscripts, null, null);
@@ -77,7 +78,7 @@ namespace SOLRINOR.Tests
             profile.DerivativeImageSettings.JPEGQuality = 42;
             profile.SaveProfile();
             string name = profile.ProfileName;
-            string folder = newFolder();
+            string folder = ModelSupport.NewDirectory("solrinor-settings-");
             List<string> messages = new List<string>();
 
             ProjectFixture.Ui(delegate
@@ -85,7 +86,7 @@ namespace SOLRINOR.Tests
                 using (DialogExportProject dialog = new DialogExportProject())
                 {
                     dialog.Show(ProjectFixture.Parent);
-                    control<TextBox>(dialog, null).Text = folder;
+                    FindControl<TextBox>(dialog, null).Text = folder;
                     using (closeMessageBoxes(messages))
                     {
                         ((Button)dialog.AcceptButton).PerformClick();
@@ -126,7 +127,7 @@ namespace SOLRINOR.Tests
             List<string> messages = makeWatermark("", name);
 
             Assert.Single(messages);
-            Assert.Contains(errorMessage("NoImageRightsNameSpecified"), messages[0]);
+            Assert.Contains(ModelSupport.ErrorMessage("NoImageRightsNameSpecified"), messages[0]);
             // The image rights dialog downloads the rights again after a save.
             Assert.True(p_Project.Profile.Collection.ImageRights.IsImageRightWithName(name));
             cdmImageRightsCollection onServer = new cdmImageRightsCollection();
@@ -149,13 +150,13 @@ namespace SOLRINOR.Tests
                     using (DialogProjectSettings dialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.MetadataTemplates))
                     {
                         dialog.Show(ProjectFixture.Parent);
-                        ListViewItem jpg = control<ListView>(dialog, null).Items.Cast<ListViewItem>()
+                        ListViewItem jpg = FindControl<ListView>(dialog, null).Items.Cast<ListViewItem>()
                             .Single(i => cdmTemplateCollection.TemplateNames.JPG.Equals(i.Tag));
                         jpg.Checked = true;
                         jpg.Selected = true;
                         ProjectFixture.WhenShown<DialogTemplateCreator>(delegate (DialogTemplateCreator creator)
                         {
-                            DataGridViewRow row = control<DataGridView>(creator, null).Rows.Cast<DataGridViewRow>()
+                            DataGridViewRow row = FindControl<DataGridView>(creator, null).Rows.Cast<DataGridViewRow>()
                                 .Single(r => ((ITemplateFieldEx)r.Tag).NickName == "creato");
                             // What the type column's drop-down leaves when Text is picked.
                             row.Cells[1].Value = text.Name;
@@ -163,15 +164,15 @@ namespace SOLRINOR.Tests
                             row.Cells[3].Value = value;
                             ((Button)creator.AcceptButton).PerformClick();
                         });
-                        allControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();
+                        AllControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();
                         ((Button)dialog.AcceptButton).PerformClick();
                         Assert.Equal(DialogResult.OK, dialog.DialogResult);
                     }
                 });
                 Assert.True(template.Active);
 
-                string file = Path.Combine(newFolder(), "quay.jpg");
-                writeJpeg(file, 64, 48, Color.Teal);
+                string file = Path.Combine(ModelSupport.NewDirectory("solrinor-settings-"), "quay.jpg");
+                ModelSupport.WriteJpeg(file, 64, 48, Color.Teal);
                 cdmItem item = addItems(file)[0];
                 Assert.Equal(value, item.GetMetadata("creato").FieldValue);
             }
@@ -185,11 +186,11 @@ namespace SOLRINOR.Tests
         public void AThumbnailMapEntryGivesAPdfItemItsIconAndWithGenerationOffAJpegItsMappedIcon()
         {
             cdmProfile profile = p_Project.Profile;
-            string dir = newFolder();
+            string dir = ModelSupport.NewDirectory("solrinor-settings-");
             string pdf = Path.Combine(dir, "letter.pdf");
             File.WriteAllText(pdf, onePagePdf());
             string jpeg = Path.Combine(dir, "plain.jpg");
-            writeJpeg(jpeg, 64, 48, Color.Red);
+            ModelSupport.WriteJpeg(jpeg, 64, 48, Color.Red);
             bool convert = profile.ConvertPDF;
             try
             {
@@ -198,7 +199,7 @@ namespace SOLRINOR.Tests
                     using (DialogThumbnailMapper dialog = new DialogThumbnailMapper())
                     {
                         dialog.Show(ProjectFixture.Parent);
-                        control<CheckBox>(dialog, "checkBoxAutoGenerate").Checked = false;
+                        FindControl<CheckBox>(dialog, "checkBoxAutoGenerate").Checked = false;
                         ((Button)dialog.AcceptButton).PerformClick();
                         Assert.Equal(DialogResult.OK, dialog.DialogResult);
                     }
@@ -238,7 +239,7 @@ namespace SOLRINOR.Tests
             {
                 ProjectFixture.WhenShown<DialogAddItems>(delegate (DialogAddItems dialog)
                 {
-                    ListBox list = control<ListBox>(dialog, null);
+                    ListBox list = FindControl<ListBox>(dialog, null);
                     list.Items.AddRange(files);
                     list.SelectedIndex = 0;
                     ((Button)dialog.AcceptButton).PerformClick();
@@ -258,8 +259,8 @@ namespace SOLRINOR.Tests
         /// </summary>
         private static List<string> makeWatermark(params string[] names)
         {
-            string mark = Path.Combine(newFolder(), "mark.jpg");
-            writeJpeg(mark, 40, 20, Color.Black);
+            string mark = Path.Combine(ModelSupport.NewDirectory("solrinor-settings-"), "mark.jpg");
+            ModelSupport.WriteJpeg(mark, 40, 20, Color.Black);
             List<string> messages = new List<string>();
             ProjectFixture.Ui(delegate
             {
@@ -268,46 +269,22 @@ namespace SOLRINOR.Tests
                     dialog.Show(ProjectFixture.Parent);
                     ProjectFixture.WhenShown<DialogImageRightsEdit>(delegate (DialogImageRightsEdit edit)
                     {
-                        control<TextBox>(edit, "textBoxWatermarkImageFile").Text = mark;
+                        FindControl<TextBox>(edit, "textBoxWatermarkImageFile").Text = mark;
                         using (closeMessageBoxes(messages))
                         {
                             foreach (string name in names)
                             {
-                                control<TextBox>(edit, "textBoxWatermarkName").Text = name;
+                                FindControl<TextBox>(edit, "textBoxWatermarkName").Text = name;
                                 ((Button)edit.AcceptButton).PerformClick();
                             }
                         }
                         Assert.Equal(DialogResult.OK, edit.DialogResult);
                     });
-                    allControls(dialog).OfType<Button>().Single(b => b.Text == "&Add...").PerformClick();
+                    AllControls(dialog).OfType<Button>().Single(b => b.Text == "&Add...").PerformClick();
                     dialog.Close();
                 }
             });
             return messages;
-        }
-
-        private static void writeJpeg(string file, int width, int height, Color color)
-        {
-            using (Bitmap bmp = new Bitmap(width, height))
-            {
-                using (Graphics g = Graphics.FromImage(bmp))
-                {
-                    g.Clear(color);
-                }
-                bmp.Save(file, ImageFormat.Jpeg);
-            }
-        }
-
-        private static IEnumerable<Control> allControls(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control child in allControls(c))
-                {
-                    yield return child;
-                }
-            }
         }
 
         /// <summary>
@@ -321,43 +298,7 @@ namespace SOLRINOR.Tests
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>"
             };
-            System.Text.StringBuilder pdf = new System.Text.StringBuilder("%PDF-1.4\n");
-            List<int> offsets = new List<int>();
-            for (int i = 0; i < objects.Length; i++)
-            {
-                offsets.Add(pdf.Length);
-                pdf.AppendFormat("{0} 0 obj\n{1}\nendobj\n", i + 1, objects[i]);
-            }
-            int xref = pdf.Length;
-            pdf.AppendFormat("xref\n0 {0}\n0000000000 65535 f \n", objects.Length + 1);
-            foreach (int offset in offsets)
-            {
-                pdf.AppendFormat("{0:D10} 00000 n \n", offset);
-            }
-            pdf.AppendFormat("trailer\n<< /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", objects.Length + 1, xref);
-            return pdf.ToString();
-        }
-
-        private static string errorMessage(string key)
-        {
-            return new System.Resources.ResourceManager("SOLRINOR.Resources.ErrorMessages", typeof(cdmProfile).Assembly).GetString(key);
-        }
-
-        private static T control<T>(Control parent, string name) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                if (c is T && (name == null || c.Name == name))
-                {
-                    return (T)c;
-                }
-                T inner = control<T>(c, name);
-                if (inner != null)
-                {
-                    return inner;
-                }
-            }
-            return null;
+            return ModelSupport.PdfFromObjects(objects);
         }
 
         /// <summary>
@@ -401,13 +342,6 @@ namespace SOLRINOR.Tests
                 }
             }
             return -1;
-        }
-
-        private static string newFolder()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "solrinor-settings-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
         }
     }
 }

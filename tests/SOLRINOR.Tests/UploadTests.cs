@@ -38,7 +38,7 @@ namespace SOLRINOR.Tests
             cdmProfile.Instance.UploadMethod = cdmTypeClass.UploadMethod.HTTP;
             Ui(() => Manager.UserPaused = false);
             // What an earlier test left in the queue goes first.
-            waitFor(() => 0 == cdmProfile.Instance.UploadItems.NumItems, 30);
+            WaitFor(() => 0 == cdmProfile.Instance.UploadItems.NumItems, 30);
         }
 
         public void Dispose()
@@ -66,7 +66,7 @@ namespace SOLRINOR.Tests
             Assert.Contains("These items were not uploaded", Assert.Single(messages));
             Assert.Equal(new[] { items[2] }, inWorkspace(items));
 
-            waitFor(() => !items.Take(2).Any(queued), 30);
+            WaitFor(() => !items.Take(2).Any(queued), 30);
             Assert.Equal(new[] { items[2] }, inWorkspace(items));
 
             string[] found = search(word);
@@ -83,7 +83,7 @@ namespace SOLRINOR.Tests
             Assert.Contains(new[] { "Quay in fog", "1", "Uploaded" }, history);
             Assert.Contains(new[] { "Quay at noon", "1", "Uploaded" }, history);
             // The home page's upload panel tells of the finished batch.
-            waitFor(() => FrameUploadManager.UploadManagerState.Idle == Manager.State, 10);
+            WaitFor(() => FrameUploadManager.UploadManagerState.Idle == Manager.State, 10);
             Assert.True(cdmProfile.Instance.LastCompletedUpload > DateTime.Now.AddMinutes(-1));
             Ui(() => Assert.Equal(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerHomeLastUploadedSize, 2,
                 FrameUploadManager.GetFormattedSize(size)),
@@ -95,7 +95,7 @@ namespace SOLRINOR.Tests
         {
             string word = "cpd" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string scans = Path.Combine(Path.GetTempPath(), word, "Ledger");
-            makePages(scans, 2);
+            ModelSupport.MakePageImages(scans, 2);
             cdmMCOW mcow = cdmProfile.Instance.MCOW;
             foreach (cdmPendingCompoundObject left in mcow.PendingCompoundObjects)
             {
@@ -130,7 +130,7 @@ namespace SOLRINOR.Tests
             ledger.SaveMetadata();
 
             Assert.Empty(uploadForApproval(ledger));
-            waitFor(() => !queued(ledger), 30);
+            WaitFor(() => !queued(ledger), 30);
 
             // The search lists the object, not its pages; its structure file names the pages'
             // new records, each stored with its title and thumbnail.
@@ -181,7 +181,7 @@ namespace SOLRINOR.Tests
             Assert.False(queued(items[1]));
 
             Ui(() => tools.Items["buttonPause"].PerformClick());
-            waitFor(() => !queued(items[0]), 30);
+            WaitFor(() => !queued(items[0]), 30);
             Assert.Single(search(word));
             string[][] history = historyShown();
             Assert.Contains(new[] { "Dock held", "1", "Uploaded" }, history);
@@ -209,7 +209,7 @@ namespace SOLRINOR.Tests
                 stopServer(server);
 
                 Assert.Empty(uploadForApproval(item));
-                waitFor(() => item.HaveError && FrameUploadManager.UploadManagerState.Error == Manager.State, 20);
+                WaitFor(() => item.HaveError && FrameUploadManager.UploadManagerState.Error == Manager.State, 20);
                 Assert.Contains("could not be reached", item.ErrorMessage);
                 Assert.True(queued(item));
                 Ui(delegate
@@ -224,7 +224,7 @@ namespace SOLRINOR.Tests
                 // after the manager's retry interval).
                 server = startServer(port, data);
                 Ui(() => Named<ToolStrip>(Manager, "toolStrip").Items["buttonRetry"].PerformClick());
-                waitFor(() => !queued(item), 30);
+                WaitFor(() => !queued(item), 30);
                 Assert.False(item.HaveError);
                 Assert.Contains("<descri>" + word + "</descri>", get("dmscripts/admin/dmgetmetadata.php", item.CisoPtr, url));
             }
@@ -271,12 +271,7 @@ namespace SOLRINOR.Tests
             for (int i = 0; i < titles.Length; i++)
             {
                 string jpg = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
-                using (Bitmap picture = new Bitmap(90, 60))
-                using (Graphics g = Graphics.FromImage(picture))
-                {
-                    g.Clear(Color.FromArgb(40 * i, 120, 200));
-                    picture.Save(jpg, ImageFormat.Jpeg);
-                }
+                ModelSupport.WriteJpeg(jpg, 90, 60, Color.FromArgb(40 * i, 120, 200));
                 items[i] = cdmImage.EndCreateImage(cdmImage.BeginCreateNewImage(ar => { }, jpg, coll, null,
                     false, true, profile.ProfileLocation, true, cdmItem.EnumPageTranscripts.NoTranscripts, null, null));
                 File.Delete(jpg);
@@ -357,22 +352,6 @@ namespace SOLRINOR.Tests
                 string alias = cdmProfile.Instance.Collection.CollectionAlias;
                 return web.DownloadData(string.Format("{0}{1}?CISOROOT={2}&CISOPTR={3}", server ?? Server, path, alias, pointer));
             }
-        }
-
-        private static string makePages(string dir, int count)
-        {
-            Directory.CreateDirectory(dir);
-            for (int i = 1; i <= count; i++)
-            {
-                using (Bitmap page = new Bitmap(60, 80))
-                using (Graphics g = Graphics.FromImage(page))
-                {
-                    g.Clear(Color.White);
-                    g.DrawString(i.ToString(), SystemFonts.DefaultFont, Brushes.Black, 10, 10);
-                    page.Save(Path.Combine(dir, "page" + i + ".jpg"), ImageFormat.Jpeg);
-                }
-            }
-            return dir;
         }
 
         /// <summary>
@@ -457,29 +436,6 @@ namespace SOLRINOR.Tests
                 server.Kill();
                 server.WaitForExit(10000);
             }
-        }
-
-        /// <summary>
-        /// Waits, letting the UI thread work, until the condition holds.
-        /// </summary>
-        private static void waitFor(Func<bool> condition, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            bool done = false;
-            while (!done && DateTime.Now < end)
-            {
-                Ui(delegate { done = condition(); });
-                if (!done)
-                {
-                    Thread.Sleep(200);
-                }
-            }
-            Assert.True(done, "timed out waiting");
-        }
-
-        private static void Ui(Action action)
-        {
-            ProjectFixture.Ui(action);
         }
     }
 }

@@ -201,11 +201,28 @@ namespace SOLRINOR.Tests
         }
 
         /// <summary>
-        /// Lets the UI thread work until the condition holds (at most 20 s).
+        /// Types a new value into a field's cell of the item tab's grid, as a user edits it (on the UI thread).
         /// </summary>
-        public static void WaitFor(Func<bool> condition)
+        public static void EditField(FrameSingleItemEditor editor, string nick, string text)
         {
-            DateTime end = DateTime.Now.AddSeconds(20);
+            DataGridViewRow row = FieldRow(editor, nick);
+            row.DataGridView.CurrentCell = row.Cells[1];
+            row.DataGridView.BeginEdit(false);
+            row.DataGridView.EditingControl.Text = text;
+            row.DataGridView.EndEdit();
+        }
+
+        public static void Ui(Action action)
+        {
+            ProjectFixture.Ui(action);
+        }
+
+        /// <summary>
+        /// Lets the UI thread work until the condition holds (at most the given seconds).
+        /// </summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
             bool done = false;
             while (!done && DateTime.Now < end)
             {
@@ -249,6 +266,36 @@ namespace SOLRINOR.Tests
                     yield return l;
                 }
             }
+        }
+
+        /// <summary>
+        /// The parent's controls and all theirs, each before its own.
+        /// </summary>
+        public static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in AllControls(c))
+                {
+                    yield return child;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The first control of the type (with the name, unless name is null) among AllControls, or null.
+        /// </summary>
+        public static T FindControl<T>(Control parent, string name) where T : Control
+        {
+            foreach (Control c in AllControls(parent))
+            {
+                if (c is T && (name == null || c.Name == name))
+                {
+                    return (T)c;
+                }
+            }
+            return null;
         }
 
         public static T Named<T>(Control parent, string name) where T : Control

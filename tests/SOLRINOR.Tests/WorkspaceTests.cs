@@ -52,11 +52,7 @@ namespace SOLRINOR.Tests
 
             Ui(delegate
             {
-                DataGridViewRow row = FieldRow(editor, "descri");
-                row.DataGridView.CurrentCell = row.Cells[1];
-                row.DataGridView.BeginEdit(false);
-                row.DataGridView.EditingControl.Text = "after the edit";
-                row.DataGridView.EndEdit();
+                EditField(editor, "descri", "after the edit");
                 Assert.True(editor.IsDirty);
                 Assert.True(editor.SaveItems());
             });
@@ -327,11 +323,7 @@ namespace SOLRINOR.Tests
             FrameSingleItemEditor first = OpenTab(items[0]);
             Ui(delegate
             {
-                DataGridViewRow row = FieldRow(first, "descri");
-                row.DataGridView.CurrentCell = row.Cells[1];
-                row.DataGridView.BeginEdit(false);
-                row.DataGridView.EditingControl.Text = "saved on the way";
-                row.DataGridView.EndEdit();
+                EditField(first, "descri", "saved on the way");
                 toolButton(first, "toolStripButtonSaveNext").PerformClick();
             });
             Assert.Contains("saved on the way", File.ReadAllText(items[0].MetadataFileName));
@@ -393,7 +385,7 @@ namespace SOLRINOR.Tests
 
         private static ToolStripItem toolButton(Control frame, string name)
         {
-            foreach (ToolStrip strip in allControls(frame).OfType<ToolStrip>())
+            foreach (ToolStrip strip in AllControls(frame).OfType<ToolStrip>())
             {
                 foreach (ToolStripItem item in strip.Items)
                 {
@@ -404,18 +396,6 @@ namespace SOLRINOR.Tests
                 }
             }
             throw new InvalidOperationException("no button " + name);
-        }
-
-        private static IEnumerable<Control> allControls(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in allControls(c))
-                {
-                    yield return d;
-                }
-            }
         }
 
         /// <summary>
@@ -450,11 +430,6 @@ namespace SOLRINOR.Tests
         {
             cdmLocalDataSet workspace = cdmProfile.Instance.WorkspaceItems;
             return items.OrderBy(i => workspace.IndexOf(i)).Select(i => i.ReturnTitle()).ToArray();
-        }
-
-        private static void Ui(Action action)
-        {
-            ProjectFixture.Ui(action);
         }
     }
 }
