@@ -1,6 +1,6 @@
 // Stand-in replacing the collection server, for this project's tests and tries on Linux/Mono.
 // Routes each URL the client calls to a reply computed from the data folder, shaped as the
-// client's parsers read it (/work/shared/gaps/server.md gives each shape and its traps).
+// client's parsers read it.
 namespace StandInServer
 {
     using System;

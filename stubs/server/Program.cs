@@ -1,5 +1,5 @@
 // Stand-in replacing the collection server, for this project's tests and tries on Linux/Mono.
-// It answers the URLs the client calls (see /work/shared/gaps/server.md) from plain files in a
+// It answers the URLs the client calls from plain files in a
 // data folder, and listens on 127.0.0.1 only.
 //
 // Start: dotnet run --project stubs/server -- <port> <datafolder>

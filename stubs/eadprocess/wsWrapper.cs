@@ -1,3 +1,5 @@
+// Stand-in replacing the outside EAD conversion service's client (eadprocess.wsWrapper), for this project's
+// build on Linux/Mono: the finding aid is converted here, with the program's XSL stylesheets.
 using System;
 using System.Collections.Generic;
 using System.IO;
