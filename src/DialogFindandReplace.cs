@@ -25,6 +25,7 @@ namespace SOLRINOR
             // Forces the pattern to be built on the first Find Next or Replace All.
             FindFirst = true;
             p_ShowFull = true;
+            checkBoxReplaceCpd.Visible = false;
         }
 
 
@@ -147,8 +148,8 @@ namespace SOLRINOR
                 SOLRINORMessageBox.ShowError(SOLRINOR.Resources.ErrorMessages.FindReplaceSame);
                 return;
             }
-            // The compound-page flag counts only when the checkbox is shown. The first constructor
-            // leaves its visibility as the designer set it.
+            // The compound-page flag counts only when the checkbox is shown; only the constructor
+            // given showCpdOption true shows it.
             if (checkBoxReplaceCpd.Visible && checkBoxReplaceCpd.Checked)
             {
                 bReplaceAll = true;

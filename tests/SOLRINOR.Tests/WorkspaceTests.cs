@@ -97,9 +97,11 @@ namespace SOLRINOR.Tests
             cdmItem[] mills = AddItems("the zorbold mill", "Mill one", "Mill two");
             cdmItem bridge = AddItems("a zorb bridge", "No mill")[0];
             int description = FieldIndex("descri");
+            bool compoundOptionShown = true;
 
             List<string> messages = Answering(() => FormParent.Instance.workspace.FindAndReplace(), dialog =>
             {
+                compoundOptionShown = Named<CheckBox>(dialog, "checkBoxReplaceCpd").Visible;
                 Named<ComboBox>(dialog, "comboBoxFindTerm").Text = "zorbold";
                 Named<ComboBox>(dialog, "comboBoxReplaceTerm").Text = "zorbnew";
                 Named<Button>(dialog, "buttonReplaceAll").PerformClick();
@@ -113,6 +115,7 @@ namespace SOLRINOR.Tests
             }
             Assert.Equal("a zorb bridge", bridge.ReturnMetadataField((uint)description));
             Assert.Single(messages);
+            Assert.False(compoundOptionShown);
         }
 
         [Fact]
