@@ -81,28 +81,28 @@ namespace SOLRINOR
             SuspendLayout();
 
             labelInstructions.Location = new Point(12, 12);
-            labelInstructions.Size = new Size(426, 68);
+            labelInstructions.Size = new Size(426, 92);
 
-            labelFolder.Location = new Point(12, 92);
+            labelFolder.Location = new Point(12, 116);
             labelFolder.Size = new Size(426, 18);
             labelFolder.Text = "&Export to folder:";
 
-            textBoxFolder.Location = new Point(12, 113);
-            textBoxFolder.Size = new Size(345, 23);
+            textBoxFolder.Location = new Point(12, 137);
+            textBoxFolder.Size = new Size(330, 23);
 
-            buttonBrowse.Location = new Point(363, 111);
-            buttonBrowse.Size = new Size(75, 26);
+            buttonBrowse.Location = new Point(348, 135);
+            buttonBrowse.Size = new Size(90, 26);
             buttonBrowse.Text = "&Browse...";
             buttonBrowse.UseVisualStyleBackColor = true;
             buttonBrowse.Click += buttonBrowse_Click;
 
-            buttonExport.Location = new Point(282, 156);
+            buttonExport.Location = new Point(282, 180);
             buttonExport.Size = new Size(75, 26);
             buttonExport.Text = "E&xport";
             buttonExport.UseVisualStyleBackColor = true;
             buttonExport.Click += buttonExport_Click;
 
-            buttonCancel.Location = new Point(363, 156);
+            buttonCancel.Location = new Point(363, 180);
             buttonCancel.Size = new Size(75, 26);
             buttonCancel.Text = "Cancel";
             buttonCancel.UseVisualStyleBackColor = true;
@@ -110,7 +110,7 @@ namespace SOLRINOR
 
             AcceptButton = buttonExport;
             CancelButton = buttonCancel;
-            ClientSize = new Size(450, 194);
+            ClientSize = new Size(450, 218);
             Controls.AddRange(new Control[] { labelInstructions, labelFolder, textBoxFolder, buttonBrowse, buttonExport, buttonCancel });
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;

@@ -161,41 +161,41 @@ namespace SOLRINOR
             SuspendLayout();
 
             labelInstructions.Location = new Point(12, 12);
-            labelInstructions.Size = new Size(396, 34);
+            labelInstructions.Size = new Size(396, 40);
             labelInstructions.Text = "Enter the address of the server and your user name and password on it.";
 
-            labelServer.Location = new Point(12, 58);
+            labelServer.Location = new Point(12, 64);
             labelServer.Size = new Size(100, 20);
             labelServer.Text = "&Server:";
-            comboBoxServer.Location = new Point(118, 55);
+            comboBoxServer.Location = new Point(118, 61);
             comboBoxServer.Size = new Size(290, 23);
             comboBoxServer.SelectedIndexChanged += comboBoxServer_SelectedIndexChanged;
 
-            labelUsername.Location = new Point(12, 92);
+            labelUsername.Location = new Point(12, 98);
             labelUsername.Size = new Size(100, 20);
             labelUsername.Text = "&User name:";
-            textBoxUsername.Location = new Point(118, 89);
+            textBoxUsername.Location = new Point(118, 95);
             textBoxUsername.Size = new Size(290, 23);
 
-            labelPassword.Location = new Point(12, 126);
+            labelPassword.Location = new Point(12, 132);
             labelPassword.Size = new Size(100, 20);
             labelPassword.Text = "&Password:";
-            textBoxPassword.Location = new Point(118, 123);
+            textBoxPassword.Location = new Point(118, 129);
             textBoxPassword.Size = new Size(290, 23);
             textBoxPassword.UseSystemPasswordChar = true;
 
-            buttonOk.Location = new Point(252, 166);
+            buttonOk.Location = new Point(252, 172);
             buttonOk.Size = new Size(75, 26);
             buttonOk.Text = "OK";
             buttonOk.Click += buttonOk_Click;
-            buttonCancel.Location = new Point(333, 166);
+            buttonCancel.Location = new Point(333, 172);
             buttonCancel.Size = new Size(75, 26);
             buttonCancel.Text = "Cancel";
             buttonCancel.DialogResult = DialogResult.Cancel;
 
             AcceptButton = buttonOk;
             CancelButton = buttonCancel;
-            ClientSize = new Size(420, 204);
+            ClientSize = new Size(420, 210);
             Controls.AddRange(new Control[] {
                 labelInstructions, labelServer, comboBoxServer, labelUsername, textBoxUsername,
                 labelPassword, textBoxPassword, buttonOk, buttonCancel });
