@@ -244,7 +244,7 @@ namespace SOLRINOR
             SuspendLayout();
 
             labelInstructions.Location = new Point(12, 12);
-            labelInstructions.Size = new Size(436, 44);
+            labelInstructions.Size = new Size(436, 56);
             labelInstructions.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             labelInstructions.Text = "Image rights are watermarks, brands and bands the server adds to images when they are viewed. "
                 + "They are shared by everyone using this collection.";
@@ -254,7 +254,7 @@ namespace SOLRINOR
             columnHeaderType.Text = "Type";
             columnHeaderType.Width = 100;
 
-            listViewImageRights.Location = new Point(12, 62);
+            listViewImageRights.Location = new Point(12, 74);
             listViewImageRights.Size = new Size(350, 210);
             listViewImageRights.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             listViewImageRights.View = View.Details;
@@ -267,28 +267,28 @@ namespace SOLRINOR
             listViewImageRights.DoubleClick += listViewImageRights_DoubleClick;
             listViewImageRights.SelectedIndexChanged += listViewImageRights_SelectedIndexChanged;
 
-            buttonAdd.Location = new Point(373, 62);
+            buttonAdd.Location = new Point(373, 74);
             buttonAdd.Size = new Size(75, 26);
             buttonAdd.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             buttonAdd.Text = "&Add...";
             buttonAdd.UseVisualStyleBackColor = true;
             buttonAdd.Click += buttonAdd_Click;
 
-            buttonEdit.Location = new Point(373, 94);
+            buttonEdit.Location = new Point(373, 106);
             buttonEdit.Size = new Size(75, 26);
             buttonEdit.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             buttonEdit.Text = "&Edit...";
             buttonEdit.UseVisualStyleBackColor = true;
             buttonEdit.Click += buttonEdit_Click;
 
-            buttonDelete.Location = new Point(373, 126);
+            buttonDelete.Location = new Point(373, 138);
             buttonDelete.Size = new Size(75, 26);
             buttonDelete.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             buttonDelete.Text = "&Delete";
             buttonDelete.UseVisualStyleBackColor = true;
             buttonDelete.Click += buttonDelete_Click;
 
-            buttonClose.Location = new Point(373, 282);
+            buttonClose.Location = new Point(373, 294);
             buttonClose.Size = new Size(75, 26);
             buttonClose.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             buttonClose.Text = "Close";
@@ -296,7 +296,7 @@ namespace SOLRINOR
             buttonClose.DialogResult = DialogResult.OK;
 
             CancelButton = buttonClose;
-            ClientSize = new Size(460, 320);
+            ClientSize = new Size(460, 332);
             MinimumSize = new Size(400, 250);
             Controls.AddRange(new Control[] { labelInstructions, listViewImageRights, buttonAdd, buttonEdit, buttonDelete, buttonClose });
             FormBorderStyle = FormBorderStyle.Sizable;
