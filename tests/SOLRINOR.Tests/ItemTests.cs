@@ -274,10 +274,15 @@ namespace SOLRINOR.Tests
             // The home page's Add Multiple Items link, each page filled and left with Next; the
             // mapping page builds its grid in FrameMapMetadata, which the import above does not reach.
             cdmBatchAddWizardItems batch = null;
+            string title = null;
+            int folderBrowseOffset = -1;
             ProjectFixture.Ui(delegate
             {
                 ProjectFixture.WhenShown<WizardBatchAddItems>(delegate (WizardBatchAddItems source)
                 {
+                    // The wizard's title is its name from the resources; the folder's Browse sits by the folder box.
+                    title = source.Text;
+                    folderBrowseOffset = Math.Abs(named<Button>(source, "buttonBrowse").Top - named<TextBox>(source, "textBoxImportDirectory").Top);
                     ProjectFixture.WhenShown<WizardBatchAddItemsItemType>(delegate (WizardBatchAddItemsItemType type)
                     {
                         Action<Form> display = delegate (Form page)
@@ -314,6 +319,8 @@ namespace SOLRINOR.Tests
                 batch.Dispose();
             });
 
+            Assert.Equal("Add Multiple Items", title);
+            Assert.InRange(folderBrowseOffset, 0, 10);
             Assert.Empty(batch.Errors);
             Assert.Equal(before + 2, p_Project.Profile.WorkspaceItems.NumItems);
             cdmItem[] added = Enumerable.Range(1, 2).Select(i => p_Project.Profile.WorkspaceItems.GetItem(before + (uint)i))
