@@ -62,9 +62,9 @@ namespace SOLRINOR
             this.panelWizard.Controls.Add(this.groupBoxPrintPDF);
             this.panelWizard.Controls.Add(this.groupBoxPageNaming);
             this.panelWizard.Controls.Add(this.groupBoxTranscript);
-            this.panelWizard.Location = new System.Drawing.Point(12, 34);
+            this.panelWizard.Location = new System.Drawing.Point(12, 68);
             this.panelWizard.Name = "panelWizard";
-            this.panelWizard.Size = new System.Drawing.Size(601, 475);
+            this.panelWizard.Size = new System.Drawing.Size(536, 294);
             this.panelWizard.TabIndex = 56;
             // 
             // groupBoxPrintPDF
@@ -72,9 +72,9 @@ namespace SOLRINOR
             this.groupBoxPrintPDF.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.groupBoxPrintPDF.Controls.Add(this.checkBoxCreatePDF);
-            this.groupBoxPrintPDF.Location = new System.Drawing.Point(20, 393);
+            this.groupBoxPrintPDF.Location = new System.Drawing.Point(370, 4);
             this.groupBoxPrintPDF.Name = "groupBoxPrintPDF";
-            this.groupBoxPrintPDF.Size = new System.Drawing.Size(559, 60);
+            this.groupBoxPrintPDF.Size = new System.Drawing.Size(156, 50);
             this.groupBoxPrintPDF.TabIndex = 11;
             this.groupBoxPrintPDF.TabStop = false;
             this.groupBoxPrintPDF.Text = "PDF";
@@ -85,7 +85,7 @@ namespace SOLRINOR
             this.checkBoxCreatePDF.Checked = true;
             this.checkBoxCreatePDF.CheckState = System.Windows.Forms.CheckState.Checked;
             this.checkBoxCreatePDF.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.checkBoxCreatePDF.Location = new System.Drawing.Point(7, 21);
+            this.checkBoxCreatePDF.Location = new System.Drawing.Point(8, 22);
             this.checkBoxCreatePDF.Name = "checkBoxCreatePDF";
             this.checkBoxCreatePDF.Size = new System.Drawing.Size(104, 17);
             this.checkBoxCreatePDF.TabIndex = 0;
@@ -104,9 +104,9 @@ namespace SOLRINOR
             this.groupBoxPageNaming.Controls.Add(this.radioButtonPageSequence);
             this.groupBoxPageNaming.Controls.Add(this.radioButtonTitlesFileNames);
             this.groupBoxPageNaming.Controls.Add(this.labelPageName);
-            this.groupBoxPageNaming.Location = new System.Drawing.Point(18, 27);
+            this.groupBoxPageNaming.Location = new System.Drawing.Point(8, 4);
             this.groupBoxPageNaming.Name = "groupBoxPageNaming";
-            this.groupBoxPageNaming.Size = new System.Drawing.Size(561, 181);
+            this.groupBoxPageNaming.Size = new System.Drawing.Size(356, 172);
             this.groupBoxPageNaming.TabIndex = 9;
             this.groupBoxPageNaming.TabStop = false;
             this.groupBoxPageNaming.Text = "Specify page names";
@@ -116,7 +116,7 @@ namespace SOLRINOR
             this.labelPageStart.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.labelPageStart.AutoSize = true;
             this.labelPageStart.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.labelPageStart.Location = new System.Drawing.Point(399, 118);
+            this.labelPageStart.Location = new System.Drawing.Point(212, 115);
             this.labelPageStart.Name = "labelPageStart";
             this.labelPageStart.Size = new System.Drawing.Size(59, 13);
             this.labelPageStart.TabIndex = 7;
@@ -125,18 +125,18 @@ namespace SOLRINOR
             // textBoxPageStart
             // 
             this.textBoxPageStart.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.textBoxPageStart.Location = new System.Drawing.Point(483, 115);
+            this.textBoxPageStart.Location = new System.Drawing.Point(300, 112);
             this.textBoxPageStart.Name = "textBoxPageStart";
-            this.textBoxPageStart.Size = new System.Drawing.Size(61, 20);
+            this.textBoxPageStart.Size = new System.Drawing.Size(46, 26);
             this.textBoxPageStart.TabIndex = 6;
             // 
             // textBoxPageName
             // 
             this.textBoxPageName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.textBoxPageName.Location = new System.Drawing.Point(69, 115);
+            this.textBoxPageName.Location = new System.Drawing.Point(76, 112);
             this.textBoxPageName.Name = "textBoxPageName";
-            this.textBoxPageName.Size = new System.Drawing.Size(298, 20);
+            this.textBoxPageName.Size = new System.Drawing.Size(130, 26);
             this.textBoxPageName.TabIndex = 5;
             // 
             // checkBoxIgnorePrefix
@@ -144,9 +144,9 @@ namespace SOLRINOR
             this.checkBoxIgnorePrefix.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.checkBoxIgnorePrefix.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.checkBoxIgnorePrefix.Location = new System.Drawing.Point(24, 58);
+            this.checkBoxIgnorePrefix.Location = new System.Drawing.Point(24, 44);
             this.checkBoxIgnorePrefix.Name = "checkBoxIgnorePrefix";
-            this.checkBoxIgnorePrefix.Size = new System.Drawing.Size(520, 17);
+            this.checkBoxIgnorePrefix.Size = new System.Drawing.Size(324, 40);
             this.checkBoxIgnorePrefix.TabIndex = 4;
             this.checkBoxIgnorePrefix.Text = "Ignore information before underscore. Example: 001_Page1 becomes Page1";
             this.checkBoxIgnorePrefix.UseVisualStyleBackColor = true;
@@ -155,7 +155,7 @@ namespace SOLRINOR
             // 
             this.radioButtonTitleDelimited.AutoSize = true;
             this.radioButtonTitleDelimited.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.radioButtonTitleDelimited.Location = new System.Drawing.Point(5, 143);
+            this.radioButtonTitleDelimited.Location = new System.Drawing.Point(6, 142);
             this.radioButtonTitleDelimited.Name = "radioButtonTitleDelimited";
             this.radioButtonTitleDelimited.Size = new System.Drawing.Size(209, 17);
             this.radioButtonTitleDelimited.TabIndex = 3;
@@ -168,7 +168,7 @@ namespace SOLRINOR
             // 
             this.radioButtonPageSequence.AutoSize = true;
             this.radioButtonPageSequence.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.radioButtonPageSequence.Location = new System.Drawing.Point(5, 85);
+            this.radioButtonPageSequence.Location = new System.Drawing.Point(6, 86);
             this.radioButtonPageSequence.Name = "radioButtonPageSequence";
             this.radioButtonPageSequence.Size = new System.Drawing.Size(161, 17);
             this.radioButtonPageSequence.TabIndex = 2;
@@ -181,7 +181,7 @@ namespace SOLRINOR
             // 
             this.radioButtonTitlesFileNames.AutoSize = true;
             this.radioButtonTitlesFileNames.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.radioButtonTitlesFileNames.Location = new System.Drawing.Point(5, 31);
+            this.radioButtonTitlesFileNames.Location = new System.Drawing.Point(6, 20);
             this.radioButtonTitlesFileNames.Name = "radioButtonTitlesFileNames";
             this.radioButtonTitlesFileNames.Size = new System.Drawing.Size(132, 17);
             this.radioButtonTitlesFileNames.TabIndex = 1;
@@ -194,7 +194,7 @@ namespace SOLRINOR
             // 
             this.labelPageName.AutoSize = true;
             this.labelPageName.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.labelPageName.Location = new System.Drawing.Point(21, 118);
+            this.labelPageName.Location = new System.Drawing.Point(22, 115);
             this.labelPageName.Name = "labelPageName";
             this.labelPageName.Size = new System.Drawing.Size(38, 13);
             this.labelPageName.TabIndex = 0;
@@ -209,9 +209,9 @@ namespace SOLRINOR
             this.groupBoxTranscript.Controls.Add(this.radioButtonNoTranscripts);
             this.groupBoxTranscript.Controls.Add(this.radioButtonOCR);
             this.groupBoxTranscript.Controls.Add(this.radioButtonTranscripts);
-            this.groupBoxTranscript.Location = new System.Drawing.Point(20, 219);
+            this.groupBoxTranscript.Location = new System.Drawing.Point(8, 182);
             this.groupBoxTranscript.Name = "groupBoxTranscript";
-            this.groupBoxTranscript.Size = new System.Drawing.Size(559, 163);
+            this.groupBoxTranscript.Size = new System.Drawing.Size(518, 106);
             this.groupBoxTranscript.TabIndex = 10;
             this.groupBoxTranscript.TabStop = false;
             this.groupBoxTranscript.Text = "Transcript";
@@ -220,9 +220,9 @@ namespace SOLRINOR
             // 
             this.buttonChange.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.buttonChange.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.buttonChange.Location = new System.Drawing.Point(478, 58);
+            this.buttonChange.Location = new System.Drawing.Point(420, 46);
             this.buttonChange.Name = "buttonChange";
-            this.buttonChange.Size = new System.Drawing.Size(66, 23);
+            this.buttonChange.Size = new System.Drawing.Size(90, 28);
             this.buttonChange.TabIndex = 6;
             this.buttonChange.Text = "C&hange";
             this.buttonChange.UseVisualStyleBackColor = true;
@@ -232,9 +232,9 @@ namespace SOLRINOR
             // 
             this.labelTranscriptDirectory.AutoEllipsis = true;
             this.labelTranscriptDirectory.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.labelTranscriptDirectory.Location = new System.Drawing.Point(19, 61);
+            this.labelTranscriptDirectory.Location = new System.Drawing.Point(24, 46);
             this.labelTranscriptDirectory.Name = "labelTranscriptDirectory";
-            this.labelTranscriptDirectory.Size = new System.Drawing.Size(453, 34);
+            this.labelTranscriptDirectory.Size = new System.Drawing.Size(390, 36);
             this.labelTranscriptDirectory.TabIndex = 4;
             this.labelTranscriptDirectory.Text = "Transcripts are located in";
             // 
@@ -242,7 +242,7 @@ namespace SOLRINOR
             // 
             this.radioButtonNoTranscripts.AutoSize = true;
             this.radioButtonNoTranscripts.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.radioButtonNoTranscripts.Location = new System.Drawing.Point(5, 125);
+            this.radioButtonNoTranscripts.Location = new System.Drawing.Point(280, 80);
             this.radioButtonNoTranscripts.Name = "radioButtonNoTranscripts";
             this.radioButtonNoTranscripts.Size = new System.Drawing.Size(90, 17);
             this.radioButtonNoTranscripts.TabIndex = 2;
@@ -255,7 +255,7 @@ namespace SOLRINOR
             // 
             this.radioButtonOCR.AutoSize = true;
             this.radioButtonOCR.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.radioButtonOCR.Location = new System.Drawing.Point(7, 98);
+            this.radioButtonOCR.Location = new System.Drawing.Point(6, 80);
             this.radioButtonOCR.Name = "radioButtonOCR";
             this.radioButtonOCR.Size = new System.Drawing.Size(174, 17);
             this.radioButtonOCR.TabIndex = 1;
@@ -268,7 +268,7 @@ namespace SOLRINOR
             // 
             this.radioButtonTranscripts.AutoSize = true;
             this.radioButtonTranscripts.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.radioButtonTranscripts.Location = new System.Drawing.Point(5, 34);
+            this.radioButtonTranscripts.Location = new System.Drawing.Point(6, 20);
             this.radioButtonTranscripts.Name = "radioButtonTranscripts";
             this.radioButtonTranscripts.Size = new System.Drawing.Size(196, 17);
             this.radioButtonTranscripts.TabIndex = 0;
@@ -279,7 +279,7 @@ namespace SOLRINOR
             // 
             // WizardCompoundObjectPageInfoDirectoryStructure
             // 
-            this.ClientSize = new System.Drawing.Size(625, 563);
+            this.ClientSize = new System.Drawing.Size(560, 420);
             this.Controls.Add(this.panelWizard);
             this.Name = "WizardCompoundObjectPageInfoDirectoryStructure";
             this.TransparencyKey = System.Drawing.Color.Gainsboro;
