@@ -1319,9 +1319,9 @@ namespace SOLRINOR
             // 
             // splitContainerItemViewer.Panel2
             // 
+            this.splitContainerItemViewer.Panel2.Controls.Add(this.splitContainerCpd);
             this.splitContainerItemViewer.Panel2.Controls.Add(this.toolStripView);
             this.splitContainerItemViewer.Panel2.Controls.Add(this.toolStrip1);
-            this.splitContainerItemViewer.Panel2.Controls.Add(this.splitContainerCpd);
             // 
             // toolStripView
             // 
@@ -1534,8 +1534,8 @@ namespace SOLRINOR
             // 
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this.toolStripOCREditor);
             this.Controls.Add(this.splitContainerItemViewer);
+            this.Controls.Add(this.toolStripOCREditor);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "FrameSingleItemEditor";
             this.Load += new System.EventHandler(this.frameSingleItemEditor_Load);
