@@ -800,6 +800,7 @@ namespace SOLRINOR
 
             toolStripStructure.GripStyle = ToolStripGripStyle.Hidden;
             toolStripStructure.Dock = DockStyle.Top;
+            toolStripStructure.LayoutStyle = ToolStripLayoutStyle.Flow;
             toolStripStructure.Name = "toolStripStructure";
             toolStripStructure.Items.AddRange(new ToolStripItem[] {
                 toolStripButtonAddPage, toolStripButtonAddNode, toolStripButtonRename,
