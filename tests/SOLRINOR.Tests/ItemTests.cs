@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using SOLRINOR;
@@ -254,6 +255,61 @@ namespace SOLRINOR.Tests
             finally
             {
                 ProjectFixture.Ui(delegate { viewer.Close(); viewer.Dispose(); });
+            }
+        }
+
+        [Fact]
+        public void ItemTabKeepsBarsFieldsAndPaneTextsApartAndShowImageOpensAScrollingViewer()
+        {
+            OpenInMainWindow();
+            string file = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "quay.jpg");
+            ModelSupport.WriteJpeg(file, 1600, 1200, Color.Olive);
+            cdmItem item = addSingle(file);
+            FrameSingleItemEditor editor = OpenTab(item);
+            FormItemViewer viewer = null;
+            Ui(delegate
+            {
+                // Each bar lies above what it serves; the field grid fills its panel.
+                Assert.True(Named<ToolStrip>(editor, "toolStripOCREditor").Bottom <= Named<Control>(editor, "splitContainerItemViewer").Top);
+                Assert.True(Named<ToolStrip>(editor, "toolStrip1").Bottom <= Named<Control>(editor, "splitContainerCpd").Top);
+                DataGridView grid = Named<DataGridView>(editor, "dataGridViewMetadata");
+                Assert.Equal(grid.Parent.ClientSize, grid.Size);
+                // The task pane's texts are a line high at least and lie apart.
+                Label[] texts = editor.taskPane.Controls.OfType<Label>().Where(l => l.Visible).ToArray();
+                foreach (Label l in texts)
+                {
+                    Assert.True(l.Height >= l.Font.Height, l.Name);
+                    Assert.DoesNotContain(texts, o => o != l && o.Bounds.IntersectsWith(l.Bounds));
+                }
+                // A click on the Show image text opens the viewer.
+                LinkLabel show = Named<LinkLabel>(editor.taskPane, "linkLabelShowImage");
+                MouseEventArgs at = new MouseEventArgs(MouseButtons.Left, 1, 5, show.Height / 2, 0);
+                foreach (string e in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    typeof(Control).GetMethod(e, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(show, new object[] { at });
+                }
+                viewer = Application.OpenForms.OfType<FormItemViewer>().Single();
+            });
+            try
+            {
+                // The picture starts under the bar; at 100 % (the 1024 x 768 display image) it is
+                // larger than the viewer, and the scroll bars show beside it.
+                PictureBox picture = null;
+                Ui(() => picture = FindControl<PictureBox>(viewer, null));
+                WaitFor(() => picture.Image != null);
+                Ui(() => ((ToolStripComboBox)Named<ToolStrip>(viewer, "toolStripItemViewer").Items["toolStripComboBoxZoomLvl"]).SelectedIndex = 5);
+                WaitFor(() => picture.Image.Width > 700 && picture.Width >= picture.Image.Width);
+                Ui(delegate
+                {
+                    ScrollBar bar = Named<ScrollBar>(viewer, "vScrollBarImg");
+                    Assert.Equal(Named<ToolStrip>(viewer, "toolStripItemViewer").Bottom, picture.Parent.Top);
+                    Assert.True(bar.Visible && Named<ScrollBar>(viewer, "hScrollBarImg").Visible);
+                    Assert.True(picture.Parent.Right <= bar.Left);
+                });
+            }
+            finally
+            {
+                Ui(delegate { viewer.Close(); FormParent.Instance.CloseFrame(item, false); });
             }
         }
 
