@@ -72,6 +72,13 @@ namespace SOLRINOR
 
             FormParent.Instance.OnUploadManagerChangeState +=
                new FormParent.UploadManagerChangeState(FrameTaskPaneItemViewer_UploadManagerChangeState);
+
+            linkLabelChangeThumbnail.Padding = FormParent.PaddingIcons;
+            linkLabelPermissions.Padding = FormParent.PaddingIcons;
+            linkLabelProjectSettings.Padding = FormParent.PaddingIcons;
+            linkLabelTemplateCreator.Padding = FormParent.PaddingIcons;
+            linkLabelUploadManager.Padding = FormParent.PaddingIcons;
+            linkLabelAdministration.Padding = FormParent.PaddingIcons;
         }
         #endregion
 
