@@ -367,6 +367,7 @@ namespace SOLRINOR
             setItemCommandsEnabled(getEditor(page) != null);
             if (page == tabPageProject && workspace != null)
             {
+                workspace.LoadView();
                 workspace.ActivateMenusAndButtons();
             }
             else

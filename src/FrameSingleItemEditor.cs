@@ -834,7 +834,7 @@ namespace SOLRINOR
                     }
                     else
                     {
-                        CurrentItem = currentItem.ReplaceItem(dlg.ReplacementFileName, dlg.ApplyTemplate, dlg.CreateDerivative);
+                        p_MainItem = CurrentItem = currentItem.ReplaceItem(dlg.ReplacementFileName, dlg.ApplyTemplate, dlg.CreateDerivative);
                         cdmProfile.Instance.WorkspaceItems.ReplaceItem(currentItem, CurrentItem);
                     }
                     // The profile is saved after either kind of replacement, so the workspace

@@ -211,7 +211,7 @@ namespace SOLRINOR
             }
             else
             {
-                pictureBoxIcon.Image = icon;
+                pictureBoxIcon.Image = new Bitmap(icon);
             }
 
             // The title and type come from MainItem, while labelType2 shows CurrentItem. For a
@@ -288,7 +288,7 @@ namespace SOLRINOR
         {
             try
             {
-                pictureBoxIcon.Image = CurrentItem.EndReturnIcon(async);
+                pictureBoxIcon.Image = new Bitmap(CurrentItem.EndReturnIcon(async));
             }
             catch (Exception e)
             {

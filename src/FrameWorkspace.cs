@@ -656,7 +656,8 @@ namespace SOLRINOR
                     }
                     else
                     {
-                        problems.Add(string.Format("{0}: {1}", item.ReturnTitle(true), string.Join(" ", errors)));
+                        string name = item.ReturnTitle(true);
+                        problems.Add(string.Format("{0}: {1}", string.IsNullOrEmpty(name) ? Path.GetFileName(item.ObjectFileName) : name, string.Join(" ", errors)));
                     }
                 }
 

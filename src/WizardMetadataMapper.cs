@@ -52,8 +52,6 @@ namespace SOLRINOR
                 p_MapMetadata.TopLevel = false;
                 p_MapMetadata.Parent = panelMetadataMap;
                 p_MapMetadata.Dock = DockStyle.Fill;
-                // An embedded form stays hidden until it is shown.
-                p_MapMetadata.Show();
 
                 //Set the dialog title (tab title)
                 SetDialogTitle(batch.WizardName, ApplicationStrings.MapMetadataTitle);
@@ -110,6 +108,9 @@ namespace SOLRINOR
             // the designer layout.
             panelWizard.Location = MainTextPanelLocation;
             panelWizard.Size = MainTextPanelSize;
+            // An embedded form stays hidden until it is shown; shown before the page's ShowDialog,
+            // it is left disabled while the page is up.
+            p_MapMetadata.Show();
         }
         
         private void buttonEncoding_Click(object sender, EventArgs e)

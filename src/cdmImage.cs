@@ -603,14 +603,14 @@ namespace SOLRINOR {
                     imgloc = Path.Combine(cdmProfile.Instance.ProfileLocation, Guid.NewGuid().ToString() + ".jpg");
                     // The derivative is written to a new GUID-named file in the profile folder, so
                     // two concurrent calls never share an output file. The file is then read back
-                    // asynchronously.
+                    // asynchronously and deleted when its stream is closed.
                     dmImageLibWrapper.WriteFile(imgloc, derivative);
                     dmImageLibWrapper.DestroyImage(derivative);
                 }
 
                 FileStream fs = new FileStream(imgloc,
                         FileMode.Open, FileAccess.Read, FileShare.Read, 1024,
-                        FileOptions.Asynchronous);
+                        FileOptions.Asynchronous | FileOptions.DeleteOnClose);
 
                 request.StreamResponse = fs;
 
@@ -722,6 +722,7 @@ namespace SOLRINOR {
                             new AsyncCallback(ReadImageCallback), result);
                     return;
                 }
+                response.Close();
 
                 // GDI+ needs the source stream to stay open for the whole life of the Image, so
                 // the MemoryStream is left undisposed and is owned by the returned image.

@@ -1194,6 +1194,7 @@ namespace SOLRINOR
             // this item.
             item.MetadataFields = this.MetadataFields;
             item.MetadataFileName = this.MetadataFileName;
+            item.p_title = this.p_title;
             item.MetadataPreviewFetched = this.MetadataPreviewFetched;
             item.MetadataFetched = this.MetadataFetched;
             item.IsItemDirty = this.IsItemDirty;
@@ -1321,6 +1322,10 @@ namespace SOLRINOR
             }
             // Overwrite is allowed, so an existing file at that name is replaced.
             File.Copy(ObjectFileNameActual, newObjectFileName, true);
+            if (ObjectFileNameActual != replaceFileNameOriginal)
+            {
+                File.Delete(ObjectFileNameActual);
+            }
             replaceItem.ObjectFileName = newObjectFileName;
             // The icon path is "<dir>\icon<base>.jpg", built from the new object name.
             newIconFileName = string.Format(@"{0}\{1}{2}.{3}", Path.GetDirectoryName(newObjectFileName), @"icon", Path.GetFileNameWithoutExtension(newObjectFileName), @"jpg");
@@ -1972,10 +1977,6 @@ namespace SOLRINOR
             }
             foreach (cdmMetadata md in p_metadataFields)
             {
-                if ("title" == nick)
-                {
-                    p_title = p_title + "; " + value;
-                }
                 if (nick == md.NickName)
                 {
                     IsItemDirty = true;
@@ -2006,6 +2007,10 @@ namespace SOLRINOR
                     else if (md is cdmDateMetadata)
                     {
                         ((cdmDateMetadata)md).FieldValue = ((cdmDateMetadata)md).FieldValue + "; " + value;
+                    }
+                    if ("title" == nick)
+                    {
+                        p_title = md.FieldValue;
                     }
                 }
             }
