@@ -37,9 +37,20 @@ namespace SOLRINOR.Tests
             template.SetField("subjec", 4, "", null);
             template.SetField("descri", 3, "", null);
             template.SetField("creato", 50, "", "558");
-            cdmItem item = addSingle(file);
+            template.SetField("title", 0, "Harbour photo", null);
+            cdmItem item;
+            try
+            {
+                item = addSingle(file);
+            }
+            finally
+            {
+                template.SetField("title", 0, "", null);
+                ProjectFixture.Ui(() => p_Project.Profile.SaveProfile());
+            }
 
-            Assert.Equal("harbour", item.GetMetadata("title").FieldValue);
+            Assert.Equal("Harbour photo", item.GetMetadata("title").FieldValue);
+            Assert.Equal("Harbour photo", item.Title);
             Assert.Equal("harbour.jpg", item.GetMetadata("subjec").FieldValue);
             Assert.Equal(new FileInfo(file).Length + " bytes", item.GetMetadata("descri").FieldValue);
             Assert.Equal("Acme Camera", item.GetMetadata("creato").FieldValue);
@@ -49,32 +60,56 @@ namespace SOLRINOR.Tests
         [Fact]
         public void AReplacedFileAndAReplacedThumbnailShowAndTheViewerRotatesTheImage()
         {
+            if (FormParent.Instance.workspace == null)
+            {
+                OpenInMainWindow();
+            }
             string dir = ModelSupport.NewDirectory("solrinor-items-");
             string first = Path.Combine(dir, "first.jpg");
             string second = Path.Combine(dir, "second.jpg");
             writeJpeg(first, Color.Red, "Acme Camera");
             writeJpeg(second, Color.Blue, "Acme Camera");
+            cdmItem neighbour = addSingle(first);
             cdmItem item = addSingle(first);
             Assert.True(colorOf(item.IconFileName).R > 200);
+            string folder = p_Project.Profile.ProfileLocation;
+            int files = Directory.GetFiles(folder).Length;
 
-            // What the item tab's Replace Item does with the dialog's answers.
-            cdmItem replaced = null;
+            // The item tab's Replace Item: the file, a display image (the default) and OK.
+            FrameSingleItemEditor editor = OpenTab(item);
             ProjectFixture.Ui(delegate
             {
-                replaced = item.ReplaceItem(second, false, true);
-                cdmProfile.Instance.WorkspaceItems.ReplaceItem(item, replaced);
-                cdmProfile.Instance.SaveProfile();
+                ProjectFixture.WhenShown<DialogReplaceSingleItem>(delegate (DialogReplaceSingleItem dialog)
+                {
+                    AllControls(dialog).OfType<TextBox>().Single().Text = second;
+                    button(dialog, "OK").PerformClick();
+                });
+                editor.ReplaceItem();
             });
+            cdmItem replaced = editor.MainItem;
+            Assert.Equal("first", replaced.Title);
             Assert.Equal(p_Project.Profile.WorkspaceItems.IndexOf(replaced) + 1,
                 (int)p_Project.Profile.WorkspaceItems.NumItems);
+            Assert.Equal(files, Directory.GetFiles(folder).Length);
             Assert.True(colorOf(replaced.ObjectFileName).B > 200);
             Assert.True(colorOf(replaced.IconFileName).B > 200);
 
-            // What the Change Thumbnail dialog does with a chosen file and OK.
-            string icon = Path.Combine(p_Project.Profile.ProfileLocation, "icon" + cdmItem.GetUniqueNumber() + ".jpg");
+            // What the Change Thumbnail dialog does with a chosen file and OK, while the tab shows the thumbnail.
+            PictureBox shown = named<PictureBox>(editor.taskPane, "pictureBoxIcon");
+            WaitFor(() => shown.Image != null);
+            string icon = Path.Combine(folder, "icon" + cdmItem.GetUniqueNumber() + ".jpg");
             CaldaLix.dmImageLibWrapper.GetIcon(first, icon, false);
             replaced.ReplaceIcon(icon);
             Assert.True(colorOf(replaced.IconFileName).R > 200);
+            ProjectFixture.Ui(() => Assert.True(shown.Image.Width > 0));
+
+            // Save and back opens the item before it.
+            ProjectFixture.Ui(() => toolItem(editor, "toolStripButtonSaveBack").PerformClick());
+            ProjectFixture.Ui(delegate
+            {
+                Assert.NotNull(find<FrameSingleItemEditor>(FormParent.Instance, e => e.MainItem == neighbour));
+                FormParent.Instance.CloseFrame(neighbour, false);
+            });
 
             // The task pane's Show Image, then the viewer's Rotate button.
             ProjectFixture.Ui(delegate
@@ -83,8 +118,7 @@ namespace SOLRINOR.Tests
                 {
                     viewer.LoadItem(replaced);
                     viewer.Show();
-                    ToolStripItem rotate = viewer.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>())
-                        .Single(b => b.Name == "toolStripButtonRotate90");
+                    ToolStripItem rotate = toolItem(viewer, "toolStripButtonRotate90");
                     Assert.True(rotate.Enabled);
                     rotate.PerformClick();
                     viewer.Close();
@@ -94,6 +128,8 @@ namespace SOLRINOR.Tests
             {
                 Assert.Equal(new Size(48, 64), rotated.Size);
             }
+            // The images the viewer was shown leave no files behind.
+            WaitFor(() => !Directory.GetFiles(folder, "*.jpg").Any(f => Guid.TryParse(Path.GetFileNameWithoutExtension(f), out Guid g)));
         }
 
         [Fact]
@@ -244,8 +280,7 @@ namespace SOLRINOR.Tests
                         rights.SelectedIndex = rights.Items.Cast<string>().ToList().FindIndex(r => r.StartsWith("Sample watermark"));
                         button(dialog, "OK").PerformClick();
                     });
-                    viewer.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>())
-                        .Single(b => b.Name == "toolStripButtonEditImageRights").PerformClick();
+                    toolItem(viewer, "toolStripButtonEditImageRights").PerformClick();
                 });
 
                 Assert.Equal("1", item.GetMetadata("dmimage").FieldValue);
@@ -258,14 +293,14 @@ namespace SOLRINOR.Tests
         }
 
         [Fact]
-        public void TheBatchAddPagesImportATabDelimitedFileWithTheDefaultMapping()
+        public void TheBatchAddPagesImportATabDelimitedFileWithTheMappingChosenInTheGrid()
         {
             string dir = ModelSupport.NewDirectory("solrinor-items-");
-            StringBuilder text = new StringBuilder("Title\tSubject\tFile\n");
+            StringBuilder text = new StringBuilder("Title\tSubject\tCreator\tFile\n");
             for (int i = 0; i < 2; i++)
             {
                 writeJpeg(Path.Combine(dir, "page" + i + ".jpg"), Color.Green, "Acme Camera");
-                text.AppendFormat("Page {0}\tLeaves\tpage{0}.jpg\n", i);
+                text.AppendFormat("Page {0}\tLeaves\tAnna {0}\tpage{0}.jpg\n", i);
             }
             string delimited = Path.Combine(ModelSupport.NewDirectory("solrinor-items-"), "pages.txt");
             File.WriteAllText(delimited, text.ToString());
@@ -273,7 +308,9 @@ namespace SOLRINOR.Tests
 
             // The home page's Add Multiple Items link, each page filled and left with Next; the
             // mapping page builds its grid in FrameMapMetadata, which the import above does not reach.
+            // There the Creator column, mapped to Description by its place, is mapped to Creator.
             cdmBatchAddWizardItems batch = null;
+            bool gridUsable = false;
             ProjectFixture.Ui(delegate
             {
                 ProjectFixture.WhenShown<WizardBatchAddItems>(delegate (WizardBatchAddItems source)
@@ -284,6 +321,12 @@ namespace SOLRINOR.Tests
                         {
                             ProjectFixture.WhenShown<WizardMetadataMapper>(delegate (WizardMetadataMapper mapper)
                             {
+                                DataGridView grid = AllControls(mapper).OfType<DataGridView>().Single();
+                                gridUsable = grid.Enabled && grid.Parent.ClientSize.Height >= grid.Bottom;
+                                // The field picked in the row's list, as its list stores it in the cell.
+                                DataGridViewCell creator = grid.Rows[2].Cells[1];
+                                creator.Tag = ((cdmMetadata[])((DataGridViewComboBoxColumn)grid.Columns[1]).DataSource).Single(f => f.NickName == "creato");
+                                creator.Value = ((cdmMetadata)creator.Tag).FieldName;
                                 ProjectFixture.WhenShown<WizardFinalDialog>(delegate (WizardFinalDialog final)
                                 {
                                     ProjectFixture.WhenShown<DialogSummary>(delegate (DialogSummary summary) { summary.Close(); });
@@ -314,12 +357,14 @@ namespace SOLRINOR.Tests
                 batch.Dispose();
             });
 
+            Assert.True(gridUsable);
             Assert.Empty(batch.Errors);
             Assert.Equal(before + 2, p_Project.Profile.WorkspaceItems.NumItems);
             cdmItem[] added = Enumerable.Range(1, 2).Select(i => p_Project.Profile.WorkspaceItems.GetItem(before + (uint)i))
                 .OrderBy(item => item.GetMetadata("title").FieldValue).ToArray();
             Assert.Equal(new[] { "Page 0", "Page 1" }, added.Select(item => item.GetMetadata("title").FieldValue));
             Assert.All(added, item => Assert.Equal("Leaves", item.GetMetadata("subjec").FieldValue));
+            Assert.Equal(new[] { "Anna 0", "Anna 1" }, added.Select(item => item.GetMetadata("creato").FieldValue));
         }
 
         /// <summary>
@@ -414,6 +459,11 @@ namespace SOLRINOR.Tests
             {
                 return bmp.GetPixel(bmp.Width / 2, bmp.Height / 2);
             }
+        }
+
+        private static ToolStripItem toolItem(Control parent, string name)
+        {
+            return AllControls(parent).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(b => b.Name == name);
         }
 
         private static T named<T>(Control parent, string name) where T : Control

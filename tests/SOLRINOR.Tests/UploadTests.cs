@@ -64,6 +64,7 @@ namespace SOLRINOR.Tests
             // The item without its required title stays in the project and is named.
             List<string> messages = uploadForApproval(items);
             Assert.Contains("These items were not uploaded", Assert.Single(messages));
+            Assert.Contains(Path.GetFileName(items[2].ObjectFileName) + ": ", messages[0]);
             Assert.Equal(new[] { items[2] }, inWorkspace(items));
 
             WaitFor(() => !items.Take(2).Any(queued), 30);

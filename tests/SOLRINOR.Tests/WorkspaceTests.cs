@@ -55,6 +55,9 @@ namespace SOLRINOR.Tests
                 EditField(editor, "descri", "after the edit");
                 Assert.True(editor.IsDirty);
                 Assert.True(editor.SaveItems());
+                // The Project tab shows the saved value.
+                FormParent.Instance.GotoProjectSpreadsheetTab();
+                Assert.Equal("after the edit", rowOf(grid(), item).Cells[FieldIndex("descri")].Value);
             });
 
             OpenInMainWindow(true);
