@@ -500,6 +500,11 @@ namespace SOLRINOR
             // the row being edited sits one index above it. For example, typing into the
             // placeholder at index 0 raises this event with e.Row.Index 1, giving row 0.
             int row = e.Row.Index - 1;
+            // Mono also raises this event whenever the current cell enters the placeholder, as the
+            // grid is created too, with e.Row that placeholder: a row is added only once the row
+            // above it is committed and has no object yet.
+            if (row < 0 || null != dataGridViewMCOW.Rows[row].Tag)
+                return;
 
             mcow.AddDocument(cpd);
 
@@ -523,6 +528,9 @@ namespace SOLRINOR
                 dataGridViewMCOW.Rows[row].Cells[PageNamingSchemeRow].Value = dataGridViewMCOW.Rows[dataGridViewMCOW.Rows.GetPreviousRow(row, DataGridViewElementStates.Visible) - 1].Cells[PageNamingSchemeRow].Value;
                 dataGridViewMCOW.Rows[row].Cells[PageTranscriptMethodRow].Value = dataGridViewMCOW.Rows[dataGridViewMCOW.Rows.GetPreviousRow(row, DataGridViewElementStates.Visible) - 1].Cells[PageTranscriptMethodRow].Value;
             }
+            // Under Mono the cell the user typed in has already ended its edit, before the row had
+            // its object, so that edit is stored now.
+            dataGridViewMCOW_CellEndEdit(sender, new DataGridViewCellEventArgs(dataGridViewMCOW.CurrentCell.ColumnIndex, row));
 
             buttonFinish.Enabled = true;
         }

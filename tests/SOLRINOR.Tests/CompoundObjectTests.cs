@@ -143,6 +143,38 @@ namespace SOLRINOR.Tests
         }
 
         [Fact]
+        public void QueueDialogOpensOnAnEmptyQueueAndQueuesTheRowAUserTypes()
+        {
+            // As in the program, an exception in a window's event goes to Application.ThreadException.
+            Exception failure = null;
+            ThreadExceptionEventHandler report = delegate (object sender, ThreadExceptionEventArgs e) { failure = e.Exception; };
+            ProjectFixture.Ui(delegate
+            {
+                Application.ThreadException += report;
+                try
+                {
+                    using (DialogMCOW dialog = new DialogMCOW(p_Project.Profile, ProjectFixture.Parent))
+                    {
+                        dialog.Show();
+                        Assert.Empty(cdmProfile.Instance.MCOW.PendingCompoundObjects);
+                        DataGridView grid = WorkspaceSupport.Named<DataGridView>(dialog, "dataGridViewMCOW");
+                        grid.CurrentCell = grid.Rows[0].Cells[0];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = "Box of letters";
+                        grid.EndEdit();
+                        dialog.Close();
+                    }
+                }
+                finally
+                {
+                    Application.ThreadException -= report;
+                }
+            });
+            Assert.Null(failure);
+            Assert.Equal("Box of letters", Assert.Single(cdmProfile.Instance.MCOW.PendingCompoundObjects).Title);
+        }
+
+        [Fact]
         public void TwoPagePdfBecomesAPdfDocumentWithTwoPagesAndTheirText()
         {
             string pdf = Path.Combine(p_Dir, "minutes.pdf");
