@@ -205,6 +205,12 @@ namespace SOLRINOR.Tests
             Assert.Equal(before + 1, p_Project.Profile.WorkspaceItems.NumItems);
             cdmCompoundObject document = (cdmCompoundObject)p_Project.Profile.WorkspaceItems.GetItem(before + 1);
             Assert.Equal("cdmPDFDocument", document.GetType().Name);
+            // Opened again as its item tab opens it: each page reads its own files.
+            document.EndGetCompoundObject(document.BeginGetCompoundObject(null, null));
+            foreach (cdmCompoundObject.Page page in document.Pages)
+            {
+                page.Item.EndGetMetadata(page.Item.BeginGetMetadata(null, cdmMetadata.MetadataTypes.All, null));
+            }
             Assert.Equal(2, document.Pages.Length);
             Assert.Contains("Opening of the harbour", document.Pages[0].Item.GetMetadata("full").FieldValue);
             Assert.Contains("Closing of the mill", document.Pages[1].Item.GetMetadata("full").FieldValue);
