@@ -283,6 +283,7 @@ namespace SOLRINOR.Tests
                 "</archdesc></ead>");
             uint before = p_Project.Profile.WorkspaceItems.NumItems;
             string summary = null;
+            bool mapShown = false;
 
             // Import EAD Finding Aid from the Items menu: the finding aid and the default icon,
             // the proposed field map, one page for the description and one for the contents list.
@@ -298,6 +299,16 @@ namespace SOLRINOR.Tests
                 {
                     WorkspaceSupport.Named<TextBox>(form, "textBoxEadFile").Text = file;
                     WorkspaceSupport.Named<RadioButton>(form, "radioButtonDefaultIcon").Checked = true;
+                }
+                else if (form is WizardImportEad2)
+                {
+                    // The field map lies in the page's content area, below its header, and holds
+                    // its grid whole.
+                    Panel panel = WorkspaceSupport.Named<Panel>(form, "panelMetadataMap");
+                    DataGridView map = WorkspaceSupport.Named<DataGridView>(form, "dataGridViewMetadataMap");
+                    mapShown = new Rectangle(WizardTemplate.MainTextPanelLocation, WizardTemplate.MainTextPanelSize)
+                        .Contains(form.RectangleToClient(panel.RectangleToScreen(panel.ClientRectangle)))
+                        && new Rectangle(Point.Empty, panel.ClientSize).Contains(map.Bounds);
                 }
                 else if (form is WizardImportEad3)
                 {
@@ -320,6 +331,7 @@ namespace SOLRINOR.Tests
             });
 
             Assert.True(before + 1 == p_Project.Profile.WorkspaceItems.NumItems, summary);
+            Assert.True(mapShown);
             cdmCompoundObject aid = (cdmCompoundObject)p_Project.Profile.WorkspaceItems.GetItem(before + 1);
             Assert.Equal("cdmEad", aid.GetType().Name);
             Assert.Equal("Papers of the Harbour Board", aid.Title);
