@@ -14,8 +14,8 @@ namespace SOLRINOR
     /// object, its pages and, for a monograph, its nodes) or as thumbnails, and raises an event
     /// when the object or one of its pages is selected. In the tree the user renames pages and
     /// nodes, adds nodes, deletes pages and reorders pages and nodes (buttons or drag and drop).
-    /// The tree is the working copy of the structure: PushStructure writes it into the object
-    /// before the object is saved.
+    /// Each change made in the tree is written into the object (PushStructure), so the other views
+    /// and the save show the structure the tree shows.
     /// </summary>
     public class FrameCmpdObjectViewer : Form
     {
@@ -97,7 +97,7 @@ namespace SOLRINOR
 
         /// <summary>
         /// Writes the structure shown in the tree (page order, nodes and their titles) into the
-        /// compound object. Called before the object is saved.
+        /// compound object. Called after each change in the tree and before the object is saved.
         /// </summary>
         public void PushStructure()
         {
@@ -502,6 +502,7 @@ namespace SOLRINOR
 
         private void structureChanged()
         {
+            PushStructure();
             p_cpd.IsItemDirty = true;
             updateCommands();
         }

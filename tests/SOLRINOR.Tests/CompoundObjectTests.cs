@@ -261,6 +261,11 @@ namespace SOLRINOR.Tests
                 button("Add Node").PerformClick();
                 button("Up").PerformClick();
 
+                // The spreadsheet shows the pages in the order the structure has, before a save.
+                tab.LoadCompoundObjectSpreadsheet();
+                DataGridView sheet = WorkspaceSupport.Named<DataGridView>(tab.frameCompoundObjectEditingSpreadsheet, "dataGridViewPages");
+                Assert.Equal(new[] { "page2", "Cover", "page1" }, sheet.Rows.Cast<DataGridViewRow>().Skip(1).Select(r => r.Cells[0].Value).ToArray());
+
                 Assert.True(tab.SaveItems());
             });
 
