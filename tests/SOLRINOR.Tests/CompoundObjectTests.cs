@@ -143,6 +143,38 @@ namespace SOLRINOR.Tests
         }
 
         [Fact]
+        public void QueueDialogOpensOnAnEmptyQueueAndQueuesTheRowAUserTypes()
+        {
+            // As in the program, an exception in a window's event goes to Application.ThreadException.
+            Exception failure = null;
+            ThreadExceptionEventHandler report = delegate (object sender, ThreadExceptionEventArgs e) { failure = e.Exception; };
+            ProjectFixture.Ui(delegate
+            {
+                Application.ThreadException += report;
+                try
+                {
+                    using (DialogMCOW dialog = new DialogMCOW(p_Project.Profile, ProjectFixture.Parent))
+                    {
+                        dialog.Show();
+                        Assert.Empty(cdmProfile.Instance.MCOW.PendingCompoundObjects);
+                        DataGridView grid = WorkspaceSupport.Named<DataGridView>(dialog, "dataGridViewMCOW");
+                        grid.CurrentCell = grid.Rows[0].Cells[0];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = "Box of letters";
+                        grid.EndEdit();
+                        dialog.Close();
+                    }
+                }
+                finally
+                {
+                    Application.ThreadException -= report;
+                }
+            });
+            Assert.Null(failure);
+            Assert.Equal("Box of letters", Assert.Single(cdmProfile.Instance.MCOW.PendingCompoundObjects).Title);
+        }
+
+        [Fact]
         public void TwoPagePdfBecomesAPdfDocumentWithTwoPagesAndTheirText()
         {
             string pdf = Path.Combine(p_Dir, "minutes.pdf");
@@ -173,6 +205,12 @@ namespace SOLRINOR.Tests
             Assert.Equal(before + 1, p_Project.Profile.WorkspaceItems.NumItems);
             cdmCompoundObject document = (cdmCompoundObject)p_Project.Profile.WorkspaceItems.GetItem(before + 1);
             Assert.Equal("cdmPDFDocument", document.GetType().Name);
+            // Opened again as its item tab opens it: each page reads its own files.
+            document.EndGetCompoundObject(document.BeginGetCompoundObject(null, null));
+            foreach (cdmCompoundObject.Page page in document.Pages)
+            {
+                page.Item.EndGetMetadata(page.Item.BeginGetMetadata(null, cdmMetadata.MetadataTypes.All, null));
+            }
             Assert.Equal(2, document.Pages.Length);
             Assert.Contains("Opening of the harbour", document.Pages[0].Item.GetMetadata("full").FieldValue);
             Assert.Contains("Closing of the mill", document.Pages[1].Item.GetMetadata("full").FieldValue);
@@ -223,6 +261,11 @@ namespace SOLRINOR.Tests
                 button("Add Node").PerformClick();
                 button("Up").PerformClick();
 
+                // The spreadsheet shows the pages in the order the structure has, before a save.
+                tab.LoadCompoundObjectSpreadsheet();
+                DataGridView sheet = WorkspaceSupport.Named<DataGridView>(tab.frameCompoundObjectEditingSpreadsheet, "dataGridViewPages");
+                Assert.Equal(new[] { "page2", "Cover", "page1" }, sheet.Rows.Cast<DataGridViewRow>().Skip(1).Select(r => r.Cells[0].Value).ToArray());
+
                 Assert.True(tab.SaveItems());
             });
 
@@ -245,6 +288,7 @@ namespace SOLRINOR.Tests
                 "</archdesc></ead>");
             uint before = p_Project.Profile.WorkspaceItems.NumItems;
             string summary = null;
+            bool mapShown = false;
 
             // Import EAD Finding Aid from the Items menu: the finding aid and the default icon,
             // the proposed field map, one page for the description and one for the contents list.
@@ -260,6 +304,16 @@ namespace SOLRINOR.Tests
                 {
                     WorkspaceSupport.Named<TextBox>(form, "textBoxEadFile").Text = file;
                     WorkspaceSupport.Named<RadioButton>(form, "radioButtonDefaultIcon").Checked = true;
+                }
+                else if (form is WizardImportEad2)
+                {
+                    // The field map lies in the page's content area, below its header, and holds
+                    // its grid whole.
+                    Panel panel = WorkspaceSupport.Named<Panel>(form, "panelMetadataMap");
+                    DataGridView map = WorkspaceSupport.Named<DataGridView>(form, "dataGridViewMetadataMap");
+                    mapShown = new Rectangle(WizardTemplate.MainTextPanelLocation, WizardTemplate.MainTextPanelSize)
+                        .Contains(form.RectangleToClient(panel.RectangleToScreen(panel.ClientRectangle)))
+                        && new Rectangle(Point.Empty, panel.ClientSize).Contains(map.Bounds);
                 }
                 else if (form is WizardImportEad3)
                 {
@@ -282,6 +336,7 @@ namespace SOLRINOR.Tests
             });
 
             Assert.True(before + 1 == p_Project.Profile.WorkspaceItems.NumItems, summary);
+            Assert.True(mapShown);
             cdmCompoundObject aid = (cdmCompoundObject)p_Project.Profile.WorkspaceItems.GetItem(before + 1);
             Assert.Equal("cdmEad", aid.GetType().Name);
             Assert.Equal("Papers of the Harbour Board", aid.Title);
