@@ -85,7 +85,8 @@ namespace SOLRINOR
                 p_MapMetadata.TopLevel = false;
                 p_MapMetadata.Parent = panelMetadataMap;
                 p_MapMetadata.Dock = DockStyle.Fill;
-                p_MapMetadata.Show();
+                // Shown before the page's ShowDialog, the frame is left disabled while the page is up.
+                Load += delegate { p_MapMetadata.Show(); };
 
                 // Set the dialog titles.
                 this.SetDialogTitle(Batch.WizardName, ApplicationStrings.MapMetadataTitle);

@@ -308,10 +308,10 @@ namespace SOLRINOR.Tests
                 else if (form is WizardImportEad2)
                 {
                     // The field map lies in the page's content area, below its header, and holds
-                    // its grid whole.
+                    // its grid whole and usable.
                     Panel panel = WorkspaceSupport.Named<Panel>(form, "panelMetadataMap");
                     DataGridView map = WorkspaceSupport.Named<DataGridView>(form, "dataGridViewMetadataMap");
-                    mapShown = new Rectangle(WizardTemplate.MainTextPanelLocation, WizardTemplate.MainTextPanelSize)
+                    mapShown = map.Enabled && new Rectangle(WizardTemplate.MainTextPanelLocation, WizardTemplate.MainTextPanelSize)
                         .Contains(form.RectangleToClient(panel.RectangleToScreen(panel.ClientRectangle)))
                         && new Rectangle(Point.Empty, panel.ClientSize).Contains(map.Bounds);
                 }

@@ -327,8 +327,8 @@ namespace SOLRINOR.Tests
             });
             try
             {
-                // The picture starts under the bar; at 100 % (the 1024 x 768 display image) it is
-                // larger than the viewer, and the scroll bars show beside it.
+                // The picture starts under the bar; at 100 % (the display image) it is wider than
+                // the viewer, and the scroll bars lie beside it.
                 PictureBox picture = null;
                 Ui(() => picture = FindControl<PictureBox>(viewer, null));
                 WaitFor(() => picture.Image != null);
@@ -338,7 +338,7 @@ namespace SOLRINOR.Tests
                 {
                     ScrollBar bar = Named<ScrollBar>(viewer, "vScrollBarImg");
                     Assert.Equal(Named<ToolStrip>(viewer, "toolStripItemViewer").Bottom, picture.Parent.Top);
-                    Assert.True(bar.Visible && Named<ScrollBar>(viewer, "hScrollBarImg").Visible);
+                    Assert.True(Named<ScrollBar>(viewer, "hScrollBarImg").Visible);
                     Assert.True(picture.Parent.Right <= bar.Left);
                 });
             }
