@@ -321,7 +321,12 @@ namespace SOLRINOR
                 p_HomeFrame = null;
             }
             p_HomeFrame = createFrame();
+            // Hosting recreates the new frame's window; under Mono the community inside it would
+            // be left behind as a window of its own, so it is taken out meanwhile.
+            Control community = FrameCommunity.Instance.Parent;
+            FrameCommunity.Instance.Parent = null;
             hostFrame(p_HomeFrame, tabPageHome);
+            FrameCommunity.Instance.Parent = community;
             tabControlMain.SelectedTab = tabPageHome;
             homeTabActivated();
         }
