@@ -743,11 +743,12 @@ namespace SOLRINOR
                     profileInfo.ProfileCollection.server.SetCredentials(profileInfo.Username, cdmOptionsGlobal.Decrypt(profileInfo.Password));
                 }
                 cdmCollection coll = profileInfo.ProfileCollection;
+                // The server's collection list gives the home page the other collections, and the
+                // name when none is recorded.
+                cdmServer server = coll.server;
+                server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null));
                 if (string.IsNullOrEmpty(coll.CollectionName))
                 {
-                    // No name recorded: the server's collection list has it.
-                    cdmServer server = coll.server;
-                    server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null));
                     cdmCollection named = server.GetCollection(coll.CollectionAlias);
                     coll.CollectionName = named == null ? coll.CollectionAlias : named.CollectionName;
                 }

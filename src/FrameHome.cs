@@ -252,9 +252,9 @@ namespace SOLRINOR
             {
                 newCollection = cdmProfile.Instance.Collection.server.GetCollection(i);
 
-                // Reference comparison: the current collection is left out only if GetCollection
-                // returns the very instance held by the profile.
-                if (newCollection != cdmProfile.Instance.Collection)
+                // The current collection is left out by its alias: a project opened from its
+                // record holds a collection of its own, not the server list's instance.
+                if (newCollection.CollectionAlias != cdmProfile.Instance.Collection.CollectionAlias)
                 {
                     // Adding Panel to Table Layout
                     listPanel.Add(new Panel());

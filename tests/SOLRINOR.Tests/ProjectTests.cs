@@ -101,6 +101,15 @@ namespace SOLRINOR.Tests
             Assert.Contains(name, listed);
             Assert.Equal(name, cdmProfile.Instance.ProfileName);
             Assert.NotNull(FormParent.Instance.workspace);
+            // Home lists the server's other collection, and not the project's own.
+            string[] others = null;
+            WaitFor(delegate
+            {
+                others = allLabels(Named<TableLayoutPanel>(FormParent.Instance, "tableLayoutCollection")).Select(l => l.Text).ToArray();
+                return others.Length > 0;
+            });
+            Assert.Contains("Sample Letters", others);
+            Assert.DoesNotContain("Sample Photographs", others);
         }
 
         [Fact]
