@@ -20,10 +20,13 @@ namespace SOLRINOR
         #region Class Constants
 
         /// <summary>
-        /// This is the only source of the roster; both the request and its parsing depend on the
+        /// The default address of the roster; the appSettings key CommunityURL (CommunityUrlSetting)
+        /// in SOLRINOR.exe.config names another. Both the request and its parsing depend on the
         /// document found at this address.
         /// </summary>
         private const string communityURL = @"http://www.community-collections.example/contentdm/collections/collections.xml";
+
+        public const string CommunityUrlSetting = "CommunityURL";
 
         #endregion
 
@@ -68,7 +71,7 @@ namespace SOLRINOR
             // never reached without a value.
             AsyncResultNoResult result;
 
-            Uri uri = new Uri(communityURL);
+            Uri uri = new Uri(System.Configuration.ConfigurationManager.AppSettings[CommunityUrlSetting] ?? communityURL);
             try
             {
                 System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(uri);

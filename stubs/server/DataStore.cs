@@ -3,6 +3,8 @@
 //   users.txt                      user:password, one a line (# starts a comment)
 //   server.txt                     version=, license=, locale= (key=value lines)
 //   update/version.txt             newest client version, served at /update/version.txt
+//   community/collections.xml      roster of community collections (<item> with <title>, <source>,
+//                                  <link>), served at /community/collections.xml
 //   collections/<alias>/           one folder per collection, alias = folder name, sent as "/<alias>"
 //     collection.txt               name=, path=, permissions=
 //     fields.xml                   <fields><field>...</field></fields>, served as fields.php

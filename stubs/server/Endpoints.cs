@@ -26,12 +26,12 @@ namespace StandInServer
 
         /// <summary>
         /// Every URL asks for Basic authentication except locale.php (fetched without
-        /// credentials) and the update check.
+        /// credentials), the update check and the community roster.
         /// </summary>
         public bool NeedsAuthentication(string path)
         {
             string lower = path.ToLowerInvariant();
-            return lower != "/dmscripts/locale.php" && !lower.StartsWith("/update/");
+            return lower != "/dmscripts/locale.php" && !lower.StartsWith("/update/") && !lower.StartsWith("/community/");
         }
 
         public HttpResponse Dispatch(HttpRequest request)
@@ -39,7 +39,11 @@ namespace StandInServer
             string path = request.Path.ToLowerInvariant();
             if (path.StartsWith("/update/"))
             {
-                return this.UpdateFile(request.Path);
+                return this.PublicFile("update", request.Path, "text/plain; charset=utf-8");
+            }
+            if (path.StartsWith("/community/"))
+            {
+                return this.PublicFile("community", request.Path, "text/xml; charset=utf-8");
             }
             switch (path)
             {
@@ -186,19 +190,22 @@ namespace StandInServer
 
         // ---- server and collections -------------------------------------------------------
 
-        private HttpResponse UpdateFile(string path)
+        /// <summary>
+        /// A file of the data folder's update or community folder, served as text.
+        /// </summary>
+        private HttpResponse PublicFile(string folder, string path, string contentType)
         {
-            string name = path.Substring("/update/".Length);
+            string name = path.Substring(folder.Length + 2);
             if (name.Length == 0 || name.Contains('/') || name.Contains('\\') || name.Contains(".."))
             {
                 return HttpResponse.Error(404, "404 Not Found");
             }
-            string file = Path.Combine(this.p_store.Root, "update", name);
+            string file = Path.Combine(this.p_store.Root, folder, name);
             if (!File.Exists(file))
             {
                 return HttpResponse.Error(404, "404 Not Found");
             }
-            return HttpResponse.Text(File.ReadAllText(file).Trim(), "text/plain; charset=utf-8");
+            return HttpResponse.Text(File.ReadAllText(file).Trim(), contentType);
         }
 
         private HttpResponse AdminPage(HttpRequest request)

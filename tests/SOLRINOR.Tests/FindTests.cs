@@ -194,10 +194,10 @@ namespace SOLRINOR.Tests
             try
             {
                 // The program's own version is the one the server names in version.txt: no dialog.
-                setUpdateUrl(Server + "update/version.txt");
+                setSetting(UpdateCheck.UpdateUrlSetting, Server + "update/version.txt");
                 Assert.False(UpdateCheck.IsNewer(UpdateCheck.GetNewestVersion(), UpdateCheck.CurrentVersion));
 
-                setUpdateUrl(Server + "update/newer.txt");
+                setSetting(UpdateCheck.UpdateUrlSetting, Server + "update/newer.txt");
                 options.CheckForUpdates = true;
                 ui(delegate
                 {
@@ -221,25 +221,45 @@ namespace SOLRINOR.Tests
             }
             finally
             {
-                setUpdateUrl(configured);
+                setSetting(UpdateCheck.UpdateUrlSetting, configured);
                 cdmOptionsGlobal.Instance = options;
                 options.CheckForUpdates = true;
                 options.SaveUserGlobalOptions();
             }
         }
 
+        [Fact]
+        public void TheCommunityPanelListsTheRosterAtTheConfiguredAddress()
+        {
+            string configured = ConfigurationManager.AppSettings[cdmCommunity.CommunityUrlSetting];
+            FrameCommunity community = null;
+            try
+            {
+                setSetting(cdmCommunity.CommunityUrlSetting, Server + "community/collections.xml");
+                ui(() => community = new FrameCommunity());
+                waitFor(() => FindControl<LinkLabel>(community, "linkLabelCommunity4").Text == "Oral Histories of the Valley", "the roster");
+                Assert.Equal("Sample Letters", ui(() => FindControl<LinkLabel>(community, "linkLabelCommunity1").Text));
+            }
+            finally
+            {
+                setSetting(cdmCommunity.CommunityUrlSetting, configured);
+                ui(() => community?.Dispose());
+            }
+        }
+
         #region Helpers
 
         /// <summary>
-        /// Points the update setting, which the check reads each time, at the test server, in memory:
-        /// Mono builds ConfigurationManager.AppSettings afresh from the configuration it has read
-        /// (ClientConfigurationSystem.Configuration) and does not reread it on RefreshSection.
+        /// Points an address setting (update, community roster), which is read each time it is
+        /// used, at the test server, in memory: Mono builds ConfigurationManager.AppSettings afresh
+        /// from the configuration it has read (ClientConfigurationSystem.Configuration) and does not
+        /// reread it on RefreshSection.
         /// </summary>
-        private static void setUpdateUrl(string url)
+        private static void setSetting(string key, string url)
         {
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Configuration config = (Configuration)system.GetType().GetProperty("Configuration", Private).GetValue(system);
-            config.AppSettings.Settings[UpdateCheck.UpdateUrlSetting].Value = url;
+            config.AppSettings.Settings[key].Value = url;
         }
 
         private static FrameFind find
