@@ -25,9 +25,10 @@ namespace SOLRINOR
         private static FormParent p_Instance;
 
         /// <summary>
-        /// Left padding of the task links, so their text clears the 16 px icon drawn on the left.
+        /// Left padding of the task links. Mono draws a link's icon inside the padding and clips
+        /// the link's text by the padding once more, cutting off its start, so there is none.
         /// </summary>
-        public static readonly Padding PaddingIcons = new Padding(22, 0, 0, 0);
+        public static readonly Padding PaddingIcons = Padding.Empty;
 
         /// <summary>
         /// The project spreadsheet, present while a project is open.

@@ -264,7 +264,7 @@ namespace SOLRINOR
                     newPanel.BackColor = Color.White;
 
                     newLinkLabel = new LinkLabel();
-                    newLinkLabel.Padding = new System.Windows.Forms.Padding(27, 0, 0, 0);
+                    newLinkLabel.Padding = FormParent.PaddingIcons;
                     newLinkLabel.Image = global::SOLRINOR.Properties.Resources.collection;
                     newLinkLabel.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
                     // An empty LinkArea makes the collection name plain text. Only the project
