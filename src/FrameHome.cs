@@ -932,6 +932,8 @@ namespace SOLRINOR
         {
             p_ShowAllOtherProjects = !p_ShowAllOtherProjects;
             DisplayOtherProjects(p_ShowAllOtherProjects);
+            // The page's height follows the moved other-collections panel.
+            DisplayOtherCollections(p_ShowAllOtherCollections);
         }
 
         private void linkLabelProjectSettings_LinkClicked(object sender, EventArgs e)
