@@ -1077,7 +1077,7 @@ namespace SOLRINOR
                     this.labelQueueStatus.Visible = true;
                     this.labelUploadSizeOfLastBatch.Visible = false;
                     this.labelUploadCompletedLast.Visible = false;
-                    this.labelUploadingNow.Padding = new Padding(20, 0, 0, 0);
+                    this.labelUploadingNow.Padding = FormParent.PaddingIcons;
                     Bitmap warnImage = Properties.Resources.Control_ErrorProvider;
                     warnImage.MakeTransparent(Color.Magenta);
                     this.labelUploadingNow.ImageAlign = ContentAlignment.MiddleLeft;
