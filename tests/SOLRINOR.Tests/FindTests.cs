@@ -16,8 +16,9 @@ namespace SOLRINOR.Tests
 {
     /// <summary>
     /// The Find tab of the main window (search, sort, browse, check out, saved searches), the
-    /// administration tab and the start-up update check, driven through the handlers their
-    /// buttons call. The project is the shared one on the sample collection "photos".
+    /// administration tab, the start-up update check and the home page's community roster, driven
+    /// through the handlers their buttons call. The project is the shared one on the sample
+    /// collection "photos".
     /// </summary>
     [Collection("Project")]
     public class FindTests
