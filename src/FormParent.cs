@@ -25,9 +25,10 @@ namespace SOLRINOR
         private static FormParent p_Instance;
 
         /// <summary>
-        /// Left padding of the task links, so their text clears the 16 px icon drawn on the left.
+        /// Left padding of the task links. Mono draws a link's icon inside the padding and clips
+        /// the link's text by the padding once more, cutting off its start, so there is none.
         /// </summary>
-        public static readonly Padding PaddingIcons = new Padding(22, 0, 0, 0);
+        public static readonly Padding PaddingIcons = Padding.Empty;
 
         /// <summary>
         /// The project spreadsheet, present while a project is open.
@@ -321,7 +322,12 @@ namespace SOLRINOR
                 p_HomeFrame = null;
             }
             p_HomeFrame = createFrame();
+            // Hosting recreates the new frame's window; under Mono the community inside it would
+            // be left behind as a window of its own, so it is taken out meanwhile.
+            Control community = FrameCommunity.Instance.Parent;
+            FrameCommunity.Instance.Parent = null;
             hostFrame(p_HomeFrame, tabPageHome);
+            FrameCommunity.Instance.Parent = community;
             tabControlMain.SelectedTab = tabPageHome;
             homeTabActivated();
         }
@@ -739,11 +745,12 @@ namespace SOLRINOR
                     profileInfo.ProfileCollection.server.SetCredentials(profileInfo.Username, cdmOptionsGlobal.Decrypt(profileInfo.Password));
                 }
                 cdmCollection coll = profileInfo.ProfileCollection;
+                // The server's collection list gives the home page the other collections, and the
+                // name when none is recorded.
+                cdmServer server = coll.server;
+                server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null));
                 if (string.IsNullOrEmpty(coll.CollectionName))
                 {
-                    // No name recorded: the server's collection list has it.
-                    cdmServer server = coll.server;
-                    server.EndGetCollectionInfo(server.BeginGetCollectionInfo(null));
                     cdmCollection named = server.GetCollection(coll.CollectionAlias);
                     coll.CollectionName = named == null ? coll.CollectionAlias : named.CollectionName;
                 }

@@ -252,9 +252,9 @@ namespace SOLRINOR
             {
                 newCollection = cdmProfile.Instance.Collection.server.GetCollection(i);
 
-                // Reference comparison: the current collection is left out only if GetCollection
-                // returns the very instance held by the profile.
-                if (newCollection != cdmProfile.Instance.Collection)
+                // The current collection is left out by its alias: a project opened from its
+                // record holds a collection of its own, not the server list's instance.
+                if (newCollection.CollectionAlias != cdmProfile.Instance.Collection.CollectionAlias)
                 {
                     // Adding Panel to Table Layout
                     listPanel.Add(new Panel());
@@ -264,7 +264,7 @@ namespace SOLRINOR
                     newPanel.BackColor = Color.White;
 
                     newLinkLabel = new LinkLabel();
-                    newLinkLabel.Padding = new System.Windows.Forms.Padding(27, 0, 0, 0);
+                    newLinkLabel.Padding = FormParent.PaddingIcons;
                     newLinkLabel.Image = global::SOLRINOR.Properties.Resources.collection;
                     newLinkLabel.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
                     // An empty LinkArea makes the collection name plain text. Only the project
@@ -932,6 +932,8 @@ namespace SOLRINOR
         {
             p_ShowAllOtherProjects = !p_ShowAllOtherProjects;
             DisplayOtherProjects(p_ShowAllOtherProjects);
+            // The page's height follows the moved other-collections panel.
+            DisplayOtherCollections(p_ShowAllOtherCollections);
         }
 
         private void linkLabelProjectSettings_LinkClicked(object sender, EventArgs e)
@@ -1075,7 +1077,7 @@ namespace SOLRINOR
                     this.labelQueueStatus.Visible = true;
                     this.labelUploadSizeOfLastBatch.Visible = false;
                     this.labelUploadCompletedLast.Visible = false;
-                    this.labelUploadingNow.Padding = new Padding(20, 0, 0, 0);
+                    this.labelUploadingNow.Padding = FormParent.PaddingIcons;
                     Bitmap warnImage = Properties.Resources.Control_ErrorProvider;
                     warnImage.MakeTransparent(Color.Magenta);
                     this.labelUploadingNow.ImageAlign = ContentAlignment.MiddleLeft;
