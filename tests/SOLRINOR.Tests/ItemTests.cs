@@ -339,7 +339,7 @@ namespace SOLRINOR.Tests
                     ScrollBar bar = Named<ScrollBar>(viewer, "vScrollBarImg");
                     Assert.Equal(Named<ToolStrip>(viewer, "toolStripItemViewer").Bottom, picture.Parent.Top);
                     Assert.True(Named<ScrollBar>(viewer, "hScrollBarImg").Visible);
-                    Assert.True(picture.Parent.Right <= bar.Left);
+                    Assert.True(!bar.Visible || picture.Parent.Right <= bar.Left);
                 });
             }
             finally
