@@ -511,9 +511,10 @@ namespace SOLRINOR
             profile.NumberOfItemsInLastCompletedUpload = this.p_ItemsUploaded;
             profile.SizeOfLastCompletedUpload = this.p_BytesUploaded;
             profile.SaveProfile();
+            // The summary shows the finished batch's counts before they are reset for the next batch.
+            this.SetState(UploadManagerState.Idle, null);
             this.p_ItemsUploaded = 0;
             this.p_BytesUploaded = 0;
-            this.SetState(UploadManagerState.Idle, null);
         }
 
         private void Engine_Progress(IGetUploadFiles item)
@@ -669,19 +670,17 @@ namespace SOLRINOR
 
         private void UpdateSummary()
         {
-            this.OnUiThread(() =>
-            {
-                string text;
-                if (this.p_UserPaused)
-                    text = "Paused. ";
-                else if (this.p_State == UploadManagerState.Error)
-                    text = "Some items could not be uploaded; they will be tried again. ";
-                else
-                    text = "";
-                text += string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerTotalItems, this.ItemsUploaded, this.ItemsPendingCount) + "   " +
-                    string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerTotalSize, GetFormattedSize(this.TotalSize));
-                this.labelSummary.Text = text;
-            });
+            // The text is made from the counters as they are now; the label takes it on the UI thread.
+            string text;
+            if (this.p_UserPaused)
+                text = "Paused. ";
+            else if (this.p_State == UploadManagerState.Error)
+                text = "Some items could not be uploaded; they will be tried again. ";
+            else
+                text = "";
+            text += string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerTotalItems, this.ItemsUploaded, this.ItemsPendingCount) + "   " +
+                string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerTotalSize, GetFormattedSize(this.TotalSize));
+            this.OnUiThread(() => this.labelSummary.Text = text);
         }
 
         private void UpdateControls()
@@ -820,7 +819,8 @@ namespace SOLRINOR
             progress.Name = "columnProgress";
             progress.HeaderText = "Progress";
             progress.FillWeight = 15;
-            progress.DefaultCellStyle.ForeColor = Color.FromArgb(0, 192, 0);
+            // The progress cell paints its bar in its own style's colour, which each row's cell copies from the template.
+            progress.CellTemplate.Style.ForeColor = Color.FromArgb(0, 192, 0);
             DataGridViewTextBoxColumn status = new DataGridViewTextBoxColumn();
             status.Name = "columnStatus";
             status.HeaderText = "Status";

@@ -88,6 +88,9 @@ namespace SOLRINOR.Tests
             Ui(() => Assert.Equal(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerHomeLastUploadedSize, 2,
                 FrameUploadManager.GetFormattedSize(size)),
                 Named<Label>(FormParent.Instance, "labelUploadSizeOfLastBatch").Text));
+            // The queue's summary counts the finished batch.
+            Ui(() => Assert.StartsWith(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerTotalItems, 2, 2),
+                Named<Label>(Manager, "labelSummary").Text));
         }
 
         [Fact]
@@ -161,6 +164,14 @@ namespace SOLRINOR.Tests
             Thread.Sleep(3000);
             Assert.True(items.All(queued));
             Assert.Empty(search(word));
+            Ui(delegate
+            {
+                // A row's progress bar is drawn in the column's green.
+                DataGridViewCell cell = Named<DataGridView>(Manager, "grid").Rows.Cast<DataGridViewRow>()
+                    .Single(r => r.Tag == items[0]).Cells["columnProgress"];
+                cell.Value = "50";
+                Assert.Equal(Color.FromArgb(0, 192, 0).ToArgb(), ((Bitmap)cell.FormattedValue).GetPixel(5, cell.Size.Height / 2).ToArgb());
+            });
             Ui(delegate
             {
                 // The home page's upload panel says so.
