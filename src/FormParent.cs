@@ -1225,6 +1225,8 @@ namespace SOLRINOR
             checkForUpdatesToolStripMenuItem.CheckOnClick = true;
             checkForUpdatesToolStripMenuItem.Checked = cdmOptionsGlobal.Instance.CheckForUpdates;
             toolsToolStripMenuItem = menuItem("&Tools", null);
+            // The update dialog may have changed the setting since the menu was made.
+            toolsToolStripMenuItem.DropDownOpening += delegate { checkForUpdatesToolStripMenuItem.Checked = cdmOptionsGlobal.Instance.CheckForUpdates; };
             toolsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 projectSettingsToolStripMenuItem, uploadManagerToolStripMenuItem,
                 new ToolStripSeparator(), checkForUpdatesToolStripMenuItem });

@@ -210,6 +210,14 @@ namespace SOLRINOR.Tests
                     UpdateCheck.BeginCheck(ProjectFixture.Parent);
                 });
                 waitFor(() => shown == 1 && !Application.OpenForms.OfType<DialogAutoUpdatesReady2Install>().Any(), "the update dialog");
+                // Tools > Check for Updates at Start-up shows the setting as the dialog left it.
+                ui(delegate
+                {
+                    ToolStripMenuItem tools = ProjectFixture.Parent.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Tools");
+                    tools.ShowDropDown();
+                    Assert.False(tools.DropDownItems.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Check for Updates at Start-up").Checked);
+                    tools.HideDropDown();
+                });
 
                 // After a restart the options are read again from the registry: the check stays off.
                 cdmOptionsGlobal restarted = (cdmOptionsGlobal)Activator.CreateInstance(typeof(cdmOptionsGlobal), true);
