@@ -90,14 +90,17 @@ namespace SOLRINOR
             int index = Array.IndexOf(p_ListOrder, start);
             try
             {
-                // The first frame is built here, so its ApplicationException reaches the caller.
-                showFrame(index);
+                // The first frame is built here, so its ApplicationException reaches the caller. It
+                // is shown as the dialog loads: under Mono a frame shown before its dialog opens
+                // stays disabled while the dialog is up.
+                p_Frames[(int)start] = createFrame(start);
             }
             catch (ApplicationException)
             {
                 Dispose();
                 throw;
             }
+            Load += delegate { showFrame(index); };
         }
 
         /// <summary>
@@ -144,13 +147,16 @@ namespace SOLRINOR
             if (frame == null)
             {
                 frame = createFrame(which);
+                p_Frames[(int)which] = frame;
+            }
+            if (frame.Parent == null)
+            {
                 frame.TopLevel = false;
                 frame.FormBorderStyle = FormBorderStyle.None;
                 frame.AutoScroll = true;
                 frame.Dock = DockStyle.Fill;
                 frame.Visible = false;
                 panelFrame.Controls.Add(frame);
-                p_Frames[(int)which] = frame;
             }
 
             if (p_CurrentFrame != null && p_CurrentFrame != frame)

@@ -81,19 +81,31 @@ namespace SOLRINOR.Tests
             string folder = ModelSupport.NewDirectory("solrinor-settings-");
             List<string> messages = new List<string>();
 
+            DialogResult result = DialogResult.None;
+            // Project Settings opens at General (as Tools > Project Settings... shows it), whose
+            // Export Settings... opens the export dialog.
             ProjectFixture.Ui(delegate
             {
-                using (DialogExportProject dialog = new DialogExportProject())
+                ProjectFixture.WhenShown<DialogProjectSettings>(delegate (DialogProjectSettings settings)
                 {
-                    dialog.Show(ProjectFixture.Parent);
-                    FindControl<TextBox>(dialog, null).Text = folder;
-                    using (closeMessageBoxes(messages))
+                    ProjectFixture.WhenShown<DialogExportProject>(delegate (DialogExportProject dialog)
                     {
-                        ((Button)dialog.AcceptButton).PerformClick();
-                    }
-                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                        FindControl<TextBox>(dialog, null).Text = folder;
+                        using (closeMessageBoxes(messages))
+                        {
+                            ((Button)dialog.AcceptButton).PerformClick();
+                        }
+                        result = dialog.DialogResult;
+                    });
+                    FindControl<Button>(settings, "buttonExportSettings").PerformClick();
+                    ((Button)settings.CancelButton).PerformClick();
+                });
+                using (DialogProjectSettings settings = new DialogProjectSettings())
+                {
+                    settings.ShowDialog(ProjectFixture.Parent);
                 }
             });
+            Assert.Equal(DialogResult.OK, result);
             string exported = Path.Combine(folder, name);
             Assert.True(File.Exists(Path.Combine(exported, "ExportFileInfo.xml")));
 
