@@ -239,6 +239,7 @@ namespace SOLRINOR
                 { return x.Name.CompareTo(y.Name); });
             ic.ValueType = typeof(AbstractTemplateFieldDataType);
             ic.ValueMember = "Name";
+            ic.DisplayMember = "Name";
             ic.DataSource = dataTypes;
 
             return ic;
@@ -361,7 +362,7 @@ namespace SOLRINOR
             if (e.ColumnIndex == DefaultDataTypeColumn
                 && e.RowIndex > 0)
             {
-                if (this.dataGridViewTemplateCreator[e.ColumnIndex, e.RowIndex].Value is cdmTemplateTextField)
+                if (Properties.Resources.TemplateFieldTypes_Text.Equals(this.dataGridViewTemplateCreator[e.ColumnIndex, e.RowIndex].Value))
                 {
                     this.dataGridViewTemplateCreator[DefaultTextDataColumn, e.RowIndex].ReadOnly = false;
                 }
@@ -396,6 +397,7 @@ namespace SOLRINOR
             if (DefaultDataTypeColumn == this.dataGridViewTemplateCreator.SelectedCells[0].ColumnIndex)
             {
                 p_CurrentDefaultType = (ComboBox)e.Control as DataGridViewComboBoxEditingControl;
+                p_CurrentDefaultType.SelectedItem = this.dataGridViewTemplateCreator.CurrentCell.Tag;
                 p_CurrentDefaultType.SelectedIndexChanged += new EventHandler(dataGridViewTemplateCreator_SelectedIndexChanged);
             }
         }

@@ -155,8 +155,9 @@ namespace SOLRINOR.Tests
             AbstractTemplateFieldDataType text = template.DefaultTextTypes.OfType<cdmTemplateFieldDataTypeText>().First();
             try
             {
-                // Project Settings at the templates frame: JPEG checked, Edit, the Creator row
-                // set to text with a value, OK in both dialogs.
+                // Project Settings at the templates frame: JPEG checked, Edit, the Creator row's
+                // type picked by its name in the drop-down (which opens on the row's type) and
+                // its value typed in, OK in both dialogs.
                 ProjectFixture.Ui(delegate
                 {
                     using (DialogProjectSettings dialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.MetadataTemplates))
@@ -168,12 +169,18 @@ namespace SOLRINOR.Tests
                         jpg.Selected = true;
                         ProjectFixture.WhenShown<DialogTemplateCreator>(delegate (DialogTemplateCreator creator)
                         {
-                            DataGridViewRow row = FindControl<DataGridView>(creator, null).Rows.Cast<DataGridViewRow>()
+                            DataGridView grid = FindControl<DataGridView>(creator, null);
+                            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>()
                                 .Single(r => ((ITemplateFieldEx)r.Tag).NickName == "creato");
-                            // What the type column's drop-down leaves when Text is picked.
-                            row.Cells[1].Value = text.Name;
-                            row.Cells[1].Tag = text;
-                            row.Cells[3].Value = value;
+                            grid.CurrentCell = row.Cells[1];
+                            grid.BeginEdit(true);
+                            ComboBox types = (ComboBox)grid.EditingControl;
+                            Assert.Same(row.Cells[1].Tag, types.SelectedItem);
+                            types.SelectedItem = types.Items.Cast<object>().Single(t => types.GetItemText(t) == text.Name);
+                            grid.CurrentCell = row.Cells[3];
+                            Assert.True(grid.BeginEdit(true));
+                            grid.EditingControl.Text = value;
+                            grid.EndEdit();
                             ((Button)creator.AcceptButton).PerformClick();
                         });
                         AllControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();
