@@ -411,6 +411,9 @@ namespace SOLRINOR
         // Band
         enableBand(true);
         radioButtonBand.Checked = true;
+        // The dialog opens with the band's button focused: a radio button that gets the focus
+        // while none in its group box is checked checks itself, and would switch the type.
+        ActiveControl = radioButtonBand;
         textBoxBandName.Text = imageRight.ImageRightsName;
         
         cdmBand band = (cdmBand)imageRight;
@@ -449,6 +452,9 @@ namespace SOLRINOR
 
         // Brand
         radioButtonBrand.Checked = true;
+        // A right read from the server names its picture only; the right's own loading code
+        // fetches it into the project's folder and names that file.
+        imageRight.EndGetImageRightsFile(imageRight.BeginGetImageRightsFile(null, null));
         textBoxBrandImageFile.Text = imageRight.ImageRightsFileName;
         textBoxBrandName.Text = imageRight.ImageRightsName;
       }else{
@@ -456,6 +462,7 @@ namespace SOLRINOR
         radioButtonWatermark.Checked = true;
         enableWatermark(true);
 
+        imageRight.EndGetImageRightsFile(imageRight.BeginGetImageRightsFile(null, null));
         textBoxWatermarkImageFile.Text = imageRight.ImageRightsFileName;
         textBoxWatermarkName.Text      = imageRight.ImageRightsName;
         textBoxWatermarkOpacity.Text   = ((SOLRINOR.ImageRights.cdmWatermark)imageRight).Opacity.ToString();
@@ -474,7 +481,7 @@ namespace SOLRINOR
       //
       // When the font color is loaded, we need to remove the alpha value to get a match in the color picker
       //
-      return Color.FromArgb((int)savedFontColor.A,(int)savedFontColor.R,(int)savedFontColor.G);
+      return Color.FromArgb((int)savedFontColor.R,(int)savedFontColor.G,(int)savedFontColor.B);
     }
 
     /// <summary>

@@ -432,6 +432,7 @@ namespace SOLRINOR.ImageRights
             if (File.Exists(localFile)) // the file is already on disk
             {
                 // ReadBinaryCallback recognises this cache path by the stream being a FileStream.
+                this.ImageRightsFileName = localFile;
                 FileStream readerOpen = new FileStream(localFile, FileMode.Open, FileAccess.Read, FileShare.Read, 1024, FileOptions.Asynchronous);
                 Byte[] dataBuffer = new Byte[readerOpen.Length];
 

@@ -148,6 +148,57 @@ namespace SOLRINOR.Tests
         }
 
         [Fact]
+        public void ImageRightsReadFromTheServerOpenWithTheirOwnPictureAndValuesAndSaveOnOk()
+        {
+            string mark = "Mark " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string band = "Band " + mark.Substring(5);
+            cdmImageRights newBand = cdmImageRightsFactory.CreateImageRights(ImageRightsType.Band, p_Project.Profile.ProfileLocation,
+                band, new object[] { "Harbour Board", SystemFonts.MessageBoxFont, Color.AliceBlue, Color.Black, 30u });
+            newBand.EndSave(newBand.BeginSave(null));
+            // Its save downloads the rights again, so both are read from the server.
+            makeWatermark(mark);
+            List<string> messages = new List<string>();
+            // Edit..., OK: the watermark twice (its picture fetched, then found in the project's
+            // folder) with a new opacity, then the band unchanged.
+            foreach (string name in new[] { mark, mark, band })
+            {
+                ProjectFixture.Ui(delegate
+                {
+                    using (DialogImageRights dialog = new DialogImageRights())
+                    {
+                        dialog.Show(ProjectFixture.Parent);
+                        FindControl<ListView>(dialog, null).Items.Cast<ListViewItem>().Single(i => i.Text == name).Selected = true;
+                        ProjectFixture.WhenShown<DialogImageRightsEdit>(delegate (DialogImageRightsEdit edit)
+                        {
+                            if (name == band)
+                            {
+                                Assert.Equal(ImageRightsType.Band, edit.TypeOfRight);
+                                Assert.True(FindControl<RichTextBox>(edit, null).Enabled);
+                                Assert.Equal(Color.Black.ToArgb(), edit.FontColor.ToArgb());
+                            }
+                            else
+                            {
+                                FindControl<TextBox>(edit, "textBoxWatermarkOpacity").Text = messages.Count == 0 ? "45" : "60";
+                            }
+                            using (closeMessageBoxes(messages))
+                            {
+                                ((Button)edit.AcceptButton).PerformClick();
+                            }
+                            messages.Add(edit.DialogResult.ToString());
+                            edit.Close();
+                        });
+                        AllControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();
+                        dialog.Close();
+                    }
+                });
+            }
+            Assert.Equal(new[] { "OK", "OK", "OK" }, messages);
+            cdmImageRightsCollection onServer = new cdmImageRightsCollection();
+            onServer.EndGetImageRights(onServer.BeginGetImageRights(p_Project.Profile, null));
+            Assert.Equal(60, onServer.OfType<cdmWatermark>().Single(r => r.ImageRightsName == mark).Opacity);
+        }
+
+        [Fact]
         public void AFixedValueInTheJpegTemplateFillsThatFieldOnTheNextAddedItem()
         {
             string value = "Harbour Board " + Guid.NewGuid().ToString("N").Substring(0, 6);
