@@ -666,6 +666,8 @@ namespace SOLRINOR
             }
             row.Cells[ColumnStatus].Value = status;
             row.Cells[ColumnStatus].ToolTipText = status;
+            // A cut error shows whole in its error icon's tool tip (Mono shows no cell tool tips).
+            row.Cells[ColumnStatus].ErrorText = item.HaveError ? item.ErrorMessage : string.Empty;
         }
 
         private void UpdateSummary()

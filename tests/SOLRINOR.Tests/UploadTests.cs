@@ -227,6 +227,7 @@ namespace SOLRINOR.Tests
                 {
                     DataGridViewRow row = Named<DataGridView>(Manager, "grid").Rows.Cast<DataGridViewRow>().Single(r => r.Tag == item);
                     Assert.StartsWith("Error: ", (string)row.Cells[4].Value);
+                    Assert.Equal(item.ErrorMessage, row.Cells[4].ErrorText);
                     Assert.Equal(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerHomeErrorStateMsg, 1),
                         Named<Label>(FormParent.Instance, "labelUploadingNow").Text);
                 });
