@@ -81,19 +81,31 @@ namespace SOLRINOR.Tests
             string folder = ModelSupport.NewDirectory("solrinor-settings-");
             List<string> messages = new List<string>();
 
+            DialogResult result = DialogResult.None;
+            // Project Settings opens at General (as Tools > Project Settings... shows it), whose
+            // Export Settings... opens the export dialog.
             ProjectFixture.Ui(delegate
             {
-                using (DialogExportProject dialog = new DialogExportProject())
+                ProjectFixture.WhenShown<DialogProjectSettings>(delegate (DialogProjectSettings settings)
                 {
-                    dialog.Show(ProjectFixture.Parent);
-                    FindControl<TextBox>(dialog, null).Text = folder;
-                    using (closeMessageBoxes(messages))
+                    ProjectFixture.WhenShown<DialogExportProject>(delegate (DialogExportProject dialog)
                     {
-                        ((Button)dialog.AcceptButton).PerformClick();
-                    }
-                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                        FindControl<TextBox>(dialog, null).Text = folder;
+                        using (closeMessageBoxes(messages))
+                        {
+                            ((Button)dialog.AcceptButton).PerformClick();
+                        }
+                        result = dialog.DialogResult;
+                    });
+                    FindControl<Button>(settings, "buttonExportSettings").PerformClick();
+                    ((Button)settings.CancelButton).PerformClick();
+                });
+                using (DialogProjectSettings settings = new DialogProjectSettings())
+                {
+                    settings.ShowDialog(ProjectFixture.Parent);
                 }
             });
+            Assert.Equal(DialogResult.OK, result);
             string exported = Path.Combine(folder, name);
             Assert.True(File.Exists(Path.Combine(exported, "ExportFileInfo.xml")));
 
@@ -136,6 +148,57 @@ namespace SOLRINOR.Tests
         }
 
         [Fact]
+        public void ImageRightsReadFromTheServerOpenWithTheirOwnPictureAndValuesAndSaveOnOk()
+        {
+            string mark = "Mark " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string band = "Band " + mark.Substring(5);
+            cdmImageRights newBand = cdmImageRightsFactory.CreateImageRights(ImageRightsType.Band, p_Project.Profile.ProfileLocation,
+                band, new object[] { "Harbour Board", SystemFonts.MessageBoxFont, Color.AliceBlue, Color.Black, 30u });
+            newBand.EndSave(newBand.BeginSave(null));
+            // Its save downloads the rights again, so both are read from the server.
+            makeWatermark(mark);
+            List<string> messages = new List<string>();
+            // Edit..., OK: the watermark twice (its picture fetched, then found in the project's
+            // folder) with a new opacity, then the band unchanged.
+            foreach (string name in new[] { mark, mark, band })
+            {
+                ProjectFixture.Ui(delegate
+                {
+                    using (DialogImageRights dialog = new DialogImageRights())
+                    {
+                        dialog.Show(ProjectFixture.Parent);
+                        FindControl<ListView>(dialog, null).Items.Cast<ListViewItem>().Single(i => i.Text == name).Selected = true;
+                        ProjectFixture.WhenShown<DialogImageRightsEdit>(delegate (DialogImageRightsEdit edit)
+                        {
+                            if (name == band)
+                            {
+                                Assert.Equal(ImageRightsType.Band, edit.TypeOfRight);
+                                Assert.True(FindControl<RichTextBox>(edit, null).Enabled);
+                                Assert.Equal(Color.Black.ToArgb(), edit.FontColor.ToArgb());
+                            }
+                            else
+                            {
+                                FindControl<TextBox>(edit, "textBoxWatermarkOpacity").Text = messages.Count == 0 ? "45" : "60";
+                            }
+                            using (closeMessageBoxes(messages))
+                            {
+                                ((Button)edit.AcceptButton).PerformClick();
+                            }
+                            messages.Add(edit.DialogResult.ToString());
+                            edit.Close();
+                        });
+                        AllControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();
+                        dialog.Close();
+                    }
+                });
+            }
+            Assert.Equal(new[] { "OK", "OK", "OK" }, messages);
+            cdmImageRightsCollection onServer = new cdmImageRightsCollection();
+            onServer.EndGetImageRights(onServer.BeginGetImageRights(p_Project.Profile, null));
+            Assert.Equal(60, onServer.OfType<cdmWatermark>().Single(r => r.ImageRightsName == mark).Opacity);
+        }
+
+        [Fact]
         public void AFixedValueInTheJpegTemplateFillsThatFieldOnTheNextAddedItem()
         {
             string value = "Harbour Board " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -143,8 +206,9 @@ namespace SOLRINOR.Tests
             AbstractTemplateFieldDataType text = template.DefaultTextTypes.OfType<cdmTemplateFieldDataTypeText>().First();
             try
             {
-                // Project Settings at the templates frame: JPEG checked, Edit, the Creator row
-                // set to text with a value, OK in both dialogs.
+                // Project Settings at the templates frame: JPEG checked, Edit, the Creator row's
+                // type picked by its name in the drop-down (which opens on the row's type) and
+                // its value typed in, OK in both dialogs.
                 ProjectFixture.Ui(delegate
                 {
                     using (DialogProjectSettings dialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.MetadataTemplates))
@@ -156,12 +220,18 @@ namespace SOLRINOR.Tests
                         jpg.Selected = true;
                         ProjectFixture.WhenShown<DialogTemplateCreator>(delegate (DialogTemplateCreator creator)
                         {
-                            DataGridViewRow row = FindControl<DataGridView>(creator, null).Rows.Cast<DataGridViewRow>()
+                            DataGridView grid = FindControl<DataGridView>(creator, null);
+                            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>()
                                 .Single(r => ((ITemplateFieldEx)r.Tag).NickName == "creato");
-                            // What the type column's drop-down leaves when Text is picked.
-                            row.Cells[1].Value = text.Name;
-                            row.Cells[1].Tag = text;
-                            row.Cells[3].Value = value;
+                            grid.CurrentCell = row.Cells[1];
+                            grid.BeginEdit(true);
+                            ComboBox types = (ComboBox)grid.EditingControl;
+                            Assert.Same(row.Cells[1].Tag, types.SelectedItem);
+                            types.SelectedItem = types.Items.Cast<object>().Single(t => types.GetItemText(t) == text.Name);
+                            grid.CurrentCell = row.Cells[3];
+                            Assert.True(grid.BeginEdit(true));
+                            grid.EditingControl.Text = value;
+                            grid.EndEdit();
                             ((Button)creator.AcceptButton).PerformClick();
                         });
                         AllControls(dialog).OfType<Button>().Single(b => b.Text == "&Edit...").PerformClick();

@@ -89,6 +89,9 @@ namespace SOLRINOR.Tests
             Ui(() => Assert.Equal(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerHomeLastUploadedSize, 2,
                 FrameUploadManager.GetFormattedSize(size)),
                 Named<Label>(FormParent.Instance, "labelUploadSizeOfLastBatch").Text));
+            // The queue's summary counts the finished batch.
+            Ui(() => Assert.StartsWith(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerTotalItems, 2, 2),
+                Named<Label>(Manager, "labelSummary").Text));
         }
 
         [Fact]
@@ -164,6 +167,14 @@ namespace SOLRINOR.Tests
             Assert.Empty(search(word));
             Ui(delegate
             {
+                // A row's progress bar is drawn in the column's green.
+                DataGridViewCell cell = Named<DataGridView>(Manager, "grid").Rows.Cast<DataGridViewRow>()
+                    .Single(r => r.Tag == items[0]).Cells["columnProgress"];
+                cell.Value = "50";
+                Assert.Equal(Color.FromArgb(0, 192, 0).ToArgb(), ((Bitmap)cell.FormattedValue).GetPixel(5, cell.Size.Height / 2).ToArgb());
+            });
+            Ui(delegate
+            {
                 // The home page's upload panel says so.
                 TabControl tabs = Named<TabControl>(FormParent.Instance, "tabControlMain");
                 tabs.SelectedTab = tabs.TabPages["tabPageHome"];
@@ -217,6 +228,7 @@ namespace SOLRINOR.Tests
                 {
                     DataGridViewRow row = Named<DataGridView>(Manager, "grid").Rows.Cast<DataGridViewRow>().Single(r => r.Tag == item);
                     Assert.StartsWith("Error: ", (string)row.Cells[4].Value);
+                    Assert.Equal(item.ErrorMessage, row.Cells[4].ErrorText);
                     Assert.Equal(string.Format(SOLRINOR.Resources.ApplicationStrings.UploadManagerHomeErrorStateMsg, 1),
                         Named<Label>(FormParent.Instance, "labelUploadingNow").Text);
                 });
