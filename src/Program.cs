@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
@@ -12,9 +13,10 @@ namespace SOLRINOR
     static class Program
     {
         /// <summary>
-        /// Kept in a static field so the named mutex lives as long as the process.
+        /// Kept in static fields so the named mutex and the file lock live as long as the process.
         /// </summary>
         private static Mutex mutexSOLRINOR;
+        private static FileStream lockSOLRINOR;
 
         /// <summary>
         /// The main entry point for the application.
@@ -26,6 +28,18 @@ namespace SOLRINOR
             // The named mutex enforces a single instance. If another process already created
             // "SOLRINOR", this one exits at once.
             mutexSOLRINOR = new Mutex(false, "SOLRINOR", out createdNew);
+            // Under Mono a named mutex is not shared between processes, so a lock on a file named
+            // for the program in the user's folder for it (UserAppDataPath without its version
+            // folder), held as long as the process lives, does the same.
+            try
+            {
+                lockSOLRINOR = new FileStream(Path.Combine(Path.GetDirectoryName(Application.UserAppDataPath), "SOLRINOR.lock"), FileMode.OpenOrCreate);
+                lockSOLRINOR.Lock(0, 1);
+            }
+            catch (IOException)
+            {
+                createdNew = false;
+            }
             if (!createdNew)
             {
                 //another instance is already running
