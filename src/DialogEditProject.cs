@@ -101,8 +101,6 @@ namespace SOLRINOR
 			this.textBoxPassword.Text = cdmOptionsGlobal.Decrypt(ProfileToEdit.Password);
 
 			this.comboBoxServers.SelectedItem = ProfileToEdit.ProfileCollection.serverURL;
-
-			StartFetchCollections(ProfileToEdit.ProfileCollection.serverURL);
 		}
 
 		/// <summary>
@@ -275,13 +273,16 @@ namespace SOLRINOR
 			this.labelProjectSettings.Font = shiney;
 			// The project name is limited to 80 characters.
 			this.textBoxProjectName.MaxLength = 80;
+
+			// The reply is shown through Invoke, which needs the window: the fetch starts once it exists.
+			StartFetchCollections(ProfileToEdit.ProfileCollection.serverURL);
 		}
 
 		private void comboBoxServers_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			// Setting SelectedIndex and SelectedItem while the dialog is being built also raises
-			// this event, so fetches start here only once PageLoaded is true, after
-			// initializeDialog has started its own.
+			// this event, so fetches start here only once PageLoaded is true; the dialog's own
+			// fetch starts when it is loaded.
 			if (this.PageLoaded)
 			{
 				StartFetchCollections(this.comboBoxServers.Text);
