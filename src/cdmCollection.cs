@@ -1195,12 +1195,12 @@ namespace SOLRINOR
 
                 if (null == rkServer)
                 {//must be the first time.
-                    rkServer = rkApp.CreateSubKey(serverURL);
-
                     // When the server key had to be created, the server URL is added to the URL
                     // history, matching its removal in RemoveProfile when the last collection
-                    // goes.
+                    // goes. That creates the key and closes its own handle, which under Mono's
+                    // registry would close every open handle of the key, so the key is opened after.
                     cdmOptionsGlobal.Instance.AddURLtoHistory(new Uri(serverURL), false);
+                    rkServer = rkApp.CreateSubKey(serverURL);
                 }
 
                 rkCollection = rkServer.OpenSubKey(CollectionAlias.TrimStart('/'), true);
