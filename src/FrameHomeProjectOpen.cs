@@ -334,8 +334,10 @@ namespace SOLRINOR
         {
             try
             {
-                DialogProjectSettings projectSettingsDialog = new DialogProjectSettings();
-                projectSettingsDialog.ShowDialog(this);
+                using (DialogProjectSettings projectSettingsDialog = new DialogProjectSettings())
+                {
+                    projectSettingsDialog.ShowDialog(this);
+                }
             }
             catch (System.ApplicationException )
             {
@@ -349,8 +351,10 @@ namespace SOLRINOR
             {
                 // Opens the same settings dialog as the settings link, but at its metadata
                 // templates frame.
-                DialogProjectSettings projectSettingsDialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.MetadataTemplates);
-                projectSettingsDialog.ShowDialog(this);
+                using (DialogProjectSettings projectSettingsDialog = new DialogProjectSettings(DialogProjectSettings.SettingsFrame.MetadataTemplates))
+                {
+                    projectSettingsDialog.ShowDialog(this);
+                }
             }
             catch (System.ApplicationException ex)
             {

@@ -143,8 +143,10 @@ namespace SOLRINOR
         {
             // The export dialog runs modally, with this frame as its owner, and its result is not
             // read.
-            Form dialog = new DialogExportProject();
-            dialog.ShowDialog(this);
+            using (Form dialog = new DialogExportProject())
+            {
+                dialog.ShowDialog(this);
+            }
         }
         #endregion
 
