@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using SOLRINOR;
 using Xunit;
@@ -12,9 +14,10 @@ namespace SOLRINOR.Tests
 {
     /// <summary>
     /// The project jobs of the main window: create (login, collection, name), open through the
-    /// open dialog and after a restart, open a shared or exported project, edit and delete in the
-    /// open dialog, close the project and exit with an unsaved item tab. Each test leaves the
-    /// fixture's project open again for the tests that follow.
+    /// open dialog and after a restart, open a shared or exported project, edit (name, server) and
+    /// delete in the open dialog, close the project and exit with an unsaved item tab, and a
+    /// second start of the program. Each test leaves the fixture's project open again for the
+    /// tests that follow.
     /// </summary>
     [Collection("Project")]
     public class ProjectTests : IDisposable
@@ -137,6 +140,70 @@ namespace SOLRINOR.Tests
         }
 
         [Fact]
+        public void TheEditDialogFillsInTheProjectWhenTheServerAnswersBeforeItsWindowIsMade()
+        {
+            ProfileInformation pi = recordOf("/photos", s_FixtureProject.ProfileName);
+            DialogEditProject edit = null;
+            Ui(() => edit = new DialogEditProject(pi));
+            // Time for the collection list to come back before the window exists, as on a slow start.
+            Thread.Sleep(2000);
+
+            string[] shown = null;
+            Answering(delegate
+                {
+                    using (edit)
+                    {
+                        edit.ShowDialog(FormParent.Instance);
+                    }
+                },
+                whenReady(d => field<Label>(d, "labelCollectionAlias").Text == "/photos", safe(d =>
+                {
+                    shown = new[] { field<Label>(d, "labelCollectionAlias").Text, field<TextBox>(d, "textBoxProjectName").Text,
+                        field<TextBox>(d, "textBoxUsername").Text, field<ComboBox>(d, "comboBoxServers").Text };
+                    d.Close();
+                })));
+
+            Assert.Empty(p_StepFailures);
+            Assert.Equal(new[] { "/photos", pi.ProfileName, "admin", Server }, shown);
+        }
+
+        [Fact]
+        public void AProjectMovedToAnotherServerInTheEditDialogIsListedUnderThatServer()
+        {
+            string name = newName("Moved");
+            createForCollection(name, null);
+            // A server the program has no record of yet (not reached here: nothing is fetched from it).
+            string other = new UriBuilder(Server) { Port = new Random().Next(49152, 65535) }.Uri.ToString();
+
+            string[] listed = null;
+            string[] left = null;
+            Answering(() => FormParent.Instance.OpenExistingProjectDialog(),
+                safe(dialog =>
+                {
+                    choose(dialog, "/photos", name);
+                    call(dialog, "buttonEdit_Click");
+                    left = choose(dialog, "/photos", null);
+                    listed = choose(dialog, "/photos", null, other);
+                    dialog.Close();
+                }),
+                safe(edit =>
+                {
+                    field<ComboBox>(edit, "comboBoxServers").Text = other;
+                    call(edit, "buttonOk_Click");
+                    edit.DialogResult = DialogResult.OK;
+                }));
+            ProfileInformation moved = recordOf("/photos", name, other);
+            if (moved != null)
+            {
+                Ui(() => cdmProfile.DeleteProfile(moved));
+            }
+
+            Assert.Empty(p_StepFailures);
+            Assert.Contains(name, listed);
+            Assert.DoesNotContain(name, left);
+        }
+
+        [Fact]
         public void AProjectDeletedInTheOpenDialogIsClosedAndItsFolderAndRecordAreGone()
         {
             string name = newName("Deleted");
@@ -186,9 +253,27 @@ namespace SOLRINOR.Tests
             Assert.Equal(folder, cdmProfile.Instance.ProfileLocation);
             Assert.Contains(name, cdmOptionsGlobal.GetProfiles(Server, "/photos"));
 
-            // The same project exported, deleted, then imported into the local projects.
+            // The same project exported (home link "Edit project settings", General, "Export
+            // Settings..."), deleted, then imported into the local projects.
             string export = ModelSupport.NewDirectory();
-            Ui(() => cdmProfile.Instance.Export(export));
+            Form settings = null;
+            Form exporting = null;
+            Answering(() => call(find<FrameHomeProjectOpen>(FormParent.Instance, f => true), "linkLabelEditProjectSettings_LinkClicked"),
+                safe(dialog =>
+                {
+                    settings = dialog;
+                    call(find<FrameProjectSettingsGeneral>(dialog, f => true), "buttonExportSettings_Click");
+                    dialog.Close();
+                }),
+                safe(dialog =>
+                {
+                    exporting = dialog;
+                    field<TextBox>(dialog, "textBoxFolder").Text = export;
+                    call(dialog, "buttonExport_Click");
+                }));
+            Assert.Empty(p_StepFailures);
+            // A closed dialog left to the finalizer ends the program's exit in an exception.
+            Assert.True(settings.IsDisposed && exporting.IsDisposed);
             Ui(delegate
             {
                 FormParent.Instance.CloseProject(false, true);
@@ -231,6 +316,38 @@ namespace SOLRINOR.Tests
             Assert.Null(FormParent.Instance.workspace);
             Assert.NotNull(find<FrameHomeClose>(FormParent.Instance, f => true));
             Assert.Equal("saved description", item.GetMetadata("descri").FieldValue);
+        }
+
+        [Fact]
+        public void ASecondStartOfTheProgramEndsAtOnceWhileTheFirstRuns()
+        {
+            string home = ModelSupport.NewDirectory();
+            Process first = null;
+            Process second = null;
+            try
+            {
+                first = startProgram(home);
+                // The first start is under way once it holds the lock on the program's file.
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (Directory.GetFiles(home, "SOLRINOR.lock", SearchOption.AllDirectories).Length == 0 && DateTime.Now < end)
+                {
+                    Thread.Sleep(200);
+                }
+                second = startProgram(home);
+                Assert.True(second.WaitForExit(20000), "the second start did not end");
+                Assert.Equal(0, second.ExitCode);
+                Assert.False(first.HasExited);
+            }
+            finally
+            {
+                foreach (Process p in new[] { first, second })
+                {
+                    if (p != null && !p.HasExited)
+                    {
+                        p.Kill();
+                    }
+                }
+            }
         }
 
         /// <summary>
@@ -290,13 +407,13 @@ namespace SOLRINOR.Tests
         }
 
         /// <summary>
-        /// Selects the test server, a collection and (when given) a project in the open dialog;
+        /// Selects the test server (or the given one), a collection and (when given) a project in the open dialog;
         /// returns the projects it lists for the collection.
         /// </summary>
-        private static string[] choose(Form dialog, string alias, string project)
+        private static string[] choose(Form dialog, string alias, string project, string server = null)
         {
             ComboBox servers = field<ComboBox>(dialog, "comboBoxServers");
-            servers.SelectedItem = Server;
+            servers.SelectedItem = server ?? Server;
             ListBox collections = field<ListBox>(dialog, "listBoxCollections");
             collections.SelectedItem = collections.Items.Cast<cdmOptionsGlobal.CollectionInfo>().First(c => c.CollectionAlias == alias);
             ListBox projects = field<ListBox>(dialog, "listBoxProjects");
@@ -307,12 +424,23 @@ namespace SOLRINOR.Tests
             return projects.Items.Cast<string>().ToArray();
         }
 
-        private static ProfileInformation recordOf(string alias, string name)
+        private static ProfileInformation recordOf(string alias, string name, string server = null)
         {
-            cdmCollection coll = new cdmCollection(new cdmServer(Server));
+            cdmCollection coll = new cdmCollection(new cdmServer(server ?? Server));
             coll.CollectionAlias = alias;
             ProfileInformation[] profiles = coll.GetCollectionProfiles();
             return profiles == null ? null : profiles.FirstOrDefault(p => p.ProfileName == name);
+        }
+
+        /// <summary>
+        /// The program (the exe the tests load) started in its own process with the given home.
+        /// </summary>
+        private static Process startProgram(string home)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(FormParent).Assembly.Location + "\"");
+            start.UseShellExecute = false;
+            start.EnvironmentVariables["HOME"] = home;
+            return Process.Start(start);
         }
 
         /// <summary>
@@ -378,7 +506,8 @@ namespace SOLRINOR.Tests
                 MethodInfo m = t.GetMethods(Private).FirstOrDefault(x => x.Name == method);
                 if (m != null)
                 {
-                    object[] args = m.GetParameters().Length == 2 ? new object[] { owner, EventArgs.Empty } : new object[0];
+                    ParameterInfo[] ps = m.GetParameters();
+                    object[] args = ps.Length == 2 ? new object[] { owner, ps[1].ParameterType == typeof(EventArgs) ? EventArgs.Empty : null } : new object[0];
                     try
                     {
                         m.Invoke(owner, args);
