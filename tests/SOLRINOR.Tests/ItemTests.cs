@@ -309,13 +309,8 @@ namespace SOLRINOR.Tests
                 Assert.True(Named<ToolStrip>(editor, "toolStrip1").Bottom <= Named<Control>(editor, "splitContainerCpd").Top);
                 DataGridView grid = Named<DataGridView>(editor, "dataGridViewMetadata");
                 Assert.Equal(grid.Parent.ClientSize, grid.Size);
-                // The task pane's texts are a line high at least and lie apart.
-                Label[] texts = editor.taskPane.Controls.OfType<Label>().Where(l => l.Visible).ToArray();
-                foreach (Label l in texts)
-                {
-                    Assert.True(l.Height >= l.Font.Height, l.Name);
-                    Assert.DoesNotContain(texts, o => o != l && o.Bounds.IntersectsWith(l.Bounds));
-                }
+                // The task pane's texts show whole and lie apart.
+                AssertLaidOut(editor.taskPane, "task pane");
                 // A click on the Show image text opens the viewer.
                 LinkLabel show = Named<LinkLabel>(editor.taskPane, "linkLabelShowImage");
                 MouseEventArgs at = new MouseEventArgs(MouseButtons.Left, 1, 5, show.Height / 2, 0);

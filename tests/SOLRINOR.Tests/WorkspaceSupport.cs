@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -264,6 +266,37 @@ namespace SOLRINOR.Tests
                 foreach (Label l in allLabels(c))
                 {
                     yield return l;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Every shown label, button, check box and radio button is at least a line high and holds
+        /// its text in the lines it has room for, and no two shown controls of one container overlap.
+        /// </summary>
+        public static void AssertLaidOut(Control parent, string where)
+        {
+            List<Control> shown = parent.Controls.Cast<Control>().Where(c => c.Visible).ToList();
+            foreach (Control c in shown)
+            {
+                if ((c is Label || c is ButtonBase) && c.Text.Length > 0)
+                {
+                    int lines = Math.Max(1, c.Height / c.Font.Height);
+                    // Mono gives a button's preferred size only while it sizes itself.
+                    Rectangle was = c.Bounds;
+                    bool auto = c.AutoSize;
+                    c.AutoSize = c is ButtonBase;
+                    Size need = c.GetPreferredSize(new Size(lines > 1 ? c.Width : 0, 0));
+                    c.AutoSize = auto;
+                    c.Bounds = was;
+                    Assert.True(c.Height >= c.Font.Height && need.Width <= c.Width && need.Height / c.Font.Height <= lines,
+                        string.Format("{0}: {1} '{2}' is {3}, needs {4}", where, c.Name, c.Text, c.Size, need));
+                }
+                Control over = shown.FirstOrDefault(o => o != c && o.Bounds.IntersectsWith(c.Bounds));
+                Assert.True(over == null, string.Format("{0}: {1} {2} overlaps {3}", where, c.Name, c.Bounds, over));
+                if (c is Panel || c is GroupBox || c is Form)
+                {
+                    AssertLaidOut(c, where);
                 }
             }
         }
