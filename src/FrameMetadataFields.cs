@@ -1277,15 +1277,12 @@ namespace SOLRINOR
                 {
                     DataGridViewTextBoxEditingControl ctl;
                     ctl = (DataGridViewTextBoxEditingControl)dataGridViewMetadata.EditingControl;
-                    // While editing, the text from the last ';' to the end is selected and
-                    // replaced by the term. With no ';', the term replaces the current selection.
-                    int start = ctl.Text.LastIndexOf(';');
-                    if ( -1 != start)
-                    {
-                        ctl.SelectionStart = start;
-                        ctl.SelectionLength = ctl.Text.Length - start;
-                    }
-                    ctl.SelectedText = term;
+                    // While editing, the partly typed term after the last ';' (all of the text
+                    // with no ';') is replaced by the term and its ';', as in the branch below.
+                    int start = ctl.Text.LastIndexOf(';') + 1;
+                    ctl.SelectionStart = start;
+                    ctl.SelectionLength = ctl.Text.Length - start;
+                    ctl.SelectedText = (0 == start ? "" : " ") + term + ";";
                 }
                 else
                 {

@@ -86,10 +86,24 @@ namespace SOLRINOR.Tests
 
             Ui(delegate
             {
-                terms.SelectedIndex = terms.Items.Cast<object>().ToList().FindIndex(t => t.ToString().Contains("Bridges"));
-                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(terms, new object[] { EventArgs.Empty });
+                Action<string> pick = delegate (string term)
+                {
+                    terms.SelectedIndex = terms.Items.Cast<object>().ToList().FindIndex(t => t.ToString().Contains(term));
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(terms, new object[] { EventArgs.Empty });
+                };
+                pick("Bridges");
                 Assert.Equal("Bridges;", subject.Cells[1].Value);
+                // While the field is being typed in, the partly typed last term is the one replaced.
+                subject.DataGridView.BeginEdit(true);
+                Control typed = subject.DataGridView.EditingControl;
+                typed.Text = "Bridges; Tra";
+                pick("Trains");
+                Assert.Equal("Bridges; Trains;", typed.Text);
+                typed.Text = "Sno";
+                pick("Snow");
+                Assert.Equal("Snow;", typed.Text);
+                subject.DataGridView.CancelEdit();
                 FormParent.Instance.CloseFrame(item, false);
             });
         }
