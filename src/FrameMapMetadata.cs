@@ -27,6 +27,9 @@ namespace SOLRINOR
                 throw new ArgumentNullException("fields");
             }
             InitializeComponent();
+            // The frame keeps its own binding context: made on the list's first edit, it rebinds the
+            // grid, which ends that edit and moves to the first row.
+            BindingContext = new BindingContext();
 
 
             MetadataFields = new cdmMetadata[fields.Length + 2];
@@ -60,6 +63,7 @@ namespace SOLRINOR
                 throw new ArgumentNullException("fields");
             }
             InitializeComponent();
+            BindingContext = new BindingContext();
 
             // With no object type, only None is appended, so the array has one fewer slot.
             if (cdmBatchAddWizardBaseClass.EnumObjectType.Null == objectType)
@@ -314,6 +318,8 @@ namespace SOLRINOR
                 // The grid reuses its editing control, so this can attach the handler more than
                 // once. Each call only sets the same Tag again.
                 cbx.SelectedIndexChanged += new EventHandler(dataGridViewMetadataMap_SelectedIndexChanged);
+                // The bound list opens on the item last chosen in any row: it is set to this row's field.
+                cbx.SelectedIndex = cbx.FindStringExact((string)dataGridViewMetadataMap.CurrentCell.Value);
             }
         }
 

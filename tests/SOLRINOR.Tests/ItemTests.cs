@@ -364,6 +364,7 @@ namespace SOLRINOR.Tests
             string title = null;
             int folderBrowseOffset = -1;
             bool gridUsable = false;
+            string listOpenedOn = null;
             ProjectFixture.Ui(delegate
             {
                 ProjectFixture.WhenShown<WizardBatchAddItems>(delegate (WizardBatchAddItems source)
@@ -379,10 +380,13 @@ namespace SOLRINOR.Tests
                             {
                                 DataGridView grid = AllControls(mapper).OfType<DataGridView>().Single();
                                 gridUsable = grid.Enabled && grid.Parent.ClientSize.Height >= grid.Bottom;
-                                // The field picked in the row's list, as its list stores it in the cell.
-                                DataGridViewCell creator = grid.Rows[2].Cells[1];
-                                creator.Tag = ((cdmMetadata[])((DataGridViewComboBoxColumn)grid.Columns[1]).DataSource).Single(f => f.NickName == "creato");
-                                creator.Value = ((cdmMetadata)creator.Tag).FieldName;
+                                // The row's list, opened the first time, shows the row's field; Creator is picked in it.
+                                grid.CurrentCell = grid.Rows[2].Cells[1];
+                                grid.BeginEdit(true);
+                                ComboBox list = (ComboBox)grid.EditingControl;
+                                listOpenedOn = grid.CurrentCell.RowIndex + " " + list.Text;
+                                list.SelectedIndex = list.FindStringExact("Creator");
+                                grid.EndEdit();
                                 ProjectFixture.WhenShown<WizardFinalDialog>(delegate (WizardFinalDialog final)
                                 {
                                     ProjectFixture.WhenShown<DialogSummary>(delegate (DialogSummary summary) { summary.Close(); });
@@ -416,6 +420,7 @@ namespace SOLRINOR.Tests
             Assert.Equal("Add Multiple Items", title);
             Assert.InRange(folderBrowseOffset, 0, 10);
             Assert.True(gridUsable);
+            Assert.Equal("2 Description", listOpenedOn);
             Assert.Empty(batch.Errors);
             Assert.Equal(before + 2, p_Project.Profile.WorkspaceItems.NumItems);
             cdmItem[] added = Enumerable.Range(1, 2).Select(i => p_Project.Profile.WorkspaceItems.GetItem(before + (uint)i))
