@@ -101,10 +101,10 @@ namespace SOLRINOR
             // 
             // buttonClose
             // 
-            this.buttonClose.Location = new Point(332, 287);
+            this.buttonClose.Location = new Point(313, 283);
             this.buttonClose.Margin = new Padding(2, 2, 2, 2);
             this.buttonClose.Name = "buttonClose";
-            this.buttonClose.Size = new Size(56, 19);
+            this.buttonClose.Size = new Size(75, 23);
             this.buttonClose.TabIndex = 4;
             this.buttonClose.Text = "&Close";
             this.buttonClose.UseVisualStyleBackColor = true;

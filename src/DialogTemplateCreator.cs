@@ -398,6 +398,12 @@ namespace SOLRINOR
             {
                 p_CurrentDefaultType = (ComboBox)e.Control as DataGridViewComboBoxEditingControl;
                 p_CurrentDefaultType.SelectedItem = this.dataGridViewTemplateCreator.CurrentCell.Tag;
+                // The list is as wide as its longest type name, not only as the column.
+                foreach (object type in p_CurrentDefaultType.Items)
+                {
+                    p_CurrentDefaultType.DropDownWidth = Math.Max(p_CurrentDefaultType.DropDownWidth,
+                        TextRenderer.MeasureText(p_CurrentDefaultType.GetItemText(type), p_CurrentDefaultType.Font).Width + SystemInformation.VerticalScrollBarWidth);
+                }
                 p_CurrentDefaultType.SelectedIndexChanged += new EventHandler(dataGridViewTemplateCreator_SelectedIndexChanged);
             }
         }

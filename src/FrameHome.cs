@@ -262,6 +262,8 @@ namespace SOLRINOR
 
                     newPanel.Height = 35;
                     newPanel.BackColor = Color.White;
+                    // The links are measured in the font they are shown in, before the panel joins the table.
+                    newPanel.Font = tableLayoutCollection.Font;
 
                     newLinkLabel = new LinkLabel();
                     newLinkLabel.Padding = FormParent.PaddingIcons;
@@ -300,13 +302,13 @@ namespace SOLRINOR
 
                             newProfileLinkLabel.Left = 50;
                             newProfileLinkLabel.Top = topPos;
+                            // Added first, the link takes the panel's font and its height with it.
+                            newPanel.Controls.Add(newProfileLinkLabel);
 
                             topPos = newProfileLinkLabel.Bottom;
                             // The panel grows to the bottom of the last project link. With no
                             // profiles it keeps its fixed 35 px height.
                             newPanel.Height = topPos;
-
-                            newPanel.Controls.Add(newProfileLinkLabel);
                         }
                     }
 
