@@ -24,6 +24,10 @@ namespace SOLRINOR
         [STAThread]
         static void Main()
         {
+            // Under Mono, with an X input method, libX11 frees its event filters without the display
+            // lock when the main form sets the focus, while the splash thread's loop reads them in
+            // XFilterEvent (a native crash now and then). Mono reads this before the first form.
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             bool createdNew;
             // The named mutex enforces a single instance. If another process already created
             // "SOLRINOR", this one exits at once.
