@@ -552,6 +552,10 @@ namespace SOLRINOR
 
 							case JPEG2000CompressionByQuality:
 								string _quality = reader.ReadElementContentAsString();
+								if (!string.IsNullOrEmpty(_quality))
+								{
+									JPEG2000Quality = Convert.ToUInt32(_quality);
+								}
 								break;
 
 							case "tile":
