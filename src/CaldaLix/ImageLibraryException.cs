@@ -22,8 +22,8 @@ namespace CaldaLix
 
 		#region Public properties
 		/// <summary>
-		/// Declared without override, so this hides Exception.Message; code holding the object as
-		/// Exception reads the base message, not this text.
+		/// Declared without override, so this hides Exception.Message; the base message is given
+		/// the same text when the exception is constructed.
 		/// </summary>
 		public string Message
 		{
@@ -39,7 +39,7 @@ namespace CaldaLix
 		#endregion
 
 		#region Constructors
-		public ImageLibraryException(int ret) 
+		public ImageLibraryException(int ret) : base(GetLibraryError(ret))
 		{
 			Trace.WriteLineIf(tsImageLibraryException.TraceError, String.Format("ImageLibraryException::ImageLibraryException Entering - Error Code {0}", ret));
 			StringBuilder	sb  = new StringBuilder(MaxErrorLength);
@@ -57,7 +57,7 @@ namespace CaldaLix
 		/// </summary>
 		/// <param name="msg">Message to be initialized with.</param>
 		/// <param name="ret">Return code from the library to be used to retrieve associated error message.</param>
-		public ImageLibraryException(string msg, int ret) 
+		public ImageLibraryException(string msg, int ret) : base(string.Format("{0} {1}.", msg, GetLibraryError(ret)))
 		{
 			Trace.WriteLineIf(tsImageLibraryException.TraceError, String.Format("ImageLibraryException::ImageLibraryException Entering - Error Code {0}, Msg ={1}", ret, msg));
 			StringBuilder  sb  = new StringBuilder(MaxErrorLength);
@@ -66,6 +66,13 @@ namespace CaldaLix
 			dmImageLibWrapper.dmImgGetError(ReturnCode, sb, 1024);
 			// Caller text comes first, then the library text, then a period.
 			Message = string.Format("{0} {1}.", msg, sb.ToString());
+		}
+
+		private static string GetLibraryError(int ret)
+		{
+			StringBuilder	sb  = new StringBuilder(MaxErrorLength);
+			dmImageLibWrapper.dmImgGetError(ret, sb, 1024);
+			return sb.ToString();
 		}
 		#endregion
 	}
