@@ -104,11 +104,21 @@ namespace SOLRINOR
                 SOLRINORMessageBox.ShowError(ErrorMessages.PageStartInvalid);
                 return false;
             }
+            catch (OverflowException)
+            {
+                SOLRINORMessageBox.ShowError(ErrorMessages.PageStartInvalid);
+                return false;
+            }
             try
             {
                 prof.PDFDocumentFilenameSeriesBeginWith = Convert.ToInt32(textBoxFilenameSeries.Text);
             }
             catch (FormatException)
+            {
+                SOLRINORMessageBox.ShowError(ErrorMessages.PageStartInvalid);
+                return false;
+            }
+            catch (OverflowException)
             {
                 SOLRINORMessageBox.ShowError(ErrorMessages.PageStartInvalid);
                 return false;
@@ -474,8 +484,10 @@ namespace SOLRINOR
         /// <param name="permissionString">The string containing the permissions delimitered by semicolons.</param>
         private void setPermissions(string permissionString)
         {
-            // Both lists are cleared, but the metadata-only box is only ever set here, never
-            // cleared, when "deny:file" appears.
+            // Both lists are cleared, and the metadata-only box is set afterwards from whether
+            // "deny:file" appears.
+            bool useCollection = this.UseCollectionPermissions;
+            bool denyFile = false;
             listBoxIP.Items.Clear();
             listBoxUsernames.Items.Clear();
             if (!String.IsNullOrEmpty(permissionString))
@@ -487,9 +499,9 @@ namespace SOLRINOR
                 {
                     if (s.Trim() == "deny:file")
                     {
-                        this.checkBoxMetadataOnly.Checked = true;
+                        denyFile = true;
                     }
-                    else if (s.Length > 3 && (s.Trim().Substring(0, 3) == "ip:"))
+                    else if (s.Length > 3 && s.Trim().Length >= 3 && (s.Trim().Substring(0, 3) == "ip:"))
                     {
                         listBoxIP.Items.Add(s.Trim().Substring(3));
                     }
@@ -509,6 +521,8 @@ namespace SOLRINOR
             {
                 listBoxUsernames.Items.Add(ApplicationStrings.Everyone);
             }
+            this.checkBoxMetadataOnly.Checked = denyFile;
+            this.UseCollectionPermissions = useCollection;
         }
 
         /// <summary>
