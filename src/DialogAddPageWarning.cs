@@ -36,12 +36,14 @@ namespace SOLRINOR
         private void linkLabelAddNode_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // Setting the result closes this modal dialog once the handler returns, after the node
-            // has been added.
+            // dialog has been handled.
             this.DialogResult = DialogResult.OK;
             DialogCreateNode dlg = new DialogCreateNode();
-            dlg.ShowDialog(this);
-            ((cdmMonograph)this.p_compoundObject).AddNode(dlg.NodeName);
-            this.p_compoundObject.IsItemDirty = true;
+            if (dlg.ShowDialog(this) == DialogResult.OK)
+            {
+                ((cdmMonograph)this.p_compoundObject).AddNode(dlg.NodeName);
+                this.p_compoundObject.IsItemDirty = true;
+            }
             // A form shown with ShowDialog is hidden, not disposed, when it closes.
             dlg.Dispose();
         }
