@@ -79,6 +79,12 @@ namespace SOLRINOR
 
         private void buttonReplace_Click(object sender, EventArgs e)
         {
+            if (FindFirst)
+            {
+                getRegularExpression(comboBoxFindTerm.Text);
+                SaveFindTerms();
+                FindFirst = false;
+            }
             replace(FindExpression, comboBoxReplaceTerm.Text);
             SaveReplaceTerms();
         }
