@@ -338,9 +338,9 @@ namespace SOLRINOR
 
             }
 
-            if (0 == errorList.Length)
+            if (0 != errorList.Length)
                 dataGridViewMCOW.Rows[row].ErrorText = errorList.ToString();
-            else if (0 == warningList.Length)
+            else
                 dataGridViewMCOW.Rows[row].ErrorText = warningList.ToString();
 
         }
@@ -588,6 +588,9 @@ namespace SOLRINOR
                     catch (FormatException)
                     {
                     }
+                    catch (OverflowException)
+                    {
+                    }
                     break;
                 
                 case UseFullResolutionRow:
@@ -623,6 +626,9 @@ namespace SOLRINOR
                         cpd.PageTitleStart = Convert.ToUInt32(dataGridViewMCOW.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
                     }
                     catch (FormatException)
+                    {
+                    }
+                    catch (OverflowException)
                     {
                     }
                     break;

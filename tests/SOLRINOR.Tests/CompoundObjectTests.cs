@@ -162,6 +162,8 @@ namespace SOLRINOR.Tests
                         grid.BeginEdit(true);
                         grid.EditingControl.Text = "Box of letters";
                         grid.EndEdit();
+                        // The row has no folder yet, and says so.
+                        Assert.NotEqual("", grid.Rows[0].ErrorText);
                         dialog.Close();
                     }
                 }
