@@ -87,6 +87,7 @@ namespace SOLRINOR
                     p_SpellCheckOptions |= 8u;
             }
             txtMetadata.Text = textData;
+            TextModified = false;
             // Sizes the text box once at construction. The handler does not read its arguments.
             DialogMetadataBigEditor_Resize(txtMetadata, null);
         }
@@ -100,6 +101,7 @@ namespace SOLRINOR
             catch (ArgumentOutOfRangeException aore)
             {
                 SOLRINORMessageBox.ShowError(aore.Message);
+                return;
             }
             this.DialogResult = DialogResult.OK;
         }
