@@ -36,13 +36,20 @@ namespace SOLRINOR
             if (null == selected_fields)
                 selected_fields = new string[0];
 
-            // The sort list follows MetadataFields order, not SortFields order; a name repeated in
+            // The sort list follows SortFields order; a name repeated in
             // SortFields still adds its field only once.
+            foreach (string name in selected_fields)
+            {
+                foreach (cdmMetadata meta in fields)
+                {
+                    if (meta.NickName == name && !listBoxSortOrder.Items.Contains(meta))
+                        listBoxSortOrder.Items.Add(meta);
+                }
+            }
+
             foreach (cdmMetadata meta in fields)
             {
-                if (Array.Exists<string>(selected_fields, delegate(string s) { return meta.NickName == s; }))
-                    listBoxSortOrder.Items.Add(meta);
-                else
+                if (!Array.Exists<string>(selected_fields, delegate(string s) { return meta.NickName == s; }))
                     listBoxFields.Items.Add(meta);
             }
 
