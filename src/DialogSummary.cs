@@ -75,6 +75,7 @@ namespace SOLRINOR
         {
 
             listViewWizardSummaryOld.View = View.Details;
+            listViewWizardSummaryOld.Columns.Clear();
             listViewWizardSummaryOld.Columns.Add("Icon");
             // Every filter change calls this, so items are cleared and rebuilt; categories always
             // list in summary, error, warning order.
