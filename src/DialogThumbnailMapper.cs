@@ -36,6 +36,14 @@ namespace SOLRINOR
 		/// </summary>
 		private void loadSettings(bool justThumbnails)
 		{
+			foreach (System.Windows.Forms.DataGridViewRow oldRow in dataGridViewThumbnailMapper.Rows)
+			{
+				System.Drawing.Image oldImage = oldRow.Cells[0].Value as System.Drawing.Image;
+				if (oldImage != null)
+				{
+					oldImage.Dispose();
+				}
+			}
 			dataGridViewThumbnailMapper.Rows.Clear();
 			System.Windows.Forms.DataGridViewRow item;
 			int rowNum;
@@ -50,8 +58,19 @@ namespace SOLRINOR
 				rowNum = dataGridViewThumbnailMapper.Rows.Add();
 				item = dataGridViewThumbnailMapper.Rows[rowNum];
 				// Image.FromFile throws if the thumbnail file is missing or is not a readable
-				// image, and that stops the rebuild.
-				item.Cells[0].Value = System.Drawing.Image.FromFile(map.FileName);
+				// image; the row is then shown without a thumbnail.
+				try
+				{
+					item.Cells[0].Value = System.Drawing.Image.FromFile(map.FileName);
+				}
+				catch (System.IO.IOException)
+				{
+					item.Cells[0].Value = null;
+				}
+				catch (OutOfMemoryException)
+				{
+					item.Cells[0].Value = null;
+				}
 				item.Cells[1].Value = map.FileType;
 				foreach (string ext in map.Extension)
 				{
