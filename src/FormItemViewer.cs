@@ -220,7 +220,13 @@ namespace SOLRINOR
             }
             // Both calls are queued in this order. The image is assigned before the scroll bars
             // read its size.
-            BeginInvoke(new UPDATEIMAGE(displayImage), ((cdmImage)p_CurrentItem).EndGetImage(async));
+            cdmImage requested = (cdmImage)((RequestState)async.AsyncState).Obj;
+            Image fetched = requested.EndGetImage(async);
+            if (!ReferenceEquals(requested, p_CurrentItem))
+            {
+                return;
+            }
+            BeginInvoke(new UPDATEIMAGE(displayImage), fetched);
             BeginInvoke(new UPDATESCROLLBARS(displayAndConfigureScrollbars));
         }
         private delegate void UPDATEIMAGE(Image img);
@@ -473,7 +479,13 @@ namespace SOLRINOR
                     try
                     {
                         cdmThumbnailCreator.GenerateThumbnail(fn, p_CurrentItem.IconFileName, out generated);
-                        p_CurrentItem.IconImage = Image.FromFile(p_CurrentItem.IconFileName);
+                        Image oldIcon = p_CurrentItem.IconImage;
+                        using (Image loadedIcon = Image.FromFile(p_CurrentItem.IconFileName))
+                        {
+                            p_CurrentItem.IconImage = new Bitmap(loadedIcon);
+                        }
+                        if (oldIcon != null)
+                            oldIcon.Dispose();
                     }
                     catch (Exception)
                     {

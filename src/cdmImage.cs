@@ -540,6 +540,7 @@ namespace SOLRINOR {
             string imgloc;
 
             request = new RequestState();
+            request.Obj = obj;
             result = new AsyncResult<Image>(callback, request);
 
             //check the cache first
