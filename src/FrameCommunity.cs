@@ -172,31 +172,31 @@ namespace SOLRINOR
 							if(null == communities)
 								return;
 
-							// Links are filled in order and the method stops at the end of the
-							// array. Entries past the fourth are ignored.
+							// Links are filled in order up to the end of the array. Entries past
+							// the fourth are ignored.
 							if(0 == communities.Length)
 								return;
 
 							linkLabelCommunity1.Text = communities[0].Title;
 							linkLabelCommunity1.Tag = communities[0];
 
-							if(1 == communities.Length)
-								return;
+							if(1 < communities.Length)
+							{
+								linkLabelCommunity2.Text = communities[1].Title;
+								linkLabelCommunity2.Tag = communities[1];
+							}
 
-							linkLabelCommunity2.Text = communities[1].Title;
-							linkLabelCommunity2.Tag = communities[1];
+							if(2 < communities.Length)
+							{
+								linkLabelCommunity3.Text = communities[2].Title;
+								linkLabelCommunity3.Tag = communities[2];
+							}
 
-							if(2 == communities.Length)
-								return;
-
-							linkLabelCommunity3.Text = communities[2].Title;
-							linkLabelCommunity3.Tag = communities[2];
-
-							if(3 == communities.Length)
-								return;
-
-							linkLabelCommunity4.Text = communities[3].Title;
-							linkLabelCommunity4.Tag = communities[3];
+							if(3 < communities.Length)
+							{
+								linkLabelCommunity4.Text = communities[3].Title;
+								linkLabelCommunity4.Tag = communities[3];
+							}
 
 							// All four titles are measured together, after every Text is set, so
 							// LayoutTasks sees the final sizes.
