@@ -236,6 +236,7 @@ namespace SOLRINOR
 				// below that Low. Text that is empty, non-numeric, negative or too large for a
 				// uint is ignored, and the combo box keeps its last selection.
 				uint JpegQuality = Convert.ToUInt32(textBoxJPEGQuality.Text);
+				int caretPosition = textBoxJPEGQuality.SelectionStart;
 				if (JpegQuality >= 80)
 				{
 					this.comboBoxJpegQuality.SelectedIndex = 0;
@@ -254,6 +255,7 @@ namespace SOLRINOR
 				// which overwrites the text box with the preset number for that band. This line
 				// puts back the number the user typed. Without it, typing 75 would become 60.
 				textBoxJPEGQuality.Text = JpegQuality.ToString();
+				textBoxJPEGQuality.SelectionStart = caretPosition;
 			}
 			catch (FormatException)
 			{}
@@ -322,10 +324,10 @@ namespace SOLRINOR
 				p.DerivativeImageSettings.DisplayHeight = 600;
 				p.DerivativeImageSettings.DisplayWidth = 800;
 			}
-			else if (this.comboBoxDisplayDimensions.SelectedIndex == 0)
+			else if (this.comboBoxDisplayDimensions.SelectedIndex == 2)
 			{
-				p.DerivativeImageSettings.DisplayHeight = 1024;
-				p.DerivativeImageSettings.DisplayWidth = 768;
+				p.DerivativeImageSettings.DisplayHeight = 768;
+				p.DerivativeImageSettings.DisplayWidth = 1024;
 			}
 			else
 			{
@@ -801,7 +803,7 @@ namespace SOLRINOR
 					this.loading = true;
 					if (4 == this.comboBoxDisplayDimensions.Items.Count)
 					{
-						this.comboBoxDisplayDimensions.Items[3] = string.Format("{0} x {1}", dlg.ImageWidth, dlg.ImageHeight);
+						this.comboBoxDisplayDimensions.Items.Insert(3, string.Format("{0} x {1}", dlg.ImageWidth, dlg.ImageHeight));
 						this.comboBoxDisplayDimensions.SelectedIndex = 3;
 					}
 					else
