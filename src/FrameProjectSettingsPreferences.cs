@@ -80,7 +80,7 @@ namespace SOLRINOR
                 prof.SpellCheckBackground = checkBoxMetadataBackgroundSpellcheck.Checked;
                 prof.SpellCheckFullText = !checkBoxSpellCheckNoFullText.Checked;
                 // Text that is not a whole number, such as "abc", throws FormatException, which
-                // the catch below does not handle.
+                // the catch below reports to the user.
                 prof.CVocabTermsToDownload = Convert.ToInt32(comboBoxTermsToDownload.Text);
 
                 //archival file manager settings
@@ -110,6 +110,14 @@ namespace SOLRINOR
                 }
             }
             catch (System.IO.DirectoryNotFoundException ex) {
+                SOLRINORMessageBox.ShowError(ex.Message);
+                return false;
+            }
+            catch (FormatException ex) {
+                SOLRINORMessageBox.ShowError(ex.Message);
+                return false;
+            }
+            catch (OverflowException ex) {
                 SOLRINORMessageBox.ShowError(ex.Message);
                 return false;
             }
