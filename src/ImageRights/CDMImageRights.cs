@@ -52,8 +52,8 @@ namespace SOLRINOR.ImageRights {
                         break;
                     case "properties":
                         // Same loop one level down for the children of properties. It stops on the
-                        // end tag of properties, and that end tag is left for the outer loop to
-                        // step past through its default Read.
+                        // end tag of properties, and that end tag is stepped past here so the outer
+                        // loop goes on with any later siblings.
                         while (XmlNodeType.EndElement != reader.NodeType) {
                             element = reader.Name;
 
@@ -98,6 +98,9 @@ namespace SOLRINOR.ImageRights {
                                     break;
 
                             }
+                        }
+                        if ("properties" == reader.Name) {
+                            reader.Read();
                         }
                         break;
                     default:
@@ -468,12 +471,14 @@ namespace SOLRINOR.ImageRights {
                 int bytesRead = streamResponse.EndRead(asyncResult);
 
                 if (bytesRead > 0) {
-                    // Each chunk is decoded on its own, so a multibyte UTF-8 character split
-                    // across two chunks is decoded as replacement characters.
+                    // The decoder keeps the bytes of a multibyte UTF-8 character split across two
+                    // chunks until the rest arrives.
+                    char[] chars = new char[state.StreamDecode.GetCharCount(state.BufferRead, 0, bytesRead)];
+                    int charCount = state.StreamDecode.GetChars(state.BufferRead, 0, bytesRead, chars, 0);
                     if (0 == state.requestData.Length) {
-                        state.requestData = new StringBuilder(Encoding.UTF8.GetString(state.BufferRead, 0, bytesRead));
+                        state.requestData = new StringBuilder(new string(chars, 0, charCount));
                     } else {
-                        state.requestData.Append(Encoding.UTF8.GetString(state.BufferRead, 0, bytesRead));
+                        state.requestData.Append(chars, 0, charCount);
                     }
 
                     streamResponse.BeginRead(state.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), asyncResultParam);
