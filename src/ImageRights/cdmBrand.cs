@@ -25,10 +25,11 @@ namespace SOLRINOR.ImageRights
         {
             if (Convert.ToInt32(cdmProfile.Instance.Collection.server.Version.Substring(0, 1)) >= 6)
             {
-                this.ImageRightsFileName = Path.Combine(this.ImageRightsFolder, Guid.NewGuid().ToString() + ".png");
-
                 if (SOLRINOR.cdmFileType.FileType.PNG != SOLRINOR.cdmFileType.GetFileType(src))
+                {
+                    this.ImageRightsFileName = Path.Combine(this.ImageRightsFolder, Guid.NewGuid().ToString() + ".png");
                     dmImageLibWrapper.CreateBrand(src, this.ImageRightsFileName);
+                }
             }
         }
 
