@@ -278,9 +278,8 @@ namespace SOLRINOR.ImageRights
 					strFontItalicCode + strCollectionCode + strHeader
 				);
 			}
-			// This closing delimiter has no trailing "--", so it has the form of a part separator
-			// rather than the final multipart close.
-			byte[] sectionThree = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "\r\n");
+			// The closing delimiter ends with "--", the final multipart close.
+			byte[] sectionThree = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
 
 			// Request layout: form fields and file header, then the raw JPEG bytes, then the
 			// closing boundary.

@@ -95,7 +95,7 @@ namespace SOLRINOR.ImageRights
             else
                 formDataBytes = Encoding.UTF8.GetBytes(formDataBoundary + type + nameBoundary + filename + iriBoundary + imagefileBoundary);
 
-            Byte[] trailer = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "\r\n");
+            Byte[] trailer = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
             requestMessage = new Byte[formDataBytes.Length + fileBytes.Length + trailer.Length];
             System.Array.Copy(formDataBytes, requestMessage, formDataBytes.Length);
             fileBytes.CopyTo(requestMessage, formDataBytes.Length);

@@ -124,7 +124,7 @@ namespace SOLRINOR.ImageRights
                 formDataBytes = Encoding.UTF8.GetBytes(formdataBoundary + type + opacityBoundary + nameBoundary + iriBoundary + imagefileBoundary);
 
             // The closing boundary is placed directly after the file bytes.
-            Byte[] trailer = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "\r\n");
+            Byte[] trailer = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
             requestMessage = new Byte[formDataBytes.Length + fileBytes.Length + trailer.Length];
             System.Array.Copy(formDataBytes, requestMessage, formDataBytes.Length);
             fileBytes.CopyTo(requestMessage, formDataBytes.Length);

@@ -1,7 +1,7 @@
 // Stand-in replacing the collection server, for this project's tests and tries on Linux/Mono.
 // Splits a multipart/form-data body. It also takes the client's image-rights bodies, which a
-// standard parser refuses: "multipart/form-data, boundary=X" (comma), parts whose disposition is
-// "file", and a last delimiter "\r\n--X\r\n" with no closing "--".
+// standard parser refuses: "multipart/form-data, boundary=X" (comma) and parts whose disposition
+// is "file".
 namespace StandInServer
 {
     using System.Collections.Generic;
