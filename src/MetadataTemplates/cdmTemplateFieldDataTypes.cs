@@ -630,9 +630,9 @@ namespace SOLRINOR.MetadataTemplates
         {
             string myExtension = System.IO.Path.GetExtension(File);
             // Substring(1) removes the leading dot, so "scan.TIF" gives "TIF" with the case kept.
-            // A file with no extension gives an empty string from GetExtension, and Substring(1)
-            // on that throws ArgumentOutOfRangeException.
-            return myExtension.Substring(1);
+            // A file with no extension gives an empty string from GetExtension, and that empty
+            // string is returned as it is.
+            return string.IsNullOrEmpty(myExtension) ? string.Empty : myExtension.Substring(1);
         }
 
         /// <summary>
@@ -2111,6 +2111,7 @@ namespace SOLRINOR.MetadataTemplates
         };
 
         private bool p_FetchedJpeg2000Data;
+        private string p_CurrentJpeg2000File;
         private int tileHeight;
         private int tileWidth;
         private int qualityLevels;
@@ -2145,9 +2146,8 @@ namespace SOLRINOR.MetadataTemplates
 
         void GetJpeg2000Information()
         {
-            // Once this has loaded, the flag stays true and the file is never checked again. A
-            // later Apply with another file still returns the first file's values.
-            if (!FetchedJpeg2000Data)
+            // Once this has loaded, the values are reused until Apply is given another file.
+            if (!FetchedJpeg2000Data || (p_CurrentJpeg2000File != File))
             {
                 CaldaLix.dmImageLibWrapper.GetJpeg2000Info(File,
                 out tileHeight,
@@ -2158,6 +2158,7 @@ namespace SOLRINOR.MetadataTemplates
                 out qualityLevels,
                 out progression);
                 FetchedJpeg2000Data = true;
+                p_CurrentJpeg2000File = File;
             }
         }
 
@@ -2193,7 +2194,7 @@ namespace SOLRINOR.MetadataTemplates
             // path throws even when data is already cached.
             ChildrenType returnValueID = (ChildrenType)Enum.Parse(typeof(ChildrenType), valueString);
 
-            if (!FetchedJpeg2000Data)
+            if (!FetchedJpeg2000Data || (p_CurrentJpeg2000File != File))
             {
                 GetJpeg2000Information();
             }
