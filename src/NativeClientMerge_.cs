@@ -548,7 +548,7 @@ namespace SOLRINOR {
                 // the loop below sees only the child elements.
                 reader.MoveToContent();
                 reader.Read();
-                while (reader.Read())
+                do
                 {
                     if (reader.NodeType == System.Xml.XmlNodeType.Element)
                     {
@@ -573,7 +573,7 @@ namespace SOLRINOR {
                                 break;
                         }
                     }
-                }
+                } while (reader.Read());
             }
             finally
             {
@@ -881,11 +881,12 @@ namespace SOLRINOR {
                 int read = stream.EndRead(asyncResult);
                 if (read > 0)
                 {
-                    char[] chars = new char[1024];
-                    state.StreamDecode.GetChars(state.BufferRead, 0, read, chars, 0);
-                    // Each block is decoded separately and appended; zero bytes read means end of
+                    char[] chars = new char[state.StreamDecode.GetCharCount(state.BufferRead, 0, read)];
+                    int charCount = state.StreamDecode.GetChars(state.BufferRead, 0, read, chars, 0);
+                    // Each block is decoded and appended, with partial characters carried to the
+                    // next block; zero bytes read means end of
                     // stream, which closes the stream and completes the result.
-                    state.requestData.Append(System.Text.Encoding.UTF8.GetString(state.BufferRead, 0, read));
+                    state.requestData.Append(chars, 0, charCount);
                     stream.BeginRead(state.BufferRead, 0, 1024, new System.AsyncCallback(this.ReadTextCallBack), result);
                 }
                 else
