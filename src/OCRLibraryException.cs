@@ -41,6 +41,13 @@ namespace SOLRINOR
     }
 
     public OCRLibraryException(int ret)
+      : base(GetErrorText(ret))
+    {
+      ReturnCode = ret;
+      Message = base.Message;
+    }
+
+    private static string GetErrorText(int ret)
     {
       // Create a buffer to get the last error from the OCR library.
       StringBuilder buf = new StringBuilder(MaxErrorLength);
@@ -48,9 +55,7 @@ namespace SOLRINOR
       // capacity to write into.
       buf.Length = MaxErrorLength;
 
-      ReturnCode = ret;
-
-      if(E_FAIL == ReturnCode)      // OCR for Other Language, not supported language combination
+      if(E_FAIL == ret)      // OCR for Other Language, not supported language combination
       {
         // E_FAIL skips the library call and uses the fixed resource text instead.
         buf = new StringBuilder(SOLRINOR.Resources.ErrorMessages.OCRInvalidLangCombo);
@@ -59,19 +64,25 @@ namespace SOLRINOR
       {
         dmOCRWrapper.dmOCRGetLastError(buf, MaxErrorLength);
       }
-      Message = buf.ToString();
+      return buf.ToString();
     }
 
     public OCRLibraryException(string message, int ret)
+      : base(FormatLastError(message))
+    {
+      ReturnCode = ret;
+      Message = base.Message;
+    }
+
+    private static string FormatLastError(string message)
     {
       // Create a buffer to get the last error from the OCR library.
       StringBuilder buf = new StringBuilder(MaxErrorLength);
-      ReturnCode = ret;
 
       // Retrieve the OCR library's last error message.
       dmOCRWrapper.dmOCRGetLastError(buf, MaxErrorLength);
       // Example: "Load failed" with library text "bad page" gives "Load failed. bad page".
-      Message = string.Format("{0}. {1}", message, buf.ToString());
+      return string.Format("{0}. {1}", message, buf.ToString());
     }
   }
 }
