@@ -87,9 +87,9 @@ namespace SOLRINOR
             try
             {
                 rk = srkCompany.OpenSubKey("Software", false);
-                // The company key is opened writable; if it does not exist under Software, rk
-                // becomes null and the next call throws.
-                rk = rk.OpenSubKey(Application.CompanyName, true);
+                // The company key is opened writable, and created if it does not exist under
+                // Software.
+                rk = rk.OpenSubKey(Application.CompanyName, true) ?? srkCompany.CreateSubKey(@"Software\" + Application.CompanyName);
 
                 // Create the subkey if it isn't found.
                 srkAppBase = rk.OpenSubKey("SpellCheck", true);
