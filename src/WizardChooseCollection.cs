@@ -92,9 +92,9 @@ namespace SOLRINOR
 				Invoke(mi);
 			}
 
-			// Index 0 throws when no collection was added, so this assumes the server returns at
-			// least one.
-			this.Invoke(new MethodInvoker(delegate { comboBoxChooseCollection.SelectedIndex = 0; }));
+			// Index 0 throws when no collection was added, so the first item is only selected when
+			// the list has one.
+			this.Invoke(new MethodInvoker(delegate { if (comboBoxChooseCollection.Items.Count > 0) comboBoxChooseCollection.SelectedIndex = 0; }));
 			// The buttons disabled in LoadSettings stay off until the list is filled or the page
 			// closes on error.
 			this.BeginInvoke(new MethodInvoker(delegate
