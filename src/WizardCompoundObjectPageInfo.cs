@@ -218,6 +218,10 @@ namespace SOLRINOR
             if (GlobalDefinitions.ContentDmObject.Compound !=  p_batchAddWiz.ObjectType )
             {
                 radioButtonOCR.Enabled      = false;
+                if (radioButtonOCR.Checked)
+                {
+                    radioButtonNoTranscripts.Checked = true;
+                }
                 checkBoxCreatePDF.Enabled   = false;
                 // Clearing the box as well as disabling it makes SaveSettings store CreatePDF as
                 // false.
