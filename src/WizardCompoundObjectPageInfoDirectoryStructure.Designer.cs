@@ -162,7 +162,7 @@ namespace SOLRINOR
             this.radioButtonTitleDelimited.TabStop = true;
             this.radioButtonTitleDelimited.Text = "Label pages using tab-delimited text file";
             this.radioButtonTitleDelimited.UseVisualStyleBackColor = true;
-            this.radioButtonTitleDelimited.ClientSizeChanged += new System.EventHandler(this.radioButtonTitleDelimited_CheckedChanged);
+            this.radioButtonTitleDelimited.CheckedChanged += new System.EventHandler(this.radioButtonTitleDelimited_CheckedChanged);
             // 
             // radioButtonPageSequence
             // 
