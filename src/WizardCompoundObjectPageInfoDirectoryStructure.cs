@@ -332,6 +332,10 @@ namespace SOLRINOR
             if (cdmBatchAddWizardCompoundObjects.EnumObjectType.Compound != p_batchAddWiz.ObjectType)
             {
                 this.radioButtonOCR.Enabled = false;
+                if (this.radioButtonOCR.Checked)
+                {
+                    this.radioButtonNoTranscripts.Checked = true;
+                }
                 this.checkBoxCreatePDF.Enabled = false;
                 this.checkBoxCreatePDF.Checked = false;
             }
