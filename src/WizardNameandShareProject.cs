@@ -203,9 +203,9 @@ namespace SOLRINOR
 
                 foreach (ProfileInformation pi in cpis)
                 {
-                    // This is an ordinal, case-sensitive comparison, so names that differ only in
-                    // case pass.
-                    if (pi.ProfileName == ProjectName)
+                    // This is an ordinal, case-insensitive comparison, so names that differ only in
+                    // case are refused.
+                    if (String.Equals(pi.ProfileName, ProjectName, StringComparison.OrdinalIgnoreCase))
                     {
                         SOLRINORMessageBox.ShowError(ErrorMessages.UniqueProjectName);
                         return false;
