@@ -377,16 +377,30 @@ namespace SOLRINOR
         {
             Trace.WriteLineIf(tsArchiveFileManager.TraceInfo, "cdmArchiveFileManager::EndGetNextVolume Entering");
             AsyncResultNoResult asyncResult = (AsyncResultNoResult) asyncParam;
-            // EndInvoke waits for completion and rethrows any stored failure, so the response body
-            // is complete before it is parsed below.
-            asyncResult.EndInvoke();
+            RequestState rs = (RequestState) asyncParam.AsyncState;
+            try
+            {
+                // EndInvoke waits for completion and rethrows any stored failure, so the response body
+                // is complete before it is parsed below.
+                asyncResult.EndInvoke();
 
-            RequestState rs = (RequestState) asyncParam.AsyncState;            
-            cdmProfile profile = (cdmProfile) rs.Obj;
-            // Parsing sets CurrentVolume, creates the new volume directory and writes its
-            // manifest, all before the volume name is returned.
-            parseGetNextVolumeResponse(rs.requestData.ToString(), profile);
-            return CurrentVolume;
+                cdmProfile profile = (cdmProfile) rs.Obj;
+                // Parsing sets CurrentVolume, creates the new volume directory and writes its
+                // manifest, all before the volume name is returned.
+                parseGetNextVolumeResponse(rs.requestData.ToString(), profile);
+                return CurrentVolume;
+            }
+            finally
+            {
+                if (null != rs.Response)
+                {
+                    rs.Response.Close();
+                }
+                if (null != rs.StreamResponse)
+                {
+                    rs.StreamResponse.Close();
+                }
+            }
         }
 
         /// <summary>
@@ -828,9 +842,15 @@ namespace SOLRINOR
                     try
                     {
                         // CloseVolume throws DirectoryNotFoundException when no manifest path
-                        // exists, so the branch for no current volume path depends on the caller
-                        // catching that.
-                        archive.CloseVolume();
+                        // exists, so with no current volume path a new volume is requested directly.
+                        if (String.IsNullOrEmpty(archive.CurrentVolumePath))
+                        {
+                            archive.EndGetNextVolume(archive.BeginGetNextVolume(null, cdmProfile.Instance));
+                        }
+                        else
+                        {
+                            archive.CloseVolume();
+                        }
                     }
                     catch (WebException exception)
                     {
