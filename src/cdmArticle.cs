@@ -170,8 +170,9 @@ namespace SOLRINOR
         /// <returns>true if the rectangle touches a Segment</returns>
         public bool inArticle(Rectangle r)
         {
-            foreach (articlePage article in segments)
+            for (int i = 0; i < count; i++)
             {
+                articlePage article = segments[i];
                 // All four edges compare inclusively, so rectangles that only share an edge count
                 // as touching.
                 if (r.Y + r.Height >= article.rect.Y
