@@ -310,7 +310,7 @@ namespace SOLRINOR
 				{
 					setNextDialog(new ShowWizardDialog(chooseTypeProc));
 				}
-				else if (Profile.ArchiveFileManager.Enabled)
+				else if (Profile.ArchiveFileManager != null && Profile.ArchiveFileManager.Enabled)
 				{
 					setNextDialog(new ShowWizardDialog(fullresDialogProc));
 				}
@@ -348,7 +348,7 @@ namespace SOLRINOR
 				// metadata mapping.
 				if (cdmBatchAddWizardBaseClass.EnumObjectType.Item==ObjectType)
 				{
-					if (Profile.ArchiveFileManager.Enabled)
+					if (Profile.ArchiveFileManager != null && Profile.ArchiveFileManager.Enabled)
 					{
 						setNextDialog(new ShowWizardDialog(fullresDialogProc));
 					}
@@ -519,7 +519,7 @@ namespace SOLRINOR
                 }
 			}
 
-			if (Profile.ArchiveFileManager.Enabled)
+			if (Profile.ArchiveFileManager != null && Profile.ArchiveFileManager.Enabled)
 			{
 				if (!UseArchiveAsDisplay)
 				{
@@ -613,7 +613,7 @@ namespace SOLRINOR
 			{
 				++itemsCount;
 				// Throttle: at most 20 files may be in flight before this thread waits. itemsCount
-				// counts every file, hidden ones too, while p_itemsAdded rises only when a file is
+				// counts every file not skipped as hidden, while p_itemsAdded rises only when a file is
 				// finished or fails, so the gap is the number of imports not yet completed.
 				while (itemsCount - p_itemsAdded > 20)
 				{
@@ -707,6 +707,7 @@ namespace SOLRINOR
 				else
 				{
 					Trace.WriteLineIf(tsBatchAddItems.TraceInfo, string.Format("File {0} is hidden and will not be imported.",file));
+					--itemsCount;
 				}
 			}
             // Wait until every callback and every synchronous failure has bumped p_itemsAdded up
@@ -904,16 +905,29 @@ namespace SOLRINOR
                         }
                         break;
                     case cdmTypeClass.ItemType.pdf:
-                        if (Profile.ConvertPDF)
+                        try
                         {
-                            cdmPDFDocument.BeginCreateNewPDF(new AsyncCallback(importPDFDocumentCallback), file,
-                                                             this.Profile.Collection, tempFile, this.Profile.ProfileLocation, cdmProfile.Instance.ArchiveFileManager.Enabled, true, null);
+                            if (Profile.ConvertPDF)
+                            {
+                                cdmPDFDocument.BeginCreateNewPDF(new AsyncCallback(importPDFDocumentCallback), file,
+                                                                 this.Profile.Collection, tempFile, this.Profile.ProfileLocation, cdmProfile.Instance.ArchiveFileManager.Enabled, true, null);
+                            }
+                            else
+                            {
+                                cdmPDFItem.BeginCreateNewPDFItem(new AsyncCallback(importPDFItemCallback), file,
+                                                                                            this.Profile.Collection,
+                                                                                            tempFile, this.Profile.ProfileLocation, cdmProfile.Instance.ArchiveFileManager.Enabled, true, null);
+                            }
                         }
-                        else
+                        catch (ArgumentNullException ane)
                         {
-                            cdmPDFItem.BeginCreateNewPDFItem(new AsyncCallback(importPDFItemCallback), file,
-                                                                                        this.Profile.Collection,
-                                                                                        tempFile, this.Profile.ProfileLocation, cdmProfile.Instance.ArchiveFileManager.Enabled, true, null);
+                            p_Errors.Add(ane.Message);
+                            p_itemsAdded += 1;
+                        }
+                        catch (FileNotFoundException fnfe)
+                        {
+                            p_Errors.Add(fnfe.Message);
+                            p_itemsAdded += 1;
                         }
                         break;
                     default:
@@ -984,45 +998,48 @@ namespace SOLRINOR
 			
 			cdmItem item=null;
 
-			try
+			lock (callbackLock)
 			{
-				item = cdmItem.EndCreateItem(async);
-				p_ItemsToAdd.Add(item);
-				foreach (string warning in state.Warnings)
+				try
 				{
-					p_Warnings.Add(warning);
+					item = cdmItem.EndCreateItem(async);
+					p_ItemsToAdd.Add(item);
+					foreach (string warning in state.Warnings)
+					{
+						p_Warnings.Add(warning);
+					}
 				}
+				catch (System.IO.FileNotFoundException fnfe)
+				{
+					p_Errors.Add(fnfe.Message);
+				}
+				catch (ApplicationException ae)
+				{
+					p_Errors.Add(ae.Message);
+				}
+				catch (System.Xml.XmlException xe)
+				{
+					p_Errors.Add(xe.Message);
+				}
+				catch (IOException ioe)
+				{
+					p_Errors.Add(ioe.Message);
+				}
+				// UpdateProgressItems returning true is taken as a cancel from the dialog, which sets
+				// Abort for the import thread.
+				if (progress != null && progress.UpdateProgressItems())
+	            {
+	                if (item != null)
+	                {
+	                    p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled, item.Title));
+	                }
+	                Abort = true;
+				}
+				// This must run on every path, including failures, or the importing thread waits
+				// forever. Note that it is bumped after the progress update here, but before it in the
+				// image callback.
+				++p_itemsAdded;
 			}
-			catch (System.IO.FileNotFoundException fnfe)
-			{
-				p_Errors.Add(fnfe.Message);
-			}
-			catch (ApplicationException ae)
-			{
-				p_Errors.Add(ae.Message);
-			}
-			catch (System.Xml.XmlException xe)
-			{
-				p_Errors.Add(xe.Message);
-			}
-			catch (IOException ioe)
-			{
-				p_Errors.Add(ioe.Message);
-			}
-			// UpdateProgressItems returning true is taken as a cancel from the dialog, which sets
-			// Abort for the import thread.
-			if (progress != null && progress.UpdateProgressItems())
-            {
-                if (item != null)
-                {
-                    p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled, item.Title));
-                }
-                Abort = true;
-			}
-			// This must run on every path, including failures, or the importing thread waits
-			// forever. Note that it is bumped after the progress update here, but before it in the
-			// image callback.
-			++p_itemsAdded;
 		}
 
 		private void importImageCallback(IAsyncResult async)
@@ -1034,73 +1051,76 @@ namespace SOLRINOR
 			Stopwatch sw = (Stopwatch)((object[])state.Obj)[4];
 			string path = (string)((object[])state.Obj)[0];
 
-			try
+			lock (callbackLock)
 			{
 				try
 				{
-					image = cdmImage.EndCreateImage(async);
-					p_ItemsToAdd.Add(image);
-					foreach (string warning in state.Warnings)
+					try
 					{
-						p_Warnings.Add(warning);
+						image = cdmImage.EndCreateImage(async);
+						p_ItemsToAdd.Add(image);
+						foreach (string warning in state.Warnings)
+						{
+							p_Warnings.Add(warning);
+						}
 					}
-				}
-				catch (System.IO.FileNotFoundException fnfe)
-				{
-					p_Errors.Add(fnfe.Message);
-				}
-				catch (CaldaLix.ImageLibraryException ile)
-				{
-					p_Errors.Add(ile.Message);
-				}
-				catch (System.Xml.XmlException xe)
-				{
-					p_Errors.Add(xe.Message);
-				}
-				catch (InvalidOperationException ioe)
-				{
-					// When the object file exists but is empty, a clearer zero-byte message
-					// replaces the generic one.
-					if (null != image && !string.IsNullOrEmpty(image.ObjectFileName))
+					catch (System.IO.FileNotFoundException fnfe)
 					{
-						FileInfo oInfo = new FileInfo(image.ObjectFileName);
-						if (0 == oInfo.Length)
-                        {
-                            p_Errors.Add(string.Format(ErrorMessages.FileSizeZeroBytes, image.ObjectFileName));
+						p_Errors.Add(fnfe.Message);
+					}
+					catch (CaldaLix.ImageLibraryException ile)
+					{
+						p_Errors.Add(ile.Message);
+					}
+					catch (System.Xml.XmlException xe)
+					{
+						p_Errors.Add(xe.Message);
+					}
+					catch (InvalidOperationException ioe)
+					{
+						// When the object file exists but is empty, a clearer zero-byte message
+						// replaces the generic one.
+						if (null != image && !string.IsNullOrEmpty(image.ObjectFileName))
+						{
+							FileInfo oInfo = new FileInfo(image.ObjectFileName);
+							if (0 == oInfo.Length)
+	                        {
+	                            p_Errors.Add(string.Format(ErrorMessages.FileSizeZeroBytes, image.ObjectFileName));
+							}
+							else
+							{
+								p_Errors.Add(ioe.Message);
+							}
 						}
 						else
 						{
 							p_Errors.Add(ioe.Message);
 						}
 					}
-					else
+					catch (ApplicationException ae)
+					{
+						p_Errors.Add(ae.Message);
+					}
+					catch (IOException ioe)
 					{
 						p_Errors.Add(ioe.Message);
 					}
 				}
-				catch (ApplicationException ae)
+				finally
 				{
-					p_Errors.Add(ae.Message);
+					// The count is increased in a finally block, so an exception that is not caught
+					// still counts this image as done.
+					++p_itemsAdded;
 				}
-				catch (IOException ioe)
-				{
-					p_Errors.Add(ioe.Message);
-				}
-			}
-			finally
-			{
-				// The count is increased in a finally block, so an exception that is not caught
-				// still counts this image as done.
-				++p_itemsAdded;
-			}
 
-			if (progress != null && progress.UpdateProgressItems())
-			{
-				if (image!=null)
+				if (progress != null && progress.UpdateProgressItems())
 				{
-					p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled,image.Title));
+					if (image!=null)
+					{
+						p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled,image.Title));
+					}
+					Abort=true;
 				}
-				Abort=true;
 			}
 		}
 
@@ -1109,37 +1129,40 @@ namespace SOLRINOR
 			cdmPDFDocument item=null;
 			RequestState state = (RequestState) async.AsyncState;
 
-			try
+			lock (callbackLock)
 			{
-				item = cdmPDFDocument.EndCreatePDF(async);
-				foreach (string warning in state.Warnings)
+				try
 				{
-					p_Warnings.Add(warning);
+					item = cdmPDFDocument.EndCreatePDF(async);
+					foreach (string warning in state.Warnings)
+					{
+						p_Warnings.Add(warning);
+					}
+					p_ItemsToAdd.Add(item);
 				}
-				p_ItemsToAdd.Add(item);
-			}
-			catch (FileNotFoundException fnfe)
-			{
-				p_Errors.Add(fnfe.Message);
-			}
-			catch ( ApplicationException ae )
-			{
-				p_Errors.Add(ae.Message);
-			}
-			catch (IOException ioe)
-			{
-				p_Errors.Add(ioe.Message);
-			}
+				catch (FileNotFoundException fnfe)
+				{
+					p_Errors.Add(fnfe.Message);
+				}
+				catch ( ApplicationException ae )
+				{
+					p_Errors.Add(ae.Message);
+				}
+				catch (IOException ioe)
+				{
+					p_Errors.Add(ioe.Message);
+				}
 
-			if (progress != null && progress.UpdateProgressItems())
-			{
-				if ( item != null )
+				if (progress != null && progress.UpdateProgressItems())
 				{
-					p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled, item.Title));
+					if ( item != null )
+					{
+						p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled, item.Title));
+					}
+					Abort=true;
 				}
-				Abort=true;
+				++p_itemsAdded;
 			}
-			++p_itemsAdded;
 		}
 
 		private void importPDFItemCallback(IAsyncResult async)
@@ -1147,37 +1170,44 @@ namespace SOLRINOR
 			cdmPDFItem item=null;
 			RequestState state = (RequestState) async.AsyncState;
 
-			try
+			lock (callbackLock)
 			{
-				item = cdmPDFItem.EndCreatePDFItem(async);
-				foreach (string warning in state.Warnings)
+				try
 				{
-					p_Warnings.Add(warning);
+					item = cdmPDFItem.EndCreatePDFItem(async);
+					foreach (string warning in state.Warnings)
+					{
+						p_Warnings.Add(warning);
+					}
+					p_ItemsToAdd.Add(item);
 				}
-				p_ItemsToAdd.Add(item);
-			}
-			catch (FileNotFoundException fnfe)
-			{
-				p_Errors.Add(fnfe.Message);
-			}
-			catch (System.Xml.XmlException xe)
-			{
-				p_Errors.Add(xe.Message);
-			}
-			catch ( ApplicationException ae )
-			{
-				p_Errors.Add(ae.Message);
-			}
+				catch (FileNotFoundException fnfe)
+				{
+					p_Errors.Add(fnfe.Message);
+				}
+				catch (System.Xml.XmlException xe)
+				{
+					p_Errors.Add(xe.Message);
+				}
+				catch ( ApplicationException ae )
+				{
+					p_Errors.Add(ae.Message);
+				}
+				catch (IOException ioe)
+				{
+					p_Errors.Add(ioe.Message);
+				}
 
-			if (progress != null && progress.UpdateProgressItems())
-			{
-				if ( item != null )
+				if (progress != null && progress.UpdateProgressItems())
 				{
-					p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled, item.Title));
+					if ( item != null )
+					{
+						p_Errors.Add(string.Format(ErrorMessages.WizardOperationCanceled, item.Title));
+					}
+					Abort=true;
 				}
-				Abort=true;
+				++p_itemsAdded;
 			}
-			++p_itemsAdded;
 		}
 		#endregion
 
@@ -1190,6 +1220,7 @@ namespace SOLRINOR
         private List<cdmItem> p_ItemsToAdd;
         private DialogProgress progress;
 		private bool p_Abort;
+		private readonly object callbackLock = new object();
         
 		//Wizard Pages
 		private WizardBatchAddItemsItemType chooseType;
