@@ -407,7 +407,7 @@ namespace SOLRINOR
 
             /* Which is the field we need? */
             uint fieldnum = 0;
-            cdmPendingCompoundObject pending;
+            cdmPendingCompoundObject pending = null;
             cdmMCOW mcow = cdmProfile.Instance.MCOW;
 
             // Read the first record - To determine which field we need to split off into different compound objects
@@ -513,6 +513,13 @@ namespace SOLRINOR
                 {
                     Trace.WriteLineIf(tsBatchAddCO.TraceError, ae.Message);
                     p_Errors.Add(ae.Message);
+                }
+                catch (IndexOutOfRangeException ioe)
+                {
+                    Trace.WriteLineIf(tsBatchAddCO.TraceError, ioe.Message);
+                    // The row's object was queued before its fields were read, so it is taken out.
+                    newObjects.Remove(pending);
+                    p_Errors.Add(String.Format(ErrorMessages.UnableToProcessObjectList, ioe.Message));
                 }
                 catch (DelimitedTextException de)
                 {
