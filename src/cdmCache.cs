@@ -113,7 +113,10 @@ namespace SOLRINOR
         public void WriteToCache(string filename, object objParam)
         {
             cdmCacheItem it = new cdmCacheItem(objParam, filename);
-            itemsToCache.AddLast(it);
+            lock (itemsToCache)
+            {
+                itemsToCache.AddLast(it);
+            }
         }
         /// <summary>
         /// Only the head of the queue is written per tick, so with a 250 ms period at most about
@@ -124,8 +127,16 @@ namespace SOLRINOR
             // The head stays in the queue until its asynchronous write completes, so a later tick
             // can pick up the same item again; the File.Exists check in beginWriteItem stops the
             // second write.
-            if (itemsToCache != null && 0 < itemsToCache.Count && itemsToCache.First != null)
-                beginWriteItem(itemsToCache.First.Value);
+            if (itemsToCache == null)
+                return;
+            cdmCacheItem head = null;
+            lock (itemsToCache)
+            {
+                if (0 < itemsToCache.Count && itemsToCache.First != null)
+                    head = itemsToCache.First.Value;
+            }
+            if (head != null)
+                beginWriteItem(head);
         }
         private void beginWriteItem(cdmCacheItem cacheItem)
         {
@@ -134,13 +145,19 @@ namespace SOLRINOR
               
             //Don't rewrite file if it already exists
             filename = Path.Combine(p_Path, cacheItem.filename);
-            // An existing file is never overwritten, and the item is left in the queue when this
-            // returns.
+            // An existing file is never overwritten, and the item is removed from the queue when
+            // this returns.
             if (File.Exists(filename))
+            {
+                lock (itemsToCache)
+                {
+                    itemsToCache.Remove(cacheItem);
+                }
                 return;
+            }
 
-            // Only byte arrays and strings are written; any other object type returns here and
-            // stays at the head of the queue.
+            // Only byte arrays and strings are written; any other object type is removed from
+            // the queue and returns here.
             if (cacheItem.obj is byte[])
             {
                 buff = (byte[])cacheItem.obj;
@@ -156,7 +173,13 @@ namespace SOLRINOR
                 buff = encoder.GetBytes(str);
             }
             else
+            {
+                lock (itemsToCache)
+                {
+                    itemsToCache.Remove(cacheItem);
+                }
                 return;
+            }
             try
             {
 
@@ -171,7 +194,7 @@ namespace SOLRINOR
                     {
                         fs.EndWrite(asyncAnon);
                     }
-                    catch (System.FieldAccessException e)
+                    catch (System.Exception e)
                     {
                         Trace.WriteLineIf(tsCache.TraceError, "cdmCache.BeginWrite() Error encountered " + e.Message);
                     }
@@ -180,7 +203,10 @@ namespace SOLRINOR
                         fs.Dispose();
                         // Removal runs in finally, so the item leaves the queue whether EndWrite
                         // succeeded or threw.
-                        itemsToCache.Remove(asyncResult);
+                        lock (itemsToCache)
+                        {
+                            itemsToCache.Remove(asyncResult);
+                        }
                     }
                 }, cacheItem);
             }
@@ -403,10 +429,8 @@ namespace SOLRINOR
                 }
                 else
                 {
-                    // At end of file the stream position is past the data, so the image is decoded
-                    // from streamResponse in that position, not from the bytes collected in
-                    // DataBuffer.
-                    Image utImgItem = Image.FromStream(streamResponse);
+                    // At end of file the image is decoded from the bytes collected in DataBuffer.
+                    Image utImgItem = Image.FromStream(new MemoryStream(buffer, 0, rs.DataBufferSize));
                     streamResponse.Close();
                     asyncResult.SetAsCompleted(utImgItem, false);
                 }
@@ -454,9 +478,9 @@ namespace SOLRINOR
                 state.DataBufferSize = 0;
                 state.DataBuffer = buffer;
                 currentRead = new AsyncResult<Image>(asyncCallback, state);
-                // This returns the FileStream's own IAsyncResult, not the AsyncResult<Image> that
-                // EndReadIcon expects to cast.
-                return streamObj.BeginRead(buffer, 0, buffer.Length, new AsyncCallback(ReadIconCallback), currentRead);
+                // This returns the AsyncResult<Image> that EndReadIcon expects to cast.
+                streamObj.BeginRead(buffer, 0, buffer.Length, new AsyncCallback(ReadIconCallback), currentRead);
+                return currentRead;
             }
             ReadInListDelegate rInListDelegate = new ReadInListDelegate(this.ReadInListCallback);
             return rInListDelegate.BeginInvoke(cacheItem, asyncCallback, cacheItem.obj);
@@ -562,7 +586,7 @@ namespace SOLRINOR
             //  if none return error
             string cachePattern = item.CisoPtr + "*" + ".jpg";
             // The pattern CisoPtr*.jpg can also match files for other pointers that start with the
-            // same characters.
+            // same characters; the name before the last '_' must be the pointer itself.
             string[] files = Directory.GetFiles(p_Path, cachePattern);
             int ileft;
             int iright;
@@ -576,7 +600,7 @@ namespace SOLRINOR
                 ileft = cacheFile.LastIndexOf('_');
                 iright = cacheFile.LastIndexOf('.');
 
-                if ( -1 != ileft && -1 != iright )
+                if ( -1 != ileft && -1 != iright && Path.GetFileName(cacheFile.Substring(0, ileft)) == item.CisoPtr )
                 {
                     fileZoomPerc = cacheFile.Substring(ileft + 1, iright - ileft - 1);
                     // Convert.ToInt32 throws on a non-numeric suffix, and nothing in this method
