@@ -921,10 +921,9 @@ namespace SOLRINOR
                     cdmItem.assignMetadata(out retFields[FillCount],mdata);
                     FillCount++;
                 }
-                // A non-admin dmoclcno field is added twice, once by each test. With n fields and
-                // every one of them a non-admin dmoclcno field, FillCount can reach 2n, which
-                // overflows retFields, sized n.
-                if (includeOCLCNumber && ("dmoclcno" == mdata.NickName))
+                // An admin dmoclcno field is added only when includeOCLCNumber is true; a
+                // non-admin one is already added above.
+                else if (includeOCLCNumber && ("dmoclcno" == mdata.NickName))
                 {
                     cdmItem.assignMetadata(out retFields[FillCount],mdata);
                     FillCount++;
