@@ -197,9 +197,9 @@ namespace SOLRINOR
             CommunityLink tempLink = new CommunityLink();
             reader.MoveToContent();
 
-            // The loop stops only at the closing "item" tag. A self-closing <item/> never yields
-            // an EndElement, so that case depends on the subtree reader's EOF behaviour.
-            while ((reader.NodeType != System.Xml.XmlNodeType.EndElement)||(reader.Name != "item"))
+            // The loop stops at the closing "item" tag. A self-closing <item/> never yields
+            // an EndElement, so the loop also stops when the subtree reader reaches EOF.
+            while (!reader.EOF && ((reader.NodeType != System.Xml.XmlNodeType.EndElement)||(reader.Name != "item")))
             {
                 if (reader.NodeType == System.Xml.XmlNodeType.Element)
                 {
