@@ -572,11 +572,21 @@ namespace SOLRINOR
             // A local object file takes precedence over fetching from the server.
             if (0 < ObjectFileName.Length)
             {
-                FileStream fileStream = new FileStream(ObjectFileName, FileMode.Open, FileAccess.Read, FileShare.Read, 1024, FileOptions.Asynchronous);
-                state.StreamResponse = fileStream;
-                // Only the first 1024 bytes are requested here. ReadTextCallback continues the
-                // read into state.
-                fileStream.BeginRead(state.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), retVal);
+                try
+                {
+                    FileStream fileStream = new FileStream(ObjectFileName, FileMode.Open, FileAccess.Read, FileShare.Read, 1024, FileOptions.Asynchronous);
+                    state.StreamResponse = fileStream;
+                    // Only the first 1024 bytes are requested here. ReadTextCallback continues the
+                    // read into state.
+                    fileStream.BeginRead(state.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), retVal);
+                }
+                catch
+                {
+                    if (state.StreamResponse != null)
+                        state.StreamResponse.Close();
+                    this.LoadingCompoundObject = false;
+                    throw;
+                }
                 return retVal;
             }
             if (CisoPtr != null)
@@ -914,7 +924,7 @@ namespace SOLRINOR
             if (string.IsNullOrEmpty(replaceFileNameOriginal))
             { throw new ArgumentNullException(); }
             // This checks the current page first and only scans every page if it does not match.
-            if (itemToReplace == this.CurrentItem.Item)
+            if (this.CurrentItem != null && itemToReplace == this.CurrentItem.Item)
             {
                 replaceThisPage = CurrentItem;
             }
