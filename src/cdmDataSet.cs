@@ -110,7 +110,7 @@ namespace SOLRINOR
         throw new ArgumentOutOfRangeException("invalid row");
       // A row inside the window maps to ItemList[i - StartView]; with StartView 101, row 105 is
       // slot 4.
-      if (i <= EndView && i >= StartView - 1u)
+      if (i <= EndView && i >= StartView)
         return ItemList[i - StartView];
       if (i < StartView - 1u)
         return GetItem(i);
