@@ -129,9 +129,9 @@ namespace SOLRINOR
         public cdmDateMetadata()
         {
             this.OutputDatePattern = DatePattern.UniversalSortableDateTimePattern;
-            // Every new instance resets the static culture to the current culture for all date
-            // fields.
-            UseCultureInfo = CultureInfo.CurrentCulture;
+            // The static culture defaults to the current culture when none has been set.
+            if (p_UseCultureInfo == null)
+                UseCultureInfo = CultureInfo.CurrentCulture;
             this.MetadataTypeFlag = cdmMetadata.MetadataTypes.Date;
         }
 
@@ -162,11 +162,11 @@ namespace SOLRINOR
                 
                 foreach (string StrDate in StrDateAry)
                 {
-                    // A value such as "1990-1993" is taken as a year range when the part after the
-                    // dash is four characters long.
+                    // A value such as "1990-1993" is taken as a year range when the parts before and
+                    // after the dash are four characters long.
                     splitArray = StrDate.Split(DashSeparator);
                     //check for owen dates or are there just two groups
-                    if (-1 != StrDate.IndexOf('-') && splitArray[1].Trim().Length == 4)
+                    if (-1 != StrDate.IndexOf('-') && splitArray[0].Trim().Length == 4 && splitArray[1].Trim().Length == 4)
                     {
                         //expand the dates if there is an owen date
                         int[] owenDates = ExpandRange(Convert.ToInt32(splitArray[0]), Convert.ToInt32(splitArray[1]));
@@ -197,12 +197,17 @@ namespace SOLRINOR
                         }
                         else
                         {
-                            // An entry that is only whitespace leaves a default date in its slot,
-                            // while index still moves on.
+                            // An entry that is only whitespace gives up its slot.
                             if (StrDate.Trim().Length > 0)
                             {
                                 NewDateAry[index] = DateTime.Parse(StrDate.Trim(), p_UseCultureInfo, DateTimeStyles.AllowWhiteSpaces);
                                 NewDateType[index] = DateType.ALL;
+                            }
+                            else
+                            {
+                                Array.Resize(ref NewDateAry, NewDateAry.Length - 1);
+                                Array.Resize(ref NewDateType, NewDateType.Length - 1);
+                                continue;
                             }
                         }
                         ++index;

@@ -46,6 +46,9 @@ namespace SOLRINOR.Tests
                 Assert.Equal("1990; 1991; 1992; Mar 2004; Mon, 15 Mar 2004 00:00:00 GMT",
                     date.ToString(cdmDateMetadata.DatePattern.RFC1123Pattern));
                 Assert.Equal("", date.CheckField("1990-1992; 2004-03"));
+                // A month-year written month first is one date, and an empty entry is dropped.
+                date.FieldValue = "03-2004; ; 1990";
+                Assert.Equal("2004-03; 1990", date.FieldValue);
 
                 // A value that is no date is kept as typed, and the check says why.
                 date.FieldValue = "soon";
