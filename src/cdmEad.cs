@@ -259,9 +259,9 @@ namespace SOLRINOR
                 if (pagePtr == "+")
                 {
                     // pageFile already holds the directory after this line, and the next line
-                    // combines the directory with it again.
+                    // uses it as it is.
                     pageFile = Path.Combine(CompoundObjectDirectory, pageFile);
-                    page.Item = new cdmItem(Collection, Path.Combine(CompoundObjectDirectory, pageFile));
+                    page.Item = new cdmItem(Collection, pageFile);
                     page.Item.MetadataFileName = Path.Combine(CompoundObjectDirectory, Path.GetFileNameWithoutExtension(pageFile) + ".desc");
                     page.Item.IconFileName = Path.Combine(CompoundObjectDirectory, "icon" + Path.GetFileNameWithoutExtension(pageFile) + ".jpg");
                 }
