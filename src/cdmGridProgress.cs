@@ -24,9 +24,9 @@ namespace SOLRINOR
             }
             set
             {
-                // The check is on whether the given type can receive a
-                // cdmDataGridViewProgressCell; a null template is still passed through.
-                if (value != null && !value.GetType().IsAssignableFrom(typeof(cdmDataGridViewProgressCell)))
+                // The template must be a cdmDataGridViewProgressCell or a subclass; a null
+                // template is still passed through.
+                if (value != null && !typeof(cdmDataGridViewProgressCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("Must be a cdmDataGridViewProgressCell");
                 }
@@ -55,12 +55,11 @@ namespace SOLRINOR
                 if (DrawProgressBar)
                 {
                     double progress = 0;
-                    // The cast expects Value to be a string; a value of another type throws
-                    // InvalidCastException.
-                    if (!String.IsNullOrEmpty((string)Value))
+                    // The passed value is read as text; a null or empty value leaves progress at 0.
+                    if (value != null && !String.IsNullOrEmpty(value.ToString()))
                     {
                         // A failed parse leaves progress at 0, which draws an empty frame.
-                        double.TryParse(Value.ToString(), out progress);
+                        double.TryParse(value.ToString(), out progress);
                     }
                     g.DrawRectangle(Pens.Black, 3, 3, Size.Width - 8, Size.Height - 8);
                     int x = 2;
@@ -71,8 +70,10 @@ namespace SOLRINOR
                     while (x < maxColumn)
                     {
                         rect.X = x;
-                        SolidBrush brsh = new SolidBrush(Style.ForeColor);
-                        g.FillRectangle(brsh, rect);
+                        using (SolidBrush brsh = new SolidBrush(Style.ForeColor))
+                        {
+                            g.FillRectangle(brsh, rect);
+                        }
                         // 6 px blocks with 2 px gaps, so the bar moves in steps of 8 px.
                         x += (rect.Width+2);
                     }
