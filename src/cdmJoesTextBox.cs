@@ -57,7 +57,7 @@ namespace SOLRINOR
             }
             set
             {
-                if (value != null && !value.GetType().IsAssignableFrom(typeof(cdmDataGridViewJoesTextBoxCell)))
+                if (value != null && !typeof(cdmDataGridViewJoesTextBoxCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("Must be a cdmDataGridViewJoesTextBoxCell");
                 }
@@ -118,9 +118,9 @@ namespace SOLRINOR
             textbox = this.DataGridView.EditingControl as TextBox;
             textbox.Dock = DockStyle.Fill;
             textbox.MaxLength = ((JoesTextColumn)(this.OwningColumn)).MaxInputLength;
-            // The edit box starts from Value, the truncated preview, not the full text held in
-            // Tag.
-            textbox.Text = (string)this.Value;
+            // The edit box starts from the full text held in Tag, or from Value when Tag is not
+            // set.
+            textbox.Text = (string)(this.Tag ?? this.Value);
         }
 
         /// <summary>
