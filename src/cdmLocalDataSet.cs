@@ -275,14 +275,11 @@ namespace SOLRINOR
                 // unlocked nor deleted.
                 itemsInWorkspace.Remove(item);
             }
-            // The same clamping as DeleteItem. When EndView is still in range, it steps back by
-            // one whatever the number of items removed.
+            // The same clamping as DeleteItem.
             if (StartView > NumItems) // so we don't go over. 
                 StartView = 1;
             if (EndView > NumItems) // so we don't go over. 
                 EndView = NumItems;
-            else
-                EndView--;
 
             profileToModify.SaveProfile();
             Save(profileToModify.ProfileLocation);
@@ -638,7 +635,8 @@ namespace SOLRINOR
                 // Parse this -> <item><pointer>1</pointer><metadata>......</metadata></item>
                 rdr.MoveToContent();
                 /* outer while loop discovers elements */
-                while (rdr.Read()) // Read the element ptr (the pointer)
+                rdr.Read(); // move to the first child of item
+                while (!rdr.EOF) // Read the element ptr (the pointer)
                 {
                     switch (rdr.Name)
                     {
@@ -648,6 +646,9 @@ namespace SOLRINOR
                         case "metadata":
                             metadataIsOuterXml = rdr.ReadInnerXml();
                             metadataString = metadataIsOuterXml;
+                            break;
+                        default:
+                            rdr.Read();
                             break;
                     } // end switch rdr.name
 
@@ -885,12 +886,12 @@ namespace SOLRINOR
                 /* Append the chunk that was read and continue reading while data is returned. */
                 if (read > 0)
                 {
-                    Char[] charBuffer = new Char[1024];
+                    Char[] charBuffer = new Char[rs.StreamDecode.GetCharCount(rs.BufferRead, 0, read)];
                     int len = rs.StreamDecode.GetChars(rs.BufferRead, 0, read, charBuffer, 0);
                     string str = new String(charBuffer, 0, len);
                     // Each chunk is decoded and appended. Reading continues until a read returns
                     // zero bytes, and only then is the result completed.
-                    rs.requestData.Append(Encoding.UTF8.GetString(rs.BufferRead, 0, read));
+                    rs.requestData.Append(str);
                     responseStream.BeginRead(rs.BufferRead, 0, 1024, new AsyncCallback(CallbackReadText), asyncResult);
                     return;
                 } // if (read > 0)
@@ -931,7 +932,8 @@ namespace SOLRINOR
             rdr.MoveToContent();
             int numFieldsReturned = 0;
 
-            while (rdr.Read()) // Read the element item (the outer loop element)
+            rdr.Read(); // move to the first child of the root element
+            while (!rdr.EOF) // Read the element item (the outer loop element)
             {
                 currElement = rdr.Name;
                 switch (currElement)
@@ -946,6 +948,9 @@ namespace SOLRINOR
                         break; // end case item
                     case "suggest":
                         string s = rdr.ReadElementContentAsString(); // not used
+                        break;
+                    default:
+                        rdr.Read();
                         break;
                 } // end switch rdr.name
             } // end while Reader - outer while loop
