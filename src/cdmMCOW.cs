@@ -276,8 +276,8 @@ namespace SOLRINOR
                         sbNickNames.Append(FieldMaps[i]);
                         sbNickNames.Append('\t');
                         sbTypes.Append(FieldTypes[i]);
-                        // Each entry gets a trailing tab, so two maps give "a\tb\t", and splitting
-                        // that on load gives three entries with an empty last one.
+                        // Each entry gets a trailing tab, so two maps give "a\tb\t", and LoadMCOW
+                        // drops that last tab before splitting.
                         sbTypes.Append('\t');
                     }
                     xmlWriter.WriteElementString("nicknames", sbNickNames.ToString());
@@ -339,12 +339,16 @@ namespace SOLRINOR
                                 break;
                             case "nicknames":
                                 String buffer = rtextReader.ReadString();
-                                // The split keeps the empty entry left by the trailing tab, so the
-                                // loaded array is one longer than the saved list.
+                                // The trailing tab written after the last entry is dropped, so the
+                                // loaded array is as long as the saved list.
+                                if (buffer.EndsWith("\t"))
+                                    buffer = buffer.Substring(0, buffer.Length - 1);
                                 settings.FieldMaps = buffer.Split('\t');
                                 break;
                             case "types":
                                 buffer = rtextReader.ReadString();
+                                if (buffer.EndsWith("\t"))
+                                    buffer = buffer.Substring(0, buffer.Length - 1);
                                 settings.FieldTypes = buffer.Split('\t');
                                 break;
                             default:
