@@ -439,9 +439,16 @@ namespace SOLRINOR
 
         public void RemoveUrlFromHistory(string urlToRemove)
         {
-            // Removes only the in-memory entry before saving.
+            // Removes the in-memory entry, saves, then drops the stale last stored value.
             p_uriHistory.Remove(urlToRemove);
             SaveUserGlobalOptions();
+            lock (AccessRegistryLock)
+            {
+                using (RegistryKey globalParam = OpenProjectRegistryKey().CreateSubKey("Global"))
+                {
+                    globalParam.DeleteValue("url" + p_uriHistory.Count.ToString(), false);
+                }
+            }
         }
 
         private void addServerRegistryKey(string url)
@@ -646,7 +653,7 @@ namespace SOLRINOR
                     if (prof == null)
                     {
                         //remove mru value entirely
-                        globalParam.DeleteValue("mru");
+                        globalParam.DeleteValue("mru", false);
                     }
                     else
                     {
