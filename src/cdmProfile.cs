@@ -4,6 +4,7 @@ namespace SOLRINOR {
   using System.Drawing;
   using System.Diagnostics;
   using System.Text;
+  using System.Globalization;
   using System.Xml;
   using System.Xml.Serialization;
   using System.Web;
@@ -2445,8 +2446,8 @@ namespace SOLRINOR {
         serverurl = xmlR.ReadElementString(TagServerURL);
         collectionAlias = xmlR.ReadElementString(TagCollectionAlias);
         pi.ProfileName = xmlR.ReadElementString(TagProfileName);
-        // This is parsed with the current culture, matching the current-culture text written at
-        // export.
+        // This is parsed with the current culture; the sortable date written at export reads the
+        // same in any culture.
         pi.LastAccessed = Convert.ToDateTime(xmlR.ReadElementString(TagLastAccessed));
         pi.LastAccessedBy = xmlR.ReadElementString(TagLastAccessedBy);
 
@@ -2827,8 +2828,9 @@ namespace SOLRINOR {
         xmlW.WriteElementString(TagServerURL, Collection.serverURL);
         xmlW.WriteElementString(TagCollectionAlias, Collection.CollectionAlias);
         xmlW.WriteElementString(TagProfileName, ProfileName);
-        // The date is written with the current culture, and readers parse it with theirs.
-        xmlW.WriteElementString(TagLastAccessed, DateTime.Now.ToString());
+        // The date is written in the culture-independent sortable form, which readers parse the
+        // same in any culture.
+        xmlW.WriteElementString(TagLastAccessed, DateTime.Now.ToString("s", CultureInfo.InvariantCulture));
         xmlW.WriteElementString(TagLastAccessedBy, Environment.UserName);
       } finally {
         xmlW.Close();
