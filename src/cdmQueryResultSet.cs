@@ -131,6 +131,12 @@ namespace SOLRINOR
       {
         Trace.WriteLineIf(tsQueryResultSet.TraceError, "cdmQueryResultSet::EndLockRecords lock record request failed");
         cdmItem[] requestedItems = (cdmItem[])state.Obj2;
+        if (null == lockedPointers)
+        {
+          checkedOutItems = null;
+          alreadyLockedItems = null;
+          return false;
+        }
         alreadyLockedItems = new cdmItem[lockedPointers.Length];
         int indexLocked = 0;
         int indexChecked = 0;
@@ -221,7 +227,7 @@ namespace SOLRINOR
             alreadyLockedItems[parsed] = Convert.ToInt32(resultPage.Substring(index, lineEnd - index));
             parsed++;
             index = lineEnd + 1;
-            while ('\n' == resultPage[index] || '\r' == resultPage[index])
+            while (index < resultPage.Length && ('\n' == resultPage[index] || '\r' == resultPage[index]))
               index++;
           }
           return false;
@@ -487,11 +493,11 @@ namespace SOLRINOR
         int bytesRead = responseStream.EndRead(asyncParam);
         if (bytesRead > 0)
         {
-          char[] chars = new char[1024];
-          state.StreamDecode.GetChars(state.BufferRead, 0, bytesRead, chars, 0);
-          // Each chunk is decoded with UTF8 by itself, so a multi-byte character split across two
-          // reads decodes wrongly.
-          state.requestData.Append(Encoding.UTF8.GetString(state.BufferRead, 0, bytesRead));
+          char[] chars = new char[state.StreamDecode.GetCharCount(state.BufferRead, 0, bytesRead)];
+          int charCount = state.StreamDecode.GetChars(state.BufferRead, 0, bytesRead, chars, 0);
+          // The decoder keeps state between reads, so a multi-byte character split across two
+          // reads decodes correctly.
+          state.requestData.Append(chars, 0, charCount);
           responseStream.BeginRead(state.BufferRead, 0, 1024, new AsyncCallback(CallbackReadText), asyncResult);
         }
         else
