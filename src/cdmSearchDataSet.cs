@@ -225,9 +225,11 @@ namespace SOLRINOR
       {
         // Skips the name and a one-digit box number plus =, as in CISOBOX1=.
         termStart += 9;
-        // Each term must be followed by &; a term at the end of the string has none and Substring
-        // then throws.
+        // Each term ends at the next &, or at the end of the string when it is the last
+        // parameter.
         termEnd = searchString.IndexOf("&", termStart);
+        if (termEnd < 0)
+          termEnd = searchString.Length;
         terms.Add(HttpUtility.UrlDecode(searchString.Substring(termStart, termEnd - termStart)));
         termStart = searchString.IndexOf("CISOBOX", termEnd);
       }
