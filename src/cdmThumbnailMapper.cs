@@ -361,7 +361,7 @@ namespace SOLRINOR
                 System.IO.Stream stream = rs.Response.GetResponseStream();
 
                 // RequestState buffers are byte[]
-                rs.DataBuffer = new byte[rs.Response.ContentLength];
+                rs.DataBuffer = new byte[rs.Response.ContentLength < 0 ? 1024 : rs.Response.ContentLength];
                 rs.DataBufferSize = 0;
                 rs.StreamResponse = stream;
 
@@ -394,6 +394,12 @@ namespace SOLRINOR
                 if (read > 0)
                 {
                     rs.DataBufferSize += read;
+                    if (rs.DataBufferSize == rs.DataBuffer.Length && rs.Response.ContentLength < 0)
+                    {
+                        byte[] grown = new byte[rs.DataBuffer.Length * 2];
+                        Array.Copy(rs.DataBuffer, grown, rs.DataBufferSize);
+                        rs.DataBuffer = grown;
+                    }
                     // Keeps reading into the rest of the buffer until the stream returns 0; a body
                     // longer than Content-Length is truncated.
                     stream.BeginRead(rs.DataBuffer, rs.DataBufferSize, rs.DataBuffer.Length - rs.DataBufferSize, new AsyncCallback(ReadBinaryCallback), result);
@@ -413,7 +419,10 @@ namespace SOLRINOR
                         throw new System.IO.IOException(string.Format("Thumbnail file {0} is outside the thumbnail directory.", filePath));
                     }
 
-                    System.IO.File.WriteAllBytes(filePath, rs.DataBuffer);
+                    using (System.IO.FileStream fs = System.IO.File.Create(filePath))
+                    {
+                        fs.Write(rs.DataBuffer, 0, rs.DataBufferSize);
+                    }
                     result.SetAsCompleted(null, false);
                 }
             }
@@ -665,6 +674,7 @@ namespace SOLRINOR
             int Index = 1;
 
             p_ThumbnailMaps = new System.Collections.Generic.List<Map>();
+            p_DefaultIndex = 0;
 
             for (int idx = 0; idx < newMaps.Length; idx++)      
             {
@@ -693,6 +703,11 @@ namespace SOLRINOR
                 }
 
                 p_ThumbnailMaps.Add(ThumbnailMap);
+
+                if (ThumbnailMap.Extension != null && ThumbnailMap.Extension.Length > 0 && ThumbnailMap.Extension[0] == "*")
+                {
+                    p_DefaultIndex = p_ThumbnailMaps.Count - 1;
+                }
             }
 
             Save();
