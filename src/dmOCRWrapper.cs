@@ -664,8 +664,8 @@ namespace SOLRINOR
 		{
 			tsOCRWrapper = new System.Diagnostics.TraceSwitch("tsOCRWrapper", "Trace switch for OCR Wrapper");
 			System.Diagnostics.Trace.WriteLineIf(tsOCRWrapper.TraceInfo, "dmOCRWrapper::dmOCRWrapper entering");
-			// isLoaded stays false until construction completes. SetOCRLanguages returns without
-			// doing anything while it is false.
+			// isLoaded stays false until the engine is initialised and the language arrays are
+			// populated. SetOCRLanguages returns without doing anything while it is false.
 			isLoaded = false;
 
 			// Nothing else may reach the engine before this call succeeds. A nonzero code aborts
@@ -698,6 +698,7 @@ namespace SOLRINOR
 			else
 			{
 				System.Diagnostics.Trace.WriteLineIf(tsOCRWrapper.TraceVerbose, "dmOCRWrapper::dmOCRWrapper Assigning Languages SelectedOCRLanguageKeys is not null");
+				isLoaded = true;
 				SetOCRLanguages(cdmProfile.Instance.SelectedOCRLanguageKeys);
 			}
 			System.Diagnostics.Trace.WriteLineIf(tsOCRWrapper.TraceInfo, "dmOCRWrapper::dmOCRWrapper Exiting");
