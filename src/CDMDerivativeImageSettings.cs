@@ -718,7 +718,7 @@ namespace SOLRINOR
 				int read = responseStream.EndRead( asyncResult );
 				if(read > 0)
 				{
-					state.requestData.Append( System.Text.Encoding.UTF8.GetString(state.BufferRead, 0, read) );
+					state.requestData.Append( state.DecodeRead(read) );
 					// Each read chains the next one, and a read of zero bytes marks the end of the
 					// stream.
 					responseStream.BeginRead(state.BufferRead, 0, 1024, ReadTextCallback, output);

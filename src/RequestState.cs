@@ -38,6 +38,16 @@ namespace SOLRINOR
             get { return p_Warnings; }
         }
 
+        /// <summary>
+        /// Decodes the first count bytes of BufferRead as UTF-8. StreamDecode keeps the bytes of a
+        /// character split between two reads until the next call.
+        /// </summary>
+        public string DecodeRead(int count)
+        {
+            char[] chars = new char[StreamDecode.GetCharCount(BufferRead, 0, count)];
+            return new string(chars, 0, StreamDecode.GetChars(BufferRead, 0, count, chars, 0));
+        }
+
         public int DataBufferSize
         {
             get { return p_DataBufferSize; }

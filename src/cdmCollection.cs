@@ -456,11 +456,11 @@ namespace SOLRINOR
                     // response never holds text from an earlier request.
                     if (asyncRequest.requestData.Length == 0)
                     {//subsequent reads overwite this if it already exists
-                        asyncRequest.requestData = new StringBuilder(Encoding.UTF8.GetString(asyncRequest.BufferRead, 0, read));
+                        asyncRequest.requestData = new StringBuilder(asyncRequest.DecodeRead(read));
                     }
                     else
                     {
-                        asyncRequest.requestData.Append(Encoding.UTF8.GetString(asyncRequest.BufferRead, 0, read));
+                        asyncRequest.requestData.Append(asyncRequest.DecodeRead(read));
                     }
                     parentStream.BeginRead(asyncRequest.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), async);
                     return;

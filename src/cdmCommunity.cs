@@ -287,13 +287,13 @@ namespace SOLRINOR
                 {
                     if (myRequestState.requestData.Length == 0)
                     {
-                        // Each chunk is decoded separately. A multi-byte UTF-8 character split
-                        // across a 1024-byte boundary becomes replacement characters.
-                        myRequestState.requestData = new StringBuilder(Encoding.UTF8.GetString(myRequestState.BufferRead, 0, read));
+                        // A multi-byte UTF-8 character split across a 1024-byte boundary is decoded
+                        // whole.
+                        myRequestState.requestData = new StringBuilder(myRequestState.DecodeRead(read));
                     }
                     else
                     {
-                        myRequestState.requestData.Append(Encoding.UTF8.GetString(myRequestState.BufferRead, 0, read));
+                        myRequestState.requestData.Append(myRequestState.DecodeRead(read));
                     }
 
                     responseStream.BeginRead(myRequestState.BufferRead, 0,

@@ -804,13 +804,13 @@ namespace SOLRINOR
                 {
                     if (requestState.requestData.Length == 0)
                     {
-                        // Each chunk is decoded separately, so a multibyte UTF-8 character split
-                        // across a 1024-byte boundary decodes wrongly.
-                        requestState.requestData = new StringBuilder(Encoding.UTF8.GetString(requestState.BufferRead, 0, read));
+                        // A multi-byte UTF-8 character split across a 1024-byte boundary is decoded
+                        // whole.
+                        requestState.requestData = new StringBuilder(requestState.DecodeRead(read));
                     }
                     else
                     {
-                        requestState.requestData.Append(Encoding.UTF8.GetString(requestState.BufferRead, 0, read));
+                        requestState.requestData.Append(requestState.DecodeRead(read));
                     }
                     // Chain the next read; completion is signalled only when a read returns 0
                     // bytes.

@@ -1438,9 +1438,9 @@ namespace SOLRINOR {
         // response, which completes the operation.
         if (bytesRead > 0) {
           if (rsState.requestData.Length == 0) {
-            rsState.requestData = new StringBuilder(Encoding.UTF8.GetString(rsState.BufferRead, 0, bytesRead));
+            rsState.requestData = new StringBuilder(rsState.DecodeRead(bytesRead));
           } else {
-            rsState.requestData.Append(Encoding.UTF8.GetString(rsState.BufferRead, 0, bytesRead));
+            rsState.requestData.Append(rsState.DecodeRead(bytesRead));
           }
 
           // Continue reading data until responseStream.EndRead returns 0.

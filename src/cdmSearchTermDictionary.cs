@@ -116,9 +116,9 @@ namespace SOLRINOR
                 {
                     //set or append the StringBuilder
                     if (myRequestState.requestData.Length == 0)
-                        myRequestState.requestData = new StringBuilder(Encoding.UTF8.GetString(myRequestState.BufferRead, 0, read));
+                        myRequestState.requestData = new StringBuilder(myRequestState.DecodeRead(read));
                     else
-                        myRequestState.requestData.Append(Encoding.UTF8.GetString(myRequestState.BufferRead, 0, read));
+                        myRequestState.requestData.Append(myRequestState.DecodeRead(read));
 
                     // Continue reading
                     IAsyncResult asyncRead = responseStream.BeginRead(myRequestState.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), result);

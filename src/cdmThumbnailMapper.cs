@@ -296,12 +296,12 @@ namespace SOLRINOR
                 {
                     if (rs.requestData.Length == 0)
                     {
-                        // Each chunk is decoded on its own, so a multi-byte UTF-8 character split
-                        // across a 1024-byte boundary is garbled.
-                        rs.requestData = new System.Text.StringBuilder(System.Text.Encoding.UTF8.GetString(rs.BufferRead, 0, read));
+                        // A multi-byte UTF-8 character split across a 1024-byte boundary is decoded
+                        // whole.
+                        rs.requestData = new System.Text.StringBuilder(rs.DecodeRead(read));
                     }                  
                     else
-                        rs.requestData.Append(System.Text.Encoding.UTF8.GetString(rs.BufferRead, 0, read));
+                        rs.requestData.Append(rs.DecodeRead(read));
 
                     // Continue reading
                     stream.BeginRead(rs.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), request);

@@ -208,13 +208,13 @@ namespace SOLRINOR
                 {
                     if (requestState.requestData.Length == 0)
                     {
-                        // Each chunk is decoded on its own, so a multi-byte UTF-8 character split
-                        // across two 1024-byte reads is decoded as two broken halves.
-                        requestState.requestData = new StringBuilder(Encoding.UTF8.GetString(requestState.BufferRead, 0, bytesRead));
+                        // A multi-byte UTF-8 character split across a 1024-byte boundary is decoded
+                        // whole.
+                        requestState.requestData = new StringBuilder(requestState.DecodeRead(bytesRead));
                     }
                     else
                     {
-                        requestState.requestData.Append(Encoding.UTF8.GetString(requestState.BufferRead, 0, bytesRead));
+                        requestState.requestData.Append(requestState.DecodeRead(bytesRead));
                     }
                     // read the next portion until stream is exhausted
                     responseStream.BeginRead(requestState.BufferRead, 0, 1024, ReadTextCallback, externalAsyncResult);

@@ -473,12 +473,10 @@ namespace SOLRINOR.ImageRights {
                 if (bytesRead > 0) {
                     // The decoder keeps the bytes of a multibyte UTF-8 character split across two
                     // chunks until the rest arrives.
-                    char[] chars = new char[state.StreamDecode.GetCharCount(state.BufferRead, 0, bytesRead)];
-                    int charCount = state.StreamDecode.GetChars(state.BufferRead, 0, bytesRead, chars, 0);
                     if (0 == state.requestData.Length) {
-                        state.requestData = new StringBuilder(new string(chars, 0, charCount));
+                        state.requestData = new StringBuilder(state.DecodeRead(bytesRead));
                     } else {
-                        state.requestData.Append(chars, 0, charCount);
+                        state.requestData.Append(state.DecodeRead(bytesRead));
                     }
 
                     streamResponse.BeginRead(state.BufferRead, 0, 1024, new AsyncCallback(ReadTextCallback), asyncResultParam);

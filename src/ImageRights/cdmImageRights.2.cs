@@ -375,15 +375,15 @@ namespace SOLRINOR.ImageRights
 
                 if (read > 0)
                 {
-                    // The first chunk replaces the builder and later chunks are appended. Each
-                    // chunk is decoded as UTF-8 on its own.
+                    // The first chunk replaces the builder and later chunks are appended. A UTF-8
+                    // character split between two chunks is decoded whole.
                     if (myrequestState.requestData.Length == 0)     // Do a check to see if the StringBuilder does not contain data
                     {
-                        myrequestState.requestData = new StringBuilder(Encoding.UTF8.GetString(myrequestState.BufferRead, 0, read));
+                        myrequestState.requestData = new StringBuilder(myrequestState.DecodeRead(read));
                     }
                     else
                     {
-                        myrequestState.requestData.Append(Encoding.UTF8.GetString(myrequestState.BufferRead, 0, read));
+                        myrequestState.requestData.Append(myrequestState.DecodeRead(read));
                     }
                     // Continue reading from the stream until it is finished.
                     responseStream.BeginRead(myrequestState.BufferRead, 0, 1024, ReadTextCallback, asyncResultNoRes);

@@ -641,15 +641,13 @@ namespace SOLRINOR.MetadataTemplates {
             if( bytesRead > 0 )
             {
                 // if there is no current downloaded data then initiate the StringBuilder
-                char[] chars = new char[ Encoding.UTF8.GetMaxCharCount( bytesRead ) ];
-                int charCount = rs.StreamDecode.GetChars( rs.BufferRead, 0, bytesRead, chars, 0 );
                 if( rs.requestData.Length == 0 )
                 {
-                    rs.requestData = new StringBuilder( new string( chars, 0, charCount ) );
+                    rs.requestData = new StringBuilder( rs.DecodeRead( bytesRead ) );
                 }
                 else // add the currently read text to the existing data
                 {
-                    rs.requestData.Append( chars, 0, charCount );
+                    rs.requestData.Append( rs.DecodeRead( bytesRead ) );
                 }
                 // Restart the read again on the stream.
                 responseStream.BeginRead( rs.BufferRead , 
