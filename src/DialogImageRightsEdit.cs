@@ -949,6 +949,8 @@ namespace SOLRINOR
         this.trackBarWatermarkOpacity.Value = System.Convert.ToInt32( this.textBoxWatermarkOpacity.Text);
       }catch(System.FormatException){
         // Ignore text that does not convert to a number.
+      }catch(System.OverflowException){
+        // Ignore numbers too large for an int.
       }catch(ArgumentOutOfRangeException){
         // Ignore values outside the track bar's range.
       }
