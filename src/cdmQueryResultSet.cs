@@ -263,7 +263,7 @@ namespace SOLRINOR
       reader.MoveToContent();
       try
       {
-        do
+        while (!reader.EOF)
         {
           switch (reader.Name)
           {
@@ -288,8 +288,11 @@ namespace SOLRINOR
             case "result":
               parseResultSet(reader.ReadOuterXml());
               break;
+            default:
+              reader.Read();
+              break;
           }
-        } while (reader.Read());
+        }
       }
       finally
       {
@@ -312,7 +315,8 @@ namespace SOLRINOR
       reader.MoveToContent();
       int itemIndex = 0;
       p_Suggestions.Clear();
-      while (reader.Read())
+      reader.Read();
+      while (!reader.EOF)
       {
         string name = reader.Name;
         if ("item" == name)
@@ -327,6 +331,8 @@ namespace SOLRINOR
           if (!string.IsNullOrEmpty(suggestion))
             p_Suggestions.Add(suggestion);
         }
+        else
+          reader.Read();
       }
     }
 
@@ -356,7 +362,8 @@ namespace SOLRINOR
         reader.MoveToContent();
         // Items with no ext element keep "unknown", and file type is looked up from that.
         extension = "unknown";
-        while (reader.Read())
+        reader.Read();
+        while (!reader.EOF)
         {
           switch (reader.Name)
           {
@@ -374,6 +381,9 @@ namespace SOLRINOR
               break;
             case "metadata":
               metadata = reader.ReadInnerXml();
+              break;
+            default:
+              reader.Read();
               break;
           }
         }
