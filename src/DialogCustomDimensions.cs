@@ -63,7 +63,7 @@ namespace SOLRINOR
             SuspendLayout();
 
             labelInstructions.Location = new Point(12, 12);
-            labelInstructions.Size = new Size(276, 34);
+            labelInstructions.Size = new Size(276, 40);
             labelInstructions.Text = "Enter the largest width and height of the display images.";
 
             labelWidth.Location = new Point(12, 58);
