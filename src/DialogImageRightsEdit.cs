@@ -961,12 +961,12 @@ namespace SOLRINOR
       // With OwnerDrawFixed, every item and the selection highlight are painted here.
       e.DrawBackground();
 
-      Brush olorBrush = new SolidBrush((Color)comboBoxBandBackgroundColor.Items[e.Index]);
+      Brush colorBrush = new SolidBrush((Color)comboBoxBandBackgroundColor.Items[e.Index]);
       // The swatch is a square as wide as the item is tall, 2 pixels in from the left and inset
       // top and bottom. For bounds (0, 20, 120, 16) it is (2, 22, 16, 12) and the name starts at x
       // = 17.
       Rectangle itemRect = new Rectangle(2,e.Bounds.Top + 2, e.Bounds.Height,e.Bounds.Height - 4);
-      g.FillRectangle(olorBrush,itemRect);
+      g.FillRectangle(colorBrush,itemRect);
       // Draw a black line around the color square
       g.DrawRectangle(new Pen(Color.Black),itemRect);
 
