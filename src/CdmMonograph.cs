@@ -707,7 +707,7 @@ namespace SOLRINOR
         {
             Page page;
             string sPageTitle;
-            string sPageziptr;
+            string sPageFile;
             cdmCompoundObject.ItemMap itemMap;
 
             reader.ReadStartElement("page");
@@ -720,13 +720,13 @@ namespace SOLRINOR
             if (!reader.IsEmptyElement)
             {
                 reader.ReadStartElement("pagefile");
-                sPageziptr = reader.ReadString();
+                sPageFile = reader.ReadString();
                 reader.ReadEndElement();
             }
             else
             {
                 reader.Read();
-                sPageziptr = "";
+                sPageFile = "";
             }
 
             reader.ReadStartElement("pageptr");
@@ -744,7 +744,7 @@ namespace SOLRINOR
             {
                 // Make the pagefile more complete for use in accessing non-exported 
                 // or local Item objects.
-                if (String.IsNullOrEmpty(sPageziptr))
+                if (String.IsNullOrEmpty(sPageFile))
                 {
                     // A local page can't be built without a file name, so an empty pagefile is
                     // rejected here.
@@ -754,7 +754,7 @@ namespace SOLRINOR
                 // The stored name is relative; combining it with the directory makes later lookups
                 // absolute. Combine returns the second path when it is already rooted, so the
                 // Combine calls below with the same value do not double the directory.
-                sPageziptr = Path.Combine(this.CompoundObjectDirectory, sPageziptr);
+                sPageFile = Path.Combine(this.CompoundObjectDirectory, sPageFile);
 
                 // See if a given item map has already handled the specified page file and place its derived file and title in
                 // this page.
@@ -766,7 +766,7 @@ namespace SOLRINOR
                     itemMap = Array.Find(itemMaps, delegate(cdmCompoundObject.ItemMap m)
                     {
                         if (Path.GetFileNameWithoutExtension(m.TabDelimitedMetadataFile) ==
-                            Path.GetFileNameWithoutExtension(sPageziptr))
+                            Path.GetFileNameWithoutExtension(sPageFile))
                         {
                             return true;
                         }
@@ -777,17 +777,17 @@ namespace SOLRINOR
                 // It wasn't an object handled by an item map - read it normally (single page object)
                 if (itemMap == null)
                 {
-                    CONTENTdm.Interfaces.cdmTypeClass.ItemType myItemType = cdmItem.GetItemType(sPageziptr);
+                    CONTENTdm.Interfaces.cdmTypeClass.ItemType myItemType = cdmItem.GetItemType(sPageFile);
                     switch (myItemType)
                     {
                         case CONTENTdm.Interfaces.cdmTypeClass.ItemType.IMG:
-                            page.Item = new cdmImage(Collection, Path.Combine(this.CompoundObjectDirectory, sPageziptr));
+                            page.Item = new cdmImage(Collection, Path.Combine(this.CompoundObjectDirectory, sPageFile));
                             break;
                         case CONTENTdm.Interfaces.cdmTypeClass.ItemType.PDF:
-                            page.Item = new cdmPDFItem(Collection, Path.Combine(this.CompoundObjectDirectory, sPageziptr));
+                            page.Item = new cdmPDFItem(Collection, Path.Combine(this.CompoundObjectDirectory, sPageFile));
                             break;
                         default:
-                            page.Item = new cdmItem(Collection, Path.Combine(this.CompoundObjectDirectory, sPageziptr));
+                            page.Item = new cdmItem(Collection, Path.Combine(this.CompoundObjectDirectory, sPageFile));
                             break;
                     }
 
@@ -796,10 +796,10 @@ namespace SOLRINOR
                     // p1.layout.
                     page.Item.MetadataFileName =
                         Path.Combine(CompoundObjectDirectory,
-                            Path.GetFileNameWithoutExtension(sPageziptr) + ".desc");
+                            Path.GetFileNameWithoutExtension(sPageFile) + ".desc");
                     page.Item.IconFileName =
                         Path.Combine(CompoundObjectDirectory,
-                            "icon" + Path.GetFileNameWithoutExtension(sPageziptr) + ".jpg");
+                            "icon" + Path.GetFileNameWithoutExtension(sPageFile) + ".jpg");
 
                     // The words and layout files are optional and are set only when they exist on
                     // disk.
@@ -808,21 +808,21 @@ namespace SOLRINOR
                         cdmImage tmp = (cdmImage)((object)page.Item);
 
                         string filePath = Path.Combine(CompoundObjectDirectory, 
-                            Path.GetFileNameWithoutExtension(sPageziptr) + @".words.txt");
+                            Path.GetFileNameWithoutExtension(sPageFile) + @".words.txt");
                         if (File.Exists(filePath))
                         {
                             tmp.WordsFile = filePath;
                         }
 
                         filePath = Path.Combine(this.CompoundObjectDirectory,
-                            Path.GetFileNameWithoutExtension(sPageziptr) + @".words2.txt");
+                            Path.GetFileNameWithoutExtension(sPageFile) + @".words2.txt");
                         if (File.Exists(filePath))
                         {
                             tmp.Words2File = filePath;
                         }
 
                         filePath = Path.Combine(this.CompoundObjectDirectory,
-                            Path.GetFileNameWithoutExtension(sPageziptr) + @".layout");
+                            Path.GetFileNameWithoutExtension(sPageFile) + @".layout");
                         if (File.Exists(filePath))
                         {
                             tmp.LayoutFile = filePath;
@@ -885,17 +885,17 @@ namespace SOLRINOR
             // Original workflow used by Monograph Creator
             else
             {
-                CONTENTdm.Interfaces.cdmTypeClass.ItemType myItemType = cdmItem.GetItemType(sPageziptr);
+                CONTENTdm.Interfaces.cdmTypeClass.ItemType myItemType = cdmItem.GetItemType(sPageFile);
                 switch (myItemType)
                 {
                     case CONTENTdm.Interfaces.cdmTypeClass.ItemType.IMG:
-                        page.Item = new cdmImage(Collection, sPageziptr, sPageptr, this);
+                        page.Item = new cdmImage(Collection, sPageFile, sPageptr, this);
                         break;
                     case CONTENTdm.Interfaces.cdmTypeClass.ItemType.PDF:
-                        page.Item = new cdmPDFItem(Collection, sPageziptr, sPageptr, this);
+                        page.Item = new cdmPDFItem(Collection, sPageFile, sPageptr, this);
                         break;
                     default:
-                        page.Item = new cdmItem(Collection, sPageziptr, sPageptr, this);
+                        page.Item = new cdmItem(Collection, sPageFile, sPageptr, this);
                         break;
                 }
             }

@@ -265,12 +265,12 @@ namespace SOLRINOR
 		private void DialogEditProject_Load(object sender, EventArgs e)
 		{
 			this.labelInstructions.ForeColor = WizardTemplate.BlueTextColor;
-			Font shiney = new Font(this.labelServer.Font, FontStyle.Bold);
+			Font boldFont = new Font(this.labelServer.Font, FontStyle.Bold);
 			Font large = new Font(this.labelInstructions.Font.FontFamily, this.labelInstructions.Font.Size + 1);
 			this.labelInstructions.Font = large;
-			this.labelServer.Font = shiney;
-			this.labelCollections.Font = shiney;
-			this.labelProjectSettings.Font = shiney;
+			this.labelServer.Font = boldFont;
+			this.labelCollections.Font = boldFont;
+			this.labelProjectSettings.Font = boldFont;
 			// The project name is limited to 80 characters.
 			this.textBoxProjectName.MaxLength = 80;
 

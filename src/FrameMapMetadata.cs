@@ -164,24 +164,24 @@ namespace SOLRINOR
             columnFldsComboBxCol.DisplayMember = "FieldName";
 
             int rowIndx = 0;
-            var nameLngthMap = new System.Collections.Generic.Dictionary<string, string>();
+            var elementToNicknameMap = new System.Collections.Generic.Dictionary<string, string>();
             // These are the default mappings from finding-aid element paths to field nicknames.
             // They are used only when no mapping has been saved yet.
             if (String.IsNullOrEmpty(cdmProfile.Instance.BatchAddEadDefaultMaps)) {
-                nameLngthMap.Add("ead.archdesc.did.controlaccess.geogname", "coveraa");
-                nameLngthMap.Add("ead.archdesc.did.unitdate", "date");
-                nameLngthMap.Add("ead.archdesc.did.origination.persname", "creato");
-                nameLngthMap.Add("ead.archdesc.did.origination.famname", "creato");
-                nameLngthMap.Add("ead.archdesc.did.origination.name", "creato");
-                nameLngthMap.Add("ead.archdesc.did.abstract", "descri");
-                nameLngthMap.Add("ead.archdesc.did.scopecontent", "descri");
-                nameLngthMap.Add("ead.eadheader.eaddid.url", "identi");
-                nameLngthMap.Add("ead.archdesc.did.langmaterial", "langua");
-                nameLngthMap.Add("ead.filedesc.publisher", "publis");
-                nameLngthMap.Add("ead.archdesc.did.repository", "publis");
-                nameLngthMap.Add("ead.archdesc.did.subject", "subjec");
-                nameLngthMap.Add("ead.archdesc.did.unittitle", "title");
-                nameLngthMap.Add("ead.archdesc.type", "type");
+                elementToNicknameMap.Add("ead.archdesc.did.controlaccess.geogname", "coveraa");
+                elementToNicknameMap.Add("ead.archdesc.did.unitdate", "date");
+                elementToNicknameMap.Add("ead.archdesc.did.origination.persname", "creato");
+                elementToNicknameMap.Add("ead.archdesc.did.origination.famname", "creato");
+                elementToNicknameMap.Add("ead.archdesc.did.origination.name", "creato");
+                elementToNicknameMap.Add("ead.archdesc.did.abstract", "descri");
+                elementToNicknameMap.Add("ead.archdesc.did.scopecontent", "descri");
+                elementToNicknameMap.Add("ead.eadheader.eaddid.url", "identi");
+                elementToNicknameMap.Add("ead.archdesc.did.langmaterial", "langua");
+                elementToNicknameMap.Add("ead.filedesc.publisher", "publis");
+                elementToNicknameMap.Add("ead.archdesc.did.repository", "publis");
+                elementToNicknameMap.Add("ead.archdesc.did.subject", "subjec");
+                elementToNicknameMap.Add("ead.archdesc.did.unittitle", "title");
+                elementToNicknameMap.Add("ead.archdesc.type", "type");
             }
             else
             {
@@ -195,7 +195,7 @@ namespace SOLRINOR
                     // Dictionary.Add.
                     delimiter[0] = '=';
                     string[] eadMapComponents = eadMap.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
-                    nameLngthMap.Add(eadMapComponents[1].ToLower(), eadMapComponents[0].ToLower());
+                    elementToNicknameMap.Add(eadMapComponents[1].ToLower(), eadMapComponents[0].ToLower());
                 }
             }
 
@@ -210,7 +210,7 @@ namespace SOLRINOR
                 {
                     // Keys are lowercase, so the element name is lowercased before the lookup. An
                     // unmapped element or a failed field lookup falls back to None, the last item.
-                    dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = cdmProfile.Instance.Collection.GetMetadataField(nameLngthMap[delimName.ToLower()]).FieldName;
+                    dataGridViewMetadataMap.Rows[rowIndx].Cells[1].Value = cdmProfile.Instance.Collection.GetMetadataField(elementToNicknameMap[delimName.ToLower()]).FieldName;
                 }
                 catch (System.Collections.Generic.KeyNotFoundException)
                 {

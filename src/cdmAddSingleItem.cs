@@ -338,8 +338,8 @@ namespace SOLRINOR {
 
             RequestState state = (RequestState)async.AsyncState;
             try {
-                cdmItem iarms = cdmItem.EndCreateItem(async);
-                lock (p_ItemsToAdd) { p_ItemsToAdd.Add(iarms); }
+                cdmItem newItem = cdmItem.EndCreateItem(async);
+                lock (p_ItemsToAdd) { p_ItemsToAdd.Add(newItem); }
                 foreach (String warning in state.Warnings) {
                     p_Warnings.Add(warning);
                 }
@@ -398,8 +398,8 @@ namespace SOLRINOR {
 
             RequestState state = (RequestState)async.AsyncState;
             try {
-                cdmImage iarms = cdmImage.EndCreateImage(async);
-                lock (p_ItemsToAdd) { p_ItemsToAdd.Add(iarms); }
+                cdmImage newItem = cdmImage.EndCreateImage(async);
+                lock (p_ItemsToAdd) { p_ItemsToAdd.Add(newItem); }
                 foreach (String warning in state.Warnings) {
                     p_Warnings.Add(warning);
                 }
@@ -427,8 +427,8 @@ namespace SOLRINOR {
 
             RequestState state = (RequestState)async.AsyncState;
             try {
-                cdmPDFDocument iarms = cdmPDFDocument.EndCreatePDF(async);
-                lock (p_ItemsToAdd) { p_ItemsToAdd.Add(iarms); }
+                cdmPDFDocument newItem = cdmPDFDocument.EndCreatePDF(async);
+                lock (p_ItemsToAdd) { p_ItemsToAdd.Add(newItem); }
                 foreach (String warning in state.Warnings) {
                     p_Warnings.Add(warning);
                 }

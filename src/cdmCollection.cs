@@ -983,7 +983,7 @@ namespace SOLRINOR
         public ProfileInformation[] GetCollectionProfiles()
         {
             RegistryKey rkApp;
-            RegistryKey hkur = Registry.CurrentUser;
+            RegistryKey currentUserKey = Registry.CurrentUser;
             RegistryKey rkServer;
             string[] names;
             ProfileInformation[] retvalue = null;
@@ -997,7 +997,7 @@ namespace SOLRINOR
                 if (null == rkServer)
                 {
                     rkApp.Close();
-                    rkApp = hkur.OpenSubKey("Software", true);
+                    rkApp = currentUserKey.OpenSubKey("Software", true);
                     // A missing Software, company or product key makes OpenSubKey return null, and
                     // the next call throws NullReferenceException. That is traced and rethrown.
                     rkApp = rkApp.OpenSubKey(Application.CompanyName, true);

@@ -552,14 +552,14 @@ namespace SOLRINOR
             System.IO.StringReader reader = new System.IO.StringReader(xmlData);
             // Configure the XmlReader for fragment and ignoring comments. This allows us
             // to read past any comment elements included in the XML response.
-            System.Xml.XmlReaderSettings xreqsetng = new System.Xml.XmlReaderSettings();
+            System.Xml.XmlReaderSettings readerSettings = new System.Xml.XmlReaderSettings();
             // Fragment conformance lets the file hold several top-level elements (autogenerate
             // plus one icon per map) with no single root.
-            xreqsetng.ConformanceLevel = System.Xml.ConformanceLevel.Fragment;
-            xreqsetng.IgnoreComments = true;
-            xreqsetng.IgnoreWhitespace = true;
+            readerSettings.ConformanceLevel = System.Xml.ConformanceLevel.Fragment;
+            readerSettings.IgnoreComments = true;
+            readerSettings.IgnoreWhitespace = true;
 
-            System.Xml.XmlReader xmlVersionReader = System.Xml.XmlReader.Create(reader, xreqsetng);
+            System.Xml.XmlReader xmlVersionReader = System.Xml.XmlReader.Create(reader, readerSettings);
             xmlVersionReader.MoveToContent();
             
             try
