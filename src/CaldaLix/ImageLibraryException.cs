@@ -42,15 +42,8 @@ namespace CaldaLix
 		public ImageLibraryException(int ret) : base(GetLibraryError(ret))
 		{
 			Trace.WriteLineIf(tsImageLibraryException.TraceError, String.Format("ImageLibraryException::ImageLibraryException Entering - Error Code {0}", ret));
-			StringBuilder	sb  = new StringBuilder(MaxErrorLength);
-      
-			// Setting Length fills the builder with null characters up to 1024.
-			sb.Length = MaxErrorLength;
 			ReturnCode = ret;
-			// The native call fills sb with the library's text for this code, up to the 1024 size
-			// passed.
-			dmImageLibWrapper.dmImgGetError(ReturnCode, sb, 1024);
-			Message = sb.ToString();
+			Message = base.Message;
 		}
 		/// <summary>
 		/// Initialize the ImageLibraryException with the specified message and return code from the library.
@@ -60,17 +53,18 @@ namespace CaldaLix
 		public ImageLibraryException(string msg, int ret) : base(string.Format("{0} {1}.", msg, GetLibraryError(ret)))
 		{
 			Trace.WriteLineIf(tsImageLibraryException.TraceError, String.Format("ImageLibraryException::ImageLibraryException Entering - Error Code {0}, Msg ={1}", ret, msg));
-			StringBuilder  sb  = new StringBuilder(MaxErrorLength);
-        
 			ReturnCode = ret;
-			dmImageLibWrapper.dmImgGetError(ReturnCode, sb, 1024);
 			// Caller text comes first, then the library text, then a period.
-			Message = string.Format("{0} {1}.", msg, sb.ToString());
+			Message = base.Message;
 		}
 
 		private static string GetLibraryError(int ret)
 		{
 			StringBuilder	sb  = new StringBuilder(MaxErrorLength);
+			// Setting Length fills the builder with null characters up to 1024.
+			sb.Length = MaxErrorLength;
+			// The native call fills sb with the library's text for this code, up to the 1024 size
+			// passed.
 			dmImageLibWrapper.dmImgGetError(ret, sb, 1024);
 			return sb.ToString();
 		}
