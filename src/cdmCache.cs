@@ -138,6 +138,13 @@ namespace SOLRINOR
             if (head != null)
                 beginWriteItem(head);
         }
+        private void removeFromQueue(cdmCacheItem cacheItem)
+        {
+            lock (itemsToCache)
+            {
+                itemsToCache.Remove(cacheItem);
+            }
+        }
         private void beginWriteItem(cdmCacheItem cacheItem)
         {
             byte[] buff;
@@ -149,10 +156,7 @@ namespace SOLRINOR
             // this returns.
             if (File.Exists(filename))
             {
-                lock (itemsToCache)
-                {
-                    itemsToCache.Remove(cacheItem);
-                }
+                removeFromQueue(cacheItem);
                 return;
             }
 
@@ -174,10 +178,7 @@ namespace SOLRINOR
             }
             else
             {
-                lock (itemsToCache)
-                {
-                    itemsToCache.Remove(cacheItem);
-                }
+                removeFromQueue(cacheItem);
                 return;
             }
             try
@@ -203,10 +204,7 @@ namespace SOLRINOR
                         fs.Dispose();
                         // Removal runs in finally, so the item leaves the queue whether EndWrite
                         // succeeded or threw.
-                        lock (itemsToCache)
-                        {
-                            itemsToCache.Remove(asyncResult);
-                        }
+                        removeFromQueue(asyncResult);
                     }
                 }, cacheItem);
             }
