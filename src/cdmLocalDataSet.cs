@@ -886,12 +886,9 @@ namespace SOLRINOR
                 /* Append the chunk that was read and continue reading while data is returned. */
                 if (read > 0)
                 {
-                    Char[] charBuffer = new Char[rs.StreamDecode.GetCharCount(rs.BufferRead, 0, read)];
-                    int len = rs.StreamDecode.GetChars(rs.BufferRead, 0, read, charBuffer, 0);
-                    string str = new String(charBuffer, 0, len);
                     // Each chunk is decoded and appended. Reading continues until a read returns
                     // zero bytes, and only then is the result completed.
-                    rs.requestData.Append(str);
+                    rs.requestData.Append(rs.DecodeRead(read));
                     responseStream.BeginRead(rs.BufferRead, 0, 1024, new AsyncCallback(CallbackReadText), asyncResult);
                     return;
                 } // if (read > 0)

@@ -503,11 +503,9 @@ namespace SOLRINOR
         int bytesRead = responseStream.EndRead(asyncParam);
         if (bytesRead > 0)
         {
-          char[] chars = new char[state.StreamDecode.GetCharCount(state.BufferRead, 0, bytesRead)];
-          int charCount = state.StreamDecode.GetChars(state.BufferRead, 0, bytesRead, chars, 0);
           // The decoder keeps state between reads, so a multi-byte character split across two
           // reads decodes correctly.
-          state.requestData.Append(chars, 0, charCount);
+          state.requestData.Append(state.DecodeRead(bytesRead));
           responseStream.BeginRead(state.BufferRead, 0, 1024, new AsyncCallback(CallbackReadText), asyncResult);
         }
         else

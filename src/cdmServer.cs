@@ -881,12 +881,10 @@ namespace SOLRINOR {
                 int read = stream.EndRead(asyncResult);
                 if (read > 0)
                 {
-                    char[] chars = new char[state.StreamDecode.GetCharCount(state.BufferRead, 0, read)];
-                    int charCount = state.StreamDecode.GetChars(state.BufferRead, 0, read, chars, 0);
                     // Each block is decoded and appended, with partial characters carried to the
                     // next block; zero bytes read means end of
                     // stream, which closes the stream and completes the result.
-                    state.requestData.Append(chars, 0, charCount);
+                    state.requestData.Append(state.DecodeRead(read));
                     stream.BeginRead(state.BufferRead, 0, 1024, new System.AsyncCallback(this.ReadTextCallBack), result);
                 }
                 else
