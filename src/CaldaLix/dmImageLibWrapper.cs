@@ -231,8 +231,8 @@ namespace CaldaLix
                                         string FontName,
                                         uint FontSize,
                                         int lFontColor,
-                                        int bItalics,
                                         int bBold,
+                                        int bItalics,
                                         int bAutofit,
                                         int bUnderline,
                                         int bStrike);
@@ -382,8 +382,8 @@ namespace CaldaLix
                      fontToUse.Name,
                      (uint)(fontToUse.SizeInPoints),
                      fontColor.ToArgb(),
-                     nItalicInt,
                      nBoldInt,
+                     nItalicInt,
                      nFitToWindowWidth,
                      nUnderlineInt,
                      nStrikeoutInt);

@@ -1222,7 +1222,7 @@ static const char *FitComment = "dmImageLib20 band: fit to width";
 // A band of text: its width is that of the text plus a margin, its height the given one (or the
 // text's when 0). Colours are .NET ARGB values.
 DM_API int dmImgCreateBand(void **outputImage, const u16 *message, int32_t backgroundArgb, uint32_t bandHeight,
-                           const u16 *fontName, uint32_t fontSize, int32_t fontArgb, int32_t italic, int32_t bold,
+                           const u16 *fontName, uint32_t fontSize, int32_t fontArgb, int32_t bold, int32_t italic,
                            int32_t fitToWidth, int32_t underline, int32_t strike)
 {
     if (!outputImage || !message || bandHeight > 256)
