@@ -568,12 +568,14 @@ namespace SOLRINOR
                             row.Cells[SOLRINOR.FrameMetadataFields.WarningColumnTagIndicator].Tag = FrameMetadataFields.ErrorIndicator;
                             errorText = ErrorMessages.RequiredFieldEmpty;
                         }
-
-                        // Checks to determine whether we need to validate this field.
-                        errorText = meta.CheckField(text);
-                        if (string.IsNullOrEmpty(errorText) == false)
+                        else
                         {
-                            row.Cells[WarningColumnTagIndicator].Tag = WarningIndicator;
+                            // Checks to determine whether we need to validate this field.
+                            errorText = meta.CheckField(text);
+                            if (string.IsNullOrEmpty(errorText) == false)
+                            {
+                                row.Cells[WarningColumnTagIndicator].Tag = WarningIndicator;
+                            }
                         }
 
                         if (string.IsNullOrEmpty(errorText))

@@ -67,6 +67,11 @@ namespace SOLRINOR.Tests
                 .Single(i => i.ReturnTitle() == "Edited letter");
             FrameSingleItemEditor again = OpenTab(reopened);
             Ui(() => Assert.Equal("after the edit", FieldRow(again, "descri").Cells[1].Value));
+
+            // The background check flags a required field left empty.
+            Ui(() => EditField(again, "title", ""));
+            WaitFor(() => FieldRow(again, "title").ErrorText == ModelSupport.ErrorMessage("RequiredFieldEmpty"), 30);
+            Ui(() => FormParent.Instance.CloseFrame(reopened, false));
         }
 
         [Fact]
