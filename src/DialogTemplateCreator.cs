@@ -404,6 +404,9 @@ namespace SOLRINOR
                     p_CurrentDefaultType.DropDownWidth = Math.Max(p_CurrentDefaultType.DropDownWidth,
                         TextRenderer.MeasureText(p_CurrentDefaultType.GetItemText(type), p_CurrentDefaultType.Font).Width + SystemInformation.VerticalScrollBarWidth);
                 }
+                // The grid reuses its editing control, so the handler is taken off before it is
+                // added again.
+                p_CurrentDefaultType.SelectedIndexChanged -= new EventHandler(dataGridViewTemplateCreator_SelectedIndexChanged);
                 p_CurrentDefaultType.SelectedIndexChanged += new EventHandler(dataGridViewTemplateCreator_SelectedIndexChanged);
             }
         }

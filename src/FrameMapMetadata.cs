@@ -315,8 +315,9 @@ namespace SOLRINOR
             if (e.Control is DataGridViewComboBoxEditingControl)
             {
                 DataGridViewComboBoxEditingControl cbx = (DataGridViewComboBoxEditingControl)e.Control;
-                // The grid reuses its editing control, so this can attach the handler more than
-                // once. Each call only sets the same Tag again.
+                // The grid reuses its editing control, so the handler is taken off before it is
+                // added again.
+                cbx.SelectedIndexChanged -= new EventHandler(dataGridViewMetadataMap_SelectedIndexChanged);
                 cbx.SelectedIndexChanged += new EventHandler(dataGridViewMetadataMap_SelectedIndexChanged);
                 // The bound list opens on the item last chosen in any row: it is set to this row's field.
                 cbx.SelectedIndex = cbx.FindStringExact((string)dataGridViewMetadataMap.CurrentCell.Value);

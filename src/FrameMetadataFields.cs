@@ -1797,6 +1797,9 @@ namespace SOLRINOR
                 ctl.HideSelection = false;
                 // Same 128000-character limit as the column and the text-file import.
                 ctl.MaxLength = 128000;
+                // The grid reuses one editing control, so the handler is taken off before it is
+                // added again.
+                ctl.KeyUp -= new KeyEventHandler(dataGridViewMetadataTextEditor_KeyUp);
                 ctl.KeyUp += new KeyEventHandler(dataGridViewMetadataTextEditor_KeyUp);
                 if (MetadataFieldChangeEvent != null)
                 {
