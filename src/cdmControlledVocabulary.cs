@@ -570,19 +570,18 @@ namespace SOLRINOR
                     throw new ApplicationException(String.Format(ErrorMessages.ControlledVocabularyCONTENTdmError, Convert.ToInt32(returnCode)));
             }
 
-            // For a range line "0 1 256 156" this gives firstTerm 1, numberWithSameSort 256 and
-            // TotalTerms 156; End becomes 1 + 256 - 1 = 256, which exceeds TotalTerms and throws
-            // from the End setter.
+            // The range line holds the first term, the total and the count: "0 1 256 156" gives
+            // firstTerm 1, TotalTerms 256 and numberWithSameSort 156, so End is 156.
             currentIndex = 2;
             endIndex = cdmResultLine.IndexOf(' ', currentIndex);
             uint firstTerm = Convert.ToUInt32(cdmResultLine.Substring(currentIndex, endIndex - currentIndex));
             currentIndex = endIndex + 1;
             endIndex = cdmResultLine.IndexOf(' ', currentIndex);
-            uint numberWithSameSort = Convert.ToUInt32(cdmResultLine.Substring(currentIndex, endIndex - currentIndex));
-            currentIndex = endIndex + 1;
-            endIndex = cdmResultLine.Length;
             // TotalTerms must be set before End because the End setter checks against it.
             this.TotalTerms = Convert.ToUInt32(cdmResultLine.Substring(currentIndex, endIndex - currentIndex));
+            currentIndex = endIndex + 1;
+            endIndex = cdmResultLine.Length;
+            uint numberWithSameSort = Convert.ToUInt32(cdmResultLine.Substring(currentIndex, endIndex - currentIndex));
             this.Start = firstTerm;
             this.End = firstTerm + numberWithSameSort - 1;
 

@@ -377,7 +377,7 @@ namespace StandInServer
 
         /// <summary>
         /// authget.exe (a block from CISOSTART) and authlookup.exe (the block around CISOTERM):
-        /// "0 first count total" and then the terms, first + count - 1 &lt;= total.
+        /// "0 first total count" and then the terms, first + count - 1 &lt;= total.
         /// </summary>
         private HttpResponse VocabularyBlock(HttpRequest request)
         {
@@ -410,7 +410,7 @@ namespace StandInServer
             }
             int count = Math.Min(max, terms.Count - start);
             StringBuilder text = new StringBuilder();
-            text.AppendFormat("0 {0} {1} {2}\r\n", start + 1, count, terms.Count);
+            text.AppendFormat("0 {0} {1} {2}\r\n", start + 1, terms.Count, count);
             foreach (string entry in terms.Skip(start).Take(count))
             {
                 text.Append(entry).Append("\r\n");

@@ -111,6 +111,23 @@ namespace SOLRINOR.Tests
                 subject.DataGridView.CancelEdit();
                 FormParent.Instance.CloseFrame(item, false);
             });
+
+            // A block smaller than the vocabulary: its range line gives the first term, the total
+            // and the count.
+            cdmControlledVocabulary block = new cdmControlledVocabulary(
+                cdmProfile.Instance.Collection.MetadataFields.Single(f => f.NickName == "subjec"), cdmProfile.Instance.Collection.CollectionAlias);
+            int download = cdmProfile.Instance.CVocabTermsToDownload;
+            cdmProfile.Instance.CVocabTermsToDownload = 5;
+            try
+            {
+                Assert.Equal(5, block.EndFetch(block.BeginFetch(1, null)).Length);
+                Assert.Equal(10u, block.TotalTerms);
+                Assert.Equal(5u, block.End);
+            }
+            finally
+            {
+                cdmProfile.Instance.CVocabTermsToDownload = download;
+            }
         }
 
         [Fact]
