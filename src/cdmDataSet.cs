@@ -112,8 +112,9 @@ namespace SOLRINOR
       // slot 4.
       if (i <= EndView && i >= StartView)
         return ItemList[i - StartView];
+      // Rows before the window give null, as rows after it do.
       if (i < StartView - 1u)
-        return GetItem(i);
+        return null;
       return null;
     }
 
