@@ -544,8 +544,9 @@ namespace SOLRINOR {
             result = new AsyncResult<Image>(callback, request);
 
             //check the cache first
-            if (Collection.Cache.BeginReadItem(callback, this, obj) != null)
-                return null;
+            IAsyncResult cached = Collection.Cache.BeginReadItem(callback, this, obj);
+            if (cached != null)
+                return cached;
 
             if (File.Exists(ObjectFileName)) {
 
