@@ -644,17 +644,17 @@ namespace SOLRINOR {
                 urlRedirect = "cgi-bin/admin/getimage.exe?CISOROOT=" + this.Collection.CollectionAlias +
                     "&CISOPTR=" + this.CisoPtr + "&DMSCALE=" + zoomPercentage +
                     "&DMWIDTH=" + cropRect.Width + "&DMHEIGHT=" + cropRect.Height +
-                    "&DMX=" + cropRect.Left + "&DMY=" + cropRect.Right;
+                    "&DMX=" + cropRect.Left + "&DMY=" + cropRect.Top;
             }
             else if (version >= 5.3) {
                 urlRedirect = "cgi-bin/admin/getimage.exe?CISOROOT=" + this.Collection.CollectionAlias +
                     "&CISOPTR=" + this.CisoPtr + "&DMSCALE=" + zoomPercentage + "&DMWIDTH=" + cropRect.Width +
-                    "&DMHEIGHT=" + cropRect.Height + "&DMX=" + cropRect.Left + "&DMY=" + cropRect.Right;
+                    "&DMHEIGHT=" + cropRect.Height + "&DMX=" + cropRect.Left + "&DMY=" + cropRect.Top;
             }
             else {
                 urlRedirect = "cgi-bin/getimage.exe?CISOROOT=" + this.Collection.CollectionAlias +
                     "&CISOPTR=" + this.CisoPtr + "&DMSCALE=" + zoomPercentage + "&DMWIDTH=" + cropRect.Width +
-                    "&DMHEIGHT=" + cropRect.Height + "&DMX=" + cropRect.Left + "&DMY=" + cropRect.Right;
+                    "&DMHEIGHT=" + cropRect.Height + "&DMX=" + cropRect.Left + "&DMY=" + cropRect.Top;
             }
 
             Uri url = new Uri(new Uri(this.Collection.serverURL), urlRedirect);
