@@ -1167,10 +1167,9 @@ namespace SOLRINOR {
                     Trace.WriteLineIf(tsItemTrace.TraceVerbose, "cdmImage::CreateImageProc Copy Item file to directory for profile");
                     //Copy an item file to a directory for the profile
                     bool written = false;
-                    // The loop retries only on UnauthorizedAccessException; any other exception
-                    // leaves the loop and fails the import. Without decoration every attempt
-                    // targets the same file name, so the copy only succeeds once access to that
-                    // file is granted.
+                    // The loop retries only on UnauthorizedAccessException, and only with
+                    // decoration, where each attempt takes a new name. Without decoration every
+                    // attempt would target the same file name, so the exception fails the import.
                     do {
                         if (decorate) {
                             unique = string.Format("{0}{1}", GetUniqueNumber(), Path.GetExtension(fileToImport));
@@ -1191,6 +1190,9 @@ namespace SOLRINOR {
                         }
                         catch (UnauthorizedAccessException e) {
                             Trace.WriteLineIf(tsItemTrace.TraceWarning, string.Format("cdmImage::CreateImageProc {0}", e.Message));
+                            if (!decorate) {
+                                throw;
+                            }
                         }
                     } while (!written);
 
