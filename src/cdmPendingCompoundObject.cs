@@ -1165,6 +1165,8 @@ namespace SOLRINOR {
                         addPage(nextFile, CompoundObjectDirectory, fullMetadataPath);
                     } else {
                         Trace.WriteLineIf(tsPendingCompoundObject.TraceInfo, String.Format("File {0} is hidden and will not be imported.", nextFile));
+                        // A skipped entry counts as added, so the wait below can reach the log's count.
+                        System.Threading.Interlocked.Increment(ref p_itemsAdded);
                     }
                 }
 
@@ -1432,6 +1434,8 @@ namespace SOLRINOR {
                         addPage(nextFile, CompoundObjectDirectory, System.IO.Path.Combine(this.CompoundObjectDirectory, metadataFile));
                     } else {
                         Trace.WriteLineIf(tsPendingCompoundObject.TraceInfo, String.Format("File {0} is hidden and will not be imported.", nextFile));
+                        // A skipped entry counts as added, so the wait below can reach the log's count.
+                        System.Threading.Interlocked.Increment(ref p_itemsAdded);
                     }
                 }
 
@@ -1683,7 +1687,7 @@ namespace SOLRINOR {
             }
             // This runs last and only when no earlier return was taken. The count it drives is
             // what releases the build thread's wait loop.
-            p_itemsAdded++;
+            System.Threading.Interlocked.Increment(ref p_itemsAdded);
         }
 
         private void importImageCallback(System.IAsyncResult async) {
@@ -1774,7 +1778,7 @@ namespace SOLRINOR {
                 return;
             }
 
-            p_itemsAdded++;
+            System.Threading.Interlocked.Increment(ref p_itemsAdded);
         }
 
         private void importPDFCallback(System.IAsyncResult async) {
@@ -1843,7 +1847,7 @@ namespace SOLRINOR {
                 p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
                 return;
             }
-            p_itemsAdded++;
+            System.Threading.Interlocked.Increment(ref p_itemsAdded);
         }
 
     }
