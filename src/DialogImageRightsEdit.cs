@@ -165,7 +165,7 @@ namespace SOLRINOR
       get
       {
         // The saved opacity comes from the text box, not the slider. Text that is not a whole
-        // number makes Convert.ToInt32 throw FormatException.
+        // number makes Convert.ToInt32 throw FormatException, which the save methods show.
         return System.Convert.ToInt32(textBoxWatermarkOpacity.Text);
       }
     }
@@ -631,6 +631,12 @@ namespace SOLRINOR
       }catch(CaldaLix.ImageLibraryException ie){
         SOLRINORMessageBox.ShowError(ie.Message);
         return false;
+      }catch(System.FormatException eFormat){
+        SOLRINORMessageBox.ShowError(eFormat.Message);
+        return false;
+      }catch(System.OverflowException eOverflow){
+        SOLRINORMessageBox.ShowError(eOverflow.Message);
+        return false;
       }
       return true;
     }
@@ -749,6 +755,12 @@ namespace SOLRINOR
         return false;
       }catch(CaldaLix.ImageLibraryException ie){
         SOLRINORMessageBox.ShowError(ie.Message);
+        return false;
+      }catch(System.FormatException eFormat){
+        SOLRINORMessageBox.ShowError(eFormat.Message);
+        return false;
+      }catch(System.OverflowException eOverflow){
+        SOLRINORMessageBox.ShowError(eOverflow.Message);
         return false;
       }
 

@@ -136,9 +136,10 @@ namespace SOLRINOR.Tests
         public void AWatermarkMadeInTheDialogIsStoredOnTheServerAndAnEmptyNameIsRefused()
         {
             string name = "Mark " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            List<string> messages = makeWatermark("", name);
+            List<string> messages = makeWatermark("", null, name);
 
-            Assert.Single(messages);
+            // An opacity that is not a number is refused too, and the dialog stays open.
+            Assert.Equal(2, messages.Count);
             Assert.Contains(ModelSupport.ErrorMessage("NoImageRightsNameSpecified"), messages[0]);
             // The image rights dialog downloads the rights again after a save.
             Assert.True(p_Project.Profile.Collection.ImageRights.IsImageRightWithName(name));
@@ -370,7 +371,9 @@ namespace SOLRINOR.Tests
                         {
                             foreach (string name in names)
                             {
-                                FindControl<TextBox>(edit, "textBoxWatermarkName").Text = name;
+                                // Null stands for the last name typed with an opacity that is not a number.
+                                FindControl<TextBox>(edit, "textBoxWatermarkOpacity").Text = name == null ? "half" : "30";
+                                FindControl<TextBox>(edit, "textBoxWatermarkName").Text = name ?? names.Last();
                                 ((Button)edit.AcceptButton).PerformClick();
                             }
                         }
