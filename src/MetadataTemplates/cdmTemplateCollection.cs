@@ -185,18 +185,18 @@ namespace SOLRINOR.MetadataTemplates {
     }
 
     /// <summary>
-    /// makes all classes deriving from this class accessible through an indexer.
+    /// makes the template fields accessible through an indexer.
     /// </summary>
-    /// <param name="index">the index to the cdm item collection</param>
-    /// <returns>a cdm class based on the index value</returns>
-    public cdmTemplateCollection this[int index] {
+    /// <param name="index">the index of the template field</param>
+    /// <returns>the template field at the index</returns>
+    public ITemplateFieldEx this[int index] {
       get
       {
         try
         {
-          // Any failure here, including a failed cast, is reported as an out-of-range index.
+          // Any failure here is reported as an out-of-range index.
           if( index < templateFieldArray.Length )
-            return (cdmTemplateCollection)templateFieldArray[ index ];
+            return templateFieldArray[ index ];
           else
             throw new Exception();
         }

@@ -189,6 +189,7 @@ namespace SOLRINOR.Tests
             template.SetField("descri", exif.Identifier, "", "561");
             template.SetField("subjec", iptc.Identifier, "", "204");
             ITemplateFieldEx[] fields = template.Cast<ITemplateFieldEx>().ToArray();
+            Assert.Same(fields[1], template[1]);
             Assert.Same(artist, fields.Single(f => f.NickName == "descri").DefaultType);
             Assert.Equal(204, fields.Single(f => f.NickName == "subjec").DefaultType.Identifier);
             Assert.Same(iptc, fields.Single(f => f.NickName == "subjec").DefaultType.Parent);
