@@ -330,8 +330,10 @@ namespace SOLRINOR
                     /* workaround to background thread problem */
                     while (iar == null)  /* background thread errors occur when updating from the caption correction's help page */
                     {
+                        // Null means another fetch for this item is running; the loop asks again.
                         iar = BeginGetMetadata(null, cdmMetadata.MetadataTypes.All, null);
-                        EndGetMetadata(iar);
+                        if (iar != null)
+                            EndGetMetadata(iar);
                     }
                 }
                 foreach (cdmMetadata md in p_metadataFields)
@@ -357,8 +359,10 @@ namespace SOLRINOR
                 IAsyncResult iar;
                 if (!MetadataFetched)
                 {
+                    // Null means another fetch for this item is running; there is nothing to end.
                     iar = BeginGetMetadata(null, cdmMetadata.MetadataTypes.All, null);
-                    EndGetMetadata(iar);
+                    if (iar != null)
+                        EndGetMetadata(iar);
                 }
                 foreach (cdmMetadata md in p_metadataFields)
                 {
@@ -1343,7 +1347,8 @@ namespace SOLRINOR
                 if (!MetadataFetched)
                 {
                     IAsyncResult iar = BeginGetMetadata(null, cdmMetadata.MetadataTypes.All, null);
-                    EndGetMetadata(iar);
+                    if (iar != null)
+                        EndGetMetadata(iar);
                 }
                 replaceItem.ApplyTemplateCreator(replaceFileNameOriginal, true); 
                 replaceItem.SaveMetadata();
@@ -1635,7 +1640,8 @@ namespace SOLRINOR
             if (!MetadataFetched && !string.IsNullOrEmpty(MetadataFileName))
             {
                 IAsyncResult iar = BeginGetMetadata(null, cdmMetadata.MetadataTypes.All, null);
-                EndGetMetadata(iar);
+                if (iar != null)
+                    EndGetMetadata(iar);
             }
 
             /* check for the required fields */
