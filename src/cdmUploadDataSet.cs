@@ -334,11 +334,9 @@ namespace SOLRINOR
                     this.StartView = 1;
 
                 // When the list shrinks below EndView, EndView is clamped to the count. Otherwise
-                // it is lowered by one, even when several items were removed.
+                // items beyond the view move into it, and EndView stays.
                 if (this.EndView > this.NumItems)
                     this.EndView = this.NumItems;
-                else
-                    this.EndView = this.EndView - 1;
 
                 // Only real uploads update the last-completed time. Items returned to the
                 // workspace leave it unchanged.
@@ -367,8 +365,6 @@ namespace SOLRINOR
 
                 if (this.EndView > this.NumItems)
                     this.EndView = this.NumItems;
-                else
-                    this.EndView = this.EndView - 1; 
 
                 _profile.SaveProfile();
             }
