@@ -266,13 +266,14 @@ namespace SOLRINOR
         {
             if (!checkBoxUseRegularExpressions.Checked)
             {
-                // Wildcard mode turns * into \w* and ? into \w, then wraps the result in \b. For
-                // example, "cat*" becomes "\bcat\w*\b".
+                // Wildcard mode escapes the text, turns * into \w* and ? into \w, then wraps the
+                // result in \b. For example, "cat*" becomes "\bcat\w*\b".
                 if (checkBoxUseWildcards.Checked)
                 {
                     //Re-code wild-cards to .NET RE syntax
-                    regExString = regExString.Replace("*", "\\w*");
-                    regExString = regExString.Replace("?", "\\w");
+                    regExString = Regex.Escape(regExString);
+                    regExString = regExString.Replace("\\*", "\\w*");
+                    regExString = regExString.Replace("\\?", "\\w");
                     regExString = String.Format(@"{0}{1}{0}", "\\b", regExString);
                 }
                 else

@@ -146,6 +146,19 @@ namespace SOLRINOR.Tests
                 Named<Button>(dialog, "buttonReplaceAll").PerformClick();
                 dialog.Close();
             });
+            // With wildcards, the other characters of the term match only themselves.
+            cdmItem saint = AddItems("St. Paul mill", "Saint mill")[0];
+            cdmItem stx = AddItems("Stx Paul mill", "Stx mill")[0];
+            messages.AddRange(Answering(() => FormParent.Instance.workspace.FindAndReplace(), dialog =>
+            {
+                Named<CheckBox>(dialog, "checkBoxUseWildcards").Checked = true;
+                Named<ComboBox>(dialog, "comboBoxFindTerm").Text = "St. P*l";
+                Named<ComboBox>(dialog, "comboBoxReplaceTerm").Text = "Saint Paul";
+                Named<Button>(dialog, "buttonReplaceAll").PerformClick();
+                dialog.Close();
+            }));
+            Assert.Equal("Saint Paul mill", saint.ReturnMetadataField((uint)description));
+            Assert.Equal("Stx Paul mill", stx.ReturnMetadataField((uint)description));
 
             foreach (cdmItem mill in mills)
             {
@@ -153,7 +166,7 @@ namespace SOLRINOR.Tests
                 Assert.Contains("the zorbnew mill", File.ReadAllText(mill.MetadataFileName));
             }
             Assert.Equal("a zorb bridge", bridge.ReturnMetadataField((uint)description));
-            Assert.Single(messages);
+            Assert.Equal(2, messages.Count);
             Assert.False(compoundOptionShown);
         }
 
