@@ -338,9 +338,22 @@ namespace SOLRINOR
                 }
             }
 
-            // A failure here propagates out of buttonOK_Click. It is not turned into a false
-            // return.
-            p_currentTemplateCollection.Save(p_profile.ProfileLocation);  // this can throw
+            // A file that can't be written is shown and turned into a false return, which keeps
+            // the dialog open.
+            try
+            {
+                p_currentTemplateCollection.Save(p_profile.ProfileLocation);
+            }
+            catch (IOException ex)
+            {
+                SOLRINORMessageBox.ShowError(ex.Message);
+                return false;
+            }
+            catch (UnauthorizedAccessException ex)
+            {
+                SOLRINORMessageBox.ShowError(ex.Message);
+                return false;
+            }
             return true;
         }
 
@@ -384,10 +397,16 @@ namespace SOLRINOR
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
+            // The button carries no result of its own, since under Mono a button's result closes
+            // the dialog before this handler runs. A failed save leaves None, so the dialog stays
+            // open.
             if (false == saveTemplate())
             {
-                // None keeps the dialog open, overriding the OK result set on the button.
                 this.DialogResult = DialogResult.None;
+            }
+            else
+            {
+                this.DialogResult = DialogResult.OK;
             }
         }
 
