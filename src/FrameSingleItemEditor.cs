@@ -603,6 +603,10 @@ namespace SOLRINOR
                         }
                         else if (cpd.Pages[pos].Item != CurrentItem)
                         {
+                            if ((CurrentItem != null) && (CurrentItem.IsItemDirty))
+                            {
+                                metaFieldsEditor.PushMetadata();
+                            }
                             IAsyncResult res = cpd.Pages[pos].Item.BeginGetMetadata(null,
                                 cdmMetadata.MetadataTypes.All, null);
                             cpd.Pages[pos].Item.EndGetMetadata(res);
