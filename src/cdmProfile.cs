@@ -555,6 +555,8 @@ namespace SOLRINOR {
       get { return p_usernameCollection; }
       set { p_usernameCollection = value; }
     }
+    // Kept out of the profile file and its exported copies, so no password is written there.
+    [XmlIgnore]
     public string PasswordCollection
     {
       get { return p_passwordCollection; }
