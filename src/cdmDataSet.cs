@@ -112,9 +112,7 @@ namespace SOLRINOR
       // slot 4.
       if (i <= EndView && i >= StartView)
         return ItemList[i - StartView];
-      // Rows before the window give null, as rows after it do.
-      if (i < StartView - 1u)
-        return null;
+      // Rows before or after the window give null.
       return null;
     }
 
