@@ -88,6 +88,7 @@ namespace SOLRINOR.Tests
             List<string> messages = new List<string>();
             string secondProject = "Second user " + Guid.NewGuid().ToString("N").Substring(0, 8);
             FrameFind other = null;
+            System.Windows.Forms.Timer boxes = null;
             try
             {
                 ui(delegate
@@ -106,10 +107,11 @@ namespace SOLRINOR.Tests
                     {
                         row.Selected = true;
                     }
-                    closeMessageBoxes(messages);
+                    boxes = closeMessageBoxes(messages);
                     call(other, "buttonCheckOut_Click");
                 });
                 waitFor(() => messages.Count > 0, "the refusal");
+                ui(() => boxes.Dispose());
                 Assert.Contains("checked out by another user", messages[0]);
                 Assert.Equal(0u, cdmProfile.Instance.WorkspaceItems.NumItems);
             }
@@ -334,12 +336,14 @@ namespace SOLRINOR.Tests
             FieldInfo results = typeof(FrameFind).GetField("p_Results", Private);
             object old = ui(() => results.GetValue(frame));
             List<string> errors = new List<string>();
+            System.Windows.Forms.Timer boxes = null;
             ui(delegate
             {
-                closeMessageBoxes(errors);
+                boxes = closeMessageBoxes(errors);
                 start();
             });
             waitFor(() => errors.Count > 0 || (results.GetValue(frame) != old && !frame.UseWaitCursor), "the results");
+            ui(() => boxes.Dispose());
             Assert.Empty(errors);
         }
 
@@ -389,10 +393,10 @@ namespace SOLRINOR.Tests
         }
 
         /// <summary>
-        /// Closes, from a UI timer, every message box that opens until the next one is expected,
-        /// keeping its text.
+        /// Closes, from a UI timer, every message box that opens until the returned timer is
+        /// disposed, keeping its text.
         /// </summary>
-        private static void closeMessageBoxes(List<string> texts)
+        private static System.Windows.Forms.Timer closeMessageBoxes(List<string> texts)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             HashSet<Form> closed = new HashSet<Form>();
@@ -415,6 +419,7 @@ namespace SOLRINOR.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         private static void unlock(string[] pointers)
