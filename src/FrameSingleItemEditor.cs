@@ -762,7 +762,7 @@ namespace SOLRINOR
                 {
                     DialogResult res = MessageBox.Show(String.Format(ApplicationStrings.CloseTabConfirmation, p_MainItem.Title),
                         Application.ProductName, MessageBoxButtons.YesNoCancel);
-                    // Cancel is the only answer that keeps the tab open (returns false). Every
+                    // Cancel, or a save that fails, keeps the tab open (returns false). Every
                     // other path disposes the form.
                     if (DialogResult.Cancel == res)
                     {
@@ -786,9 +786,9 @@ namespace SOLRINOR
                             ((cdmCompoundObject) p_MainItem).EndGetCompoundObject(ar);
                         }
                     }
-                    else
+                    else if (!SaveItems())
                     {
-                        SaveItems();
+                        return false;
                     }
                 }
             }

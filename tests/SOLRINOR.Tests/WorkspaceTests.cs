@@ -71,6 +71,18 @@ namespace SOLRINOR.Tests
             // The background check flags a required field left empty.
             Ui(() => EditField(again, "title", ""));
             WaitFor(() => FieldRow(again, "title").ErrorText == ModelSupport.ErrorMessage("RequiredFieldEmpty"), 30);
+
+            // Closing the tab with Yes to saving, when the save fails, keeps the tab and its edits.
+            bool closed = true;
+            List<string> messages;
+            using (new FileStream(reopened.MetadataFileName, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                messages = Answering(() => closed = FormParent.Instance.CloseFrame(reopened, true),
+                    box => box.DialogResult = DialogResult.Yes);
+            }
+            Assert.False(closed);
+            Assert.Contains(messages, m => m.StartsWith(ModelSupport.ErrorMessage("UnableToSaveMetadata").Split('{')[0]));
+            Ui(() => Assert.True(again.IsDirty));
             Ui(() => FormParent.Instance.CloseFrame(reopened, false));
         }
 
