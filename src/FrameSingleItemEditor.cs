@@ -480,6 +480,10 @@ namespace SOLRINOR
                         {
                             page.Item.SaveMetadata();
                         }
+                        catch (IOException ioe)
+                        {
+                            SOLRINORMessageBox.ShowError(String.Format(ErrorMessages.UnableToSaveMetadata, ioe.Message));
+                        }
                         catch (ArgumentException agEx)
                         {
                             SOLRINORMessageBox.ShowError(agEx.Message);

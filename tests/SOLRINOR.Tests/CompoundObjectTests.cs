@@ -267,9 +267,19 @@ namespace SOLRINOR.Tests
                 tab.LoadCompoundObjectSpreadsheet();
                 DataGridView sheet = WorkspaceSupport.Named<DataGridView>(tab.frameCompoundObjectEditingSpreadsheet, "dataGridViewPages");
                 Assert.Equal(new[] { "page2", "Cover", "page1" }, sheet.Rows.Cast<DataGridViewRow>().Skip(1).Select(r => r.Cells[0].Value).ToArray());
-
-                Assert.True(tab.SaveItems());
             });
+
+            // A page whose file can't be written is reported, and the rest of the object is saved.
+            cdmItem locked = monograph.Pages[0].Item;
+            locked.IsItemDirty = true;
+            bool saved = false;
+            List<string> messages;
+            using (new FileStream(locked.MetadataFileName, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                messages = WorkspaceSupport.Answering(() => saved = tab.SaveItems());
+            }
+            Assert.True(saved);
+            Assert.Single(messages);
 
             Assert.Equal("<node>Part One<page>page2<page>Cover</node><node>Part B<node>Inset</node><page>page1</node>", outline(monograph));
             WorkspaceSupport.Answering(() => FormParent.Instance.CloseFrame(tab.Parent as TabPage, true));
