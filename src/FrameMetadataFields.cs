@@ -279,7 +279,8 @@ namespace SOLRINOR
         /// resumes after the caret; otherwise it starts at the beginning of the field and opens it
         /// for editing.
         /// </summary>
-        public void FindNextInField(System.Text.RegularExpressions.Regex termToFind, cdmMetadata fieldSearch)
+        /// <returns>True if a match was selected, otherwise false</returns>
+        public bool FindNextInField(System.Text.RegularExpressions.Regex termToFind, cdmMetadata fieldSearch)
         {
             string text;
             int currentRow = -1;
@@ -296,7 +297,7 @@ namespace SOLRINOR
                 }
             }
 
-            if (dataGridViewMetadata.CurrentCell.RowIndex == currentRow)
+            if (dataGridViewMetadata.CurrentCell.RowIndex == currentRow && dataGridViewMetadata.IsCurrentCellInEditMode)
             {
                 if (dataGridViewMetadata.IsCurrentCellInEditMode)
                 {
@@ -307,17 +308,18 @@ namespace SOLRINOR
                     // which Regex.Match rejects.
                     if (String.IsNullOrEmpty(ctl.Text)) 
                     {
-                        return ;
+                        return false;
                     }
 
-                    // Starting one past the caret skips the match the previous call selected.
-                    Match m = termToFind.Match(ctl.Text, ctl.SelectionStart + 1);
+                    // Starting one past the caret skips the match the previous call selected. A
+                    // caret at the end of the text, as a replacement there leaves it, starts at the end.
+                    Match m = termToFind.Match(ctl.Text, Math.Min(ctl.SelectionStart + 1, ctl.Text.Length));
                     if (m.Success)
                     {
                         ctl.SelectionStart = m.Index;
                         ctl.SelectionLength = m.Length;
                         ctl.ScrollToCaret();
-                        return ;
+                        return true;
                     }
                 }
             }
@@ -339,8 +341,10 @@ namespace SOLRINOR
                     ctl.SelectionStart = m.Index;
                     ctl.SelectionLength = m.Length;
                     ctl.ScrollToCaret();
+                    return true;
                 }
             }
+            return false;
         }
 
         /// <summary>

@@ -641,9 +641,9 @@ namespace SOLRINOR
                     }
                 }
             }
-            else
+            else if (metaFieldsEditor.FindNextInField(termToFind, fieldSearch))
             {
-                metaFieldsEditor.FindNextInField(termToFind, fieldSearch);
+                return;
             }
             // Reached when the whole object, the single item or the given field yielded no match.
             MessageBox.Show(ApplicationStrings.FindNoMoreOccurrences, 

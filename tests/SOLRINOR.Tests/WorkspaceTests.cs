@@ -180,6 +180,22 @@ namespace SOLRINOR.Tests
             Assert.Equal("a zorb bridge", bridge.ReturnMetadataField((uint)description));
             Assert.Equal(2, messages.Count);
             Assert.False(compoundOptionShown);
+
+            // The item tab's Find Next in one field, from that field's row, selects the word. Once
+            // it is replaced at the end of the text, the next Find Next finds no more.
+            FrameSingleItemEditor editor = OpenTab(mills[0]);
+            cdmMetadata field = cdmProfile.Instance.Collection.MetadataFields[description];
+            var word = new System.Text.RegularExpressions.Regex("mill");
+            Ui(() => FieldRow(editor, "descri").DataGridView.CurrentCell = FieldRow(editor, "descri").Cells[1]);
+            List<string> found = Answering(delegate
+            {
+                editor.FindNext(word, field);
+                editor.metaFieldsEditor.ReplaceSelection(word, "works");
+                editor.FindNext(word, field);
+            });
+            Assert.Equal(new[] { SOLRINOR.Resources.ApplicationStrings.FindNoMoreOccurrences }, found);
+            Ui(() => Assert.Equal("the zorbnew works", FieldRow(editor, "descri").DataGridView.EditingControl.Text));
+            Ui(() => FormParent.Instance.CloseFrame(mills[0], false));
         }
 
         [Fact]
