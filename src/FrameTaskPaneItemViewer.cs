@@ -293,7 +293,8 @@ namespace SOLRINOR
             catch (Exception e)
             {
                 // On failure, the picture is cleared and the exception message is shown as a
-                // tooltip. This is marshalled to the UI thread through BeginInvoke.
+                // tooltip. This is marshalled to the UI thread through BeginInvoke, which needs the
+                // pane's window: a failure before the pane is shown leaves the picture empty.
                 MethodInvoker foo = new MethodInvoker(delegate
                 {
                     ToolTip tt = new ToolTip();
@@ -302,7 +303,10 @@ namespace SOLRINOR
                     tt.SetToolTip(pictureBoxIcon, e.Message);
                 });
 
-                this.BeginInvoke(foo);
+                if (IsHandleCreated)
+                {
+                    this.BeginInvoke(foo);
+                }
             }
         }
         #endregion

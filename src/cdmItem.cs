@@ -1602,7 +1602,7 @@ namespace SOLRINOR
                 string newFileName;
                 if(string.IsNullOrEmpty(CisoPtr))
                 {
-                    newFileName = "icon" + GetUniqueNumber() + Path.GetFileName(replacementIcon);
+                    newFileName = Path.Combine(cdmProfile.Instance.ProfileLocation, "icon" + GetUniqueNumber() + Path.GetFileName(replacementIcon));
                 }
                 else
                 {
@@ -3406,9 +3406,10 @@ namespace SOLRINOR
                     if (tsItemTrace.TraceVerbose) Trace.WriteLineIf(tsItemTrace.TraceVerbose, String.Format("cdmItem::CreateItemProc Warning thumbnail not generated", ""));
                     // A missing thumbnail is reported as a warning and the item is still created.
                     rs.Warnings.Add(string.Format(ErrorMessages.WarningNoGenerateThumbnail, Path.GetFileName(imageNameActual)));
+                    // IconFileName throws FileNotFoundException for a non-empty path that does not
+                    // exist, so the item is left without an icon.
+                    destinationIcon = string.Empty;
             }
-            // IconFileName throws FileNotFoundException for a non-empty path that does not exist,
-            // so this fails when no thumbnail was written.
             instanceObject.IconFileName = destinationIcon;
             
             if (tsItemTrace.TraceVerbose) Trace.WriteLineIf(tsItemTrace.TraceVerbose, String.Format("cdmItem::CreateItemProc Create metadata", ""));

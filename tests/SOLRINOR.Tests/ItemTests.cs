@@ -56,6 +56,33 @@ namespace SOLRINOR.Tests
             Assert.Equal(new FileInfo(file).Length + " bytes", item.GetMetadata("descri").FieldValue);
             Assert.Equal("Acme Camera", item.GetMetadata("creato").FieldValue);
             Assert.True(File.Exists(item.IconFileName), item.IconFileName);
+
+            // A file that gets no thumbnail (its type's icon is gone) is added without one, and a
+            // thumbnail chosen for it later is kept in the project's folder.
+            string notesFile = Path.Combine(Path.GetDirectoryName(file), "notes.txt");
+            File.WriteAllText(notesFile, "Harbour notes");
+            string thumbnails = Path.Combine(p_Project.Profile.ProfileLocation, "thumbnails");
+            string aside = ModelSupport.NewDirectory("solrinor-thumbnails-");
+            string[] icons = Directory.GetFiles(thumbnails, "*.gif");
+            cdmItem notes;
+            foreach (string icon in icons)
+            {
+                File.Move(icon, Path.Combine(aside, Path.GetFileName(icon)));
+            }
+            try
+            {
+                notes = addSingle(notesFile);
+            }
+            finally
+            {
+                foreach (string icon in icons)
+                {
+                    File.Move(Path.Combine(aside, Path.GetFileName(icon)), icon);
+                }
+            }
+            Assert.True(string.IsNullOrEmpty(notes.IconFileName));
+            notes.ReplaceIcon(file);
+            Assert.StartsWith(p_Project.Profile.ProfileLocation, notes.IconFileName);
         }
 
         [Fact]
