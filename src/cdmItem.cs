@@ -1509,6 +1509,11 @@ namespace SOLRINOR
                     async.SetAsCompleted(null, false);
                 });
             }
+            else
+            {
+                // A named file that is gone completes with the error, which EndGetItem rethrows.
+                async.SetAsCompleted(new FileNotFoundException(String.Format(ErrorMessages.FileNotFound, ObjectFileName), ObjectFileName), true);
+            }
             return async;
         }
         /// <summary>
@@ -2948,7 +2953,12 @@ namespace SOLRINOR
                 }
                 else if (stream is System.IO.FileStream)
                 {
-                    IconImage = Image.FromStream(stream);
+                    // The image is copied, because an image read from a stream needs that stream
+                    // open for its whole life, and the stream is closed below.
+                    using (Image loaded = Image.FromStream(stream))
+                    {
+                        IconImage = new Bitmap(loaded);
+                    }
                 }
                 else
                 {
