@@ -799,7 +799,6 @@ namespace SOLRINOR
                 PushMetadata();
             }
 
-            CurrentItem = item;
             LoadItem(item);
             return;
         }
