@@ -1162,17 +1162,17 @@ namespace SOLRINOR
 
         /// <summary>
         /// 
-        /// Supports Frame functionality by setting all cell values to the value of the given row.
+        /// Supports Frame functionality by setting the given row and all rows below it to the value of the given row.
         ///
         /// </summary>
         /// <param name="row"></param>
         private void FillDown(DataGridViewRow row)
         {
             System.Diagnostics.Trace.WriteLineIf(tsFrameMetadataFieldsTrace.TraceInfo,"FrameMetadataFields::FillDown Entering");
-            // Every row from the first to the last is set, including rows above the given one.
+            // Every row from the given one to the last is set.
             string text = getFieldTextFromTag(row.Cells[1].Tag);
 
-            for (int i = 0; i < dataGridViewMetadata.Rows.Count; i++)
+            for (int i = row.Index; i < dataGridViewMetadata.Rows.Count; i++)
             {
                 ((object[])dataGridViewMetadata.Rows[i].Tag)[1] = text;
                 dataGridViewMetadata.Rows[i].Cells[1].Value = text;
@@ -1344,7 +1344,7 @@ namespace SOLRINOR
 
         /// <summary>
         /// 
-        /// Supports Frame functionality by setting all cell values to the value of the current row.
+        /// Supports Frame functionality by setting the current row and all rows below it to the current row's value.
         ///
         /// </summary>
         private void fillDownToolStripMenuItem_Click(object sender, EventArgs e)
