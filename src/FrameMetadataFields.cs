@@ -1468,7 +1468,11 @@ namespace SOLRINOR
             System.Diagnostics.Trace.WriteLineIf(tsFrameMetadataFieldsTrace.TraceInfo,"FrameMetadataFields::dataGridViewMetadata_CellDoubleClick Entering");
             // Double-clicking the value column of a non-admin text or full-text field opens the
             // large editor. The row header shows the row's error message, and the name column
-            // shows the field's properties.
+            // shows the field's properties. The column header row (-1) opens nothing.
+            if (e.RowIndex < 0)
+            {
+                return;
+            }
             cdmMetadata cm = (cdmMetadata)((object[])dataGridViewMetadata.Rows[e.RowIndex].Tag)[0];
             DataGridViewCell cell = dataGridViewMetadata.CurrentCell;
             if (e.ColumnIndex == 1)
