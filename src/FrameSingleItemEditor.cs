@@ -968,7 +968,7 @@ namespace SOLRINOR
                 SOLRINORMessageBox.ShowError(aoe.Message);
                 return;
             }
-            metaFieldsEditor.UpdateOcrText();
+            this.BeginInvoke((MethodInvoker)metaFieldsEditor.UpdateOcrText);
         }
 
         /// <summary>
