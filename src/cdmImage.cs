@@ -559,7 +559,7 @@ namespace SOLRINOR {
                     // safe to call from several threads at once. The native derivative must be
                     // destroyed after it is written, or the offscreen copy stays in memory.
                     IntPtr derivative = dmImageLibWrapper.ExtractWindow(ObjectFileName, zoomPercentage,
-                        (uint)0, (uint)0, (uint)cropRect.Width, (uint)cropRect.Height);
+                        (uint)cropRect.Left, (uint)cropRect.Top, (uint)cropRect.Width, (uint)cropRect.Height);
                     try {
                         cdmImageRights rights = null;
                         if (!String.IsNullOrEmpty(ImageRightsField.FieldValue)) {
@@ -725,6 +725,10 @@ namespace SOLRINOR {
                     return;
                 }
                 response.Close();
+                // A local file is read the same way, with no web response.
+                if (request.Response != null) {
+                    request.Response.Close();
+                }
 
                 // GDI+ needs the source stream to stay open for the whole life of the Image, so
                 // the MemoryStream is left undisposed and is owned by the returned image.
