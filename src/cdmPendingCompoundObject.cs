@@ -998,7 +998,7 @@ namespace SOLRINOR {
                     if ((System.IO.FileAttributes.Hidden & fi.Attributes) != System.IO.FileAttributes.Hidden) {
 
                         if (maxPages <= iCount) {
-                            p_BuildWarnings.Add(string.Format(SOLRINOR.Resources.ErrorMessages.WarningExceededMaxPageCount,maxPages));
+                            lock (p_BuildWarnings) p_BuildWarnings.Add(string.Format(SOLRINOR.Resources.ErrorMessages.WarningExceededMaxPageCount,maxPages));
                             break;
                         }
                         addPage(file, CompoundObjectDirectory, null);
@@ -1631,7 +1631,7 @@ namespace SOLRINOR {
                 item = cdmItem.EndCreateItem(async);
 
                 foreach (string message in request.Warnings) {
-                    this.p_BuildWarnings.Add(message);
+                    lock (this.p_BuildWarnings) this.p_BuildWarnings.Add(message);
                 }
 
                 // The imported item's own title is prefix-stripped as well, so it matches the page
@@ -1654,26 +1654,26 @@ namespace SOLRINOR {
                 csv.TabDelimitedMetadataFile = TabDelimitedMetadataFile;
                 
                 if (null != p_ItemMap) {
-                    p_ItemMap.Add(csv);
+                    lock (p_ItemMap) p_ItemMap.Add(csv);
                 }
 
                 WriteCpdRecoveryInfo(item, CpdRecoveryFile, fileName);
             } catch (System.IO.FileNotFoundException nfEx) {
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, nfEx.Message);
                 Abort = true;
-                p_BuildErrors.Add(nfEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(nfEx.Message);
                 return;
             } catch (System.ApplicationException appExcept) {
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, appExcept.Message);
                 Abort = true;
-                p_BuildErrors.Add(appExcept.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(appExcept.Message);
                 return;
             } catch (System.Xml.XmlException xmlEx) {
                 // An XmlException is recorded but does not return, so the page still counts as
                 // added.
-                p_BuildErrors.Add(xmlEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(xmlEx.Message);
             } catch (System.IO.IOException ioEx) {
-                p_BuildErrors.Add(ioEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(ioEx.Message);
                 Abort = true;
                 return;
             }
@@ -1682,7 +1682,7 @@ namespace SOLRINOR {
             if (null != ProgressDialog && ProgressDialog.UpdateProgressItems()) {
                 Abort = true;
                 AbortAll = true;
-                p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
+                lock (p_BuildErrors) p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
                 return;
             }
             // This runs last and only when no earlier return was taken. The count it drives is
@@ -1710,7 +1710,7 @@ namespace SOLRINOR {
                 image = cdmImage.EndCreateImage(async);
 
                 foreach (string message in request.Warnings) {
-                    this.p_BuildWarnings.Add(message);
+                    lock (this.p_BuildWarnings) this.p_BuildWarnings.Add(message);
                 }
 
                 if (this.PageTitleMethod == cdmBatchAddWizardCompoundObjects.EnumPageTitles.Filenames) {
@@ -1733,39 +1733,39 @@ namespace SOLRINOR {
                 csv.TabDelimitedMetadataFile = TabDelimitedMetadataFile;
 
                 if (null != p_ItemMap) {
-                    this.p_ItemMap.Add(csv);
+                    lock (this.p_ItemMap) this.p_ItemMap.Add(csv);
                 }
 
                 WriteCpdRecoveryInfo(image, CpdRecoveryFile, fileName);
             } catch (System.IO.FileNotFoundException nfEx) {
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, nfEx.Message);
-                this.p_BuildErrors.Add(nfEx.Message);
+                lock (this.p_BuildErrors) this.p_BuildErrors.Add(nfEx.Message);
                 Abort = true;
                 return;
             } catch (CaldaLix.ImageLibraryException imageLibException) {
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, imageLibException.Message);
-                this.p_BuildErrors.Add(imageLibException.Message);
+                lock (this.p_BuildErrors) this.p_BuildErrors.Add(imageLibException.Message);
                 Abort = true;
                 return;
             } catch (OCRLibraryException ocrEx) {
                 string err = string.Format("{0} ({1})",ocrEx.Message,fileName);
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, err);
-                this.p_BuildErrors.Add(err);
+                lock (this.p_BuildErrors) this.p_BuildErrors.Add(err);
                 Abort = true;
                 return;
             } catch (AbortOperationException abortEx) {
                 Abort = true;
-                p_BuildErrors.Add(abortEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(abortEx.Message);
                 return;
             } catch (System.Xml.XmlException xmlEx) {
-                this.p_BuildErrors.Add(xmlEx.Message);
+                lock (this.p_BuildErrors) this.p_BuildErrors.Add(xmlEx.Message);
             } catch (System.ApplicationException appExcept) {
-                this.p_BuildErrors.Add(appExcept.Message);
+                lock (this.p_BuildErrors) this.p_BuildErrors.Add(appExcept.Message);
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, appExcept.Message);
                 Abort = true;
                 return;
             } catch (System.IO.IOException ioEx) {
-                p_BuildErrors.Add(ioEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(ioEx.Message);
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, ioEx.Message);
                 Abort = true;
                 return;
@@ -1774,7 +1774,7 @@ namespace SOLRINOR {
             if (null != ProgressDialog && ProgressDialog.UpdateProgressItems()) {
                 Abort = true;
                 this.AbortAll = true;
-                p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
+                lock (p_BuildErrors) p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
                 return;
             }
 
@@ -1799,7 +1799,7 @@ namespace SOLRINOR {
                 PDFItem = cdmPDFItem.EndCreatePDFItem(async);
 
                 foreach (string message in request.Warnings) {
-                    this.p_BuildWarnings.Add(message);
+                    lock (this.p_BuildWarnings) this.p_BuildWarnings.Add(message);
                 }
 
                 page.Item = PDFItem;
@@ -1821,7 +1821,7 @@ namespace SOLRINOR {
                 csv.TabDelimitedMetadataFile = tabDelimitedMetadataFile;
 
                 if (null != p_ItemMap) {
-                    p_ItemMap.Add(csv);
+                    lock (p_ItemMap) p_ItemMap.Add(csv);
                 }
 
                 WriteCpdRecoveryInfo(PDFItem, CpdRecoveryFile, fileName);
@@ -1830,13 +1830,13 @@ namespace SOLRINOR {
                 Abort = true;
                 return;
             } catch (System.Xml.XmlException xmlEx) {
-                p_BuildErrors.Add(xmlEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(xmlEx.Message);
             } catch (System.ApplicationException appExcept) {
                 Trace.WriteLineIf(tsPendingCompoundObject.TraceError, appExcept.Message);
                 Abort = true;
                 return;
             } catch (System.IO.IOException ioEx) {
-                p_BuildErrors.Add(ioEx.Message);
+                lock (p_BuildErrors) p_BuildErrors.Add(ioEx.Message);
                 Abort = true;
                 return;
             }
@@ -1844,7 +1844,7 @@ namespace SOLRINOR {
             if (null != ProgressDialog && ProgressDialog.UpdateProgressItems()) {
                 Abort = true;
                 AbortAll = true;
-                p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
+                lock (p_BuildErrors) p_BuildErrors.Add(String.Format(SOLRINOR.Resources.ErrorMessages.WizardOperationCanceled, Title));
                 return;
             }
             System.Threading.Interlocked.Increment(ref p_itemsAdded);
