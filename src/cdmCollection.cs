@@ -438,8 +438,8 @@ namespace SOLRINOR
 
         /// <summary>
         /// This reads 1024-byte chunks one after another until EndRead returns 0, then completes
-        /// the AsyncResult. A chunk that splits a multi-byte UTF-8 character is decoded in two
-        /// halves, which can corrupt that character.
+        /// the AsyncResult. A multi-byte UTF-8 character split between two chunks is decoded whole,
+        /// because DecodeRead keeps its first bytes until the next chunk.
         /// </summary>
         protected void ReadTextCallback(IAsyncResult asyncResult)
         {
