@@ -299,28 +299,25 @@ namespace SOLRINOR
 
             if (dataGridViewMetadata.CurrentCell.RowIndex == currentRow && dataGridViewMetadata.IsCurrentCellInEditMode)
             {
-                if (dataGridViewMetadata.IsCurrentCellInEditMode)
+                DataGridViewTextBoxEditingControl ctl;
+                ctl = (DataGridViewTextBoxEditingControl)dataGridViewMetadata.EditingControl;
+
+                // An empty editor would make the start position 1 exceed the text length,
+                // which Regex.Match rejects.
+                if (String.IsNullOrEmpty(ctl.Text)) 
                 {
-                    DataGridViewTextBoxEditingControl ctl;
-                    ctl = (DataGridViewTextBoxEditingControl)dataGridViewMetadata.EditingControl;
+                    return false;
+                }
 
-                    // An empty editor would make the start position 1 exceed the text length,
-                    // which Regex.Match rejects.
-                    if (String.IsNullOrEmpty(ctl.Text)) 
-                    {
-                        return false;
-                    }
-
-                    // Starting one past the caret skips the match the previous call selected. A
-                    // caret at the end of the text, as a replacement there leaves it, starts at the end.
-                    Match m = termToFind.Match(ctl.Text, Math.Min(ctl.SelectionStart + 1, ctl.Text.Length));
-                    if (m.Success)
-                    {
-                        ctl.SelectionStart = m.Index;
-                        ctl.SelectionLength = m.Length;
-                        ctl.ScrollToCaret();
-                        return true;
-                    }
+                // Starting one past the caret skips the match the previous call selected. A
+                // caret at the end of the text, as a replacement there leaves it, starts at the end.
+                Match m = termToFind.Match(ctl.Text, Math.Min(ctl.SelectionStart + 1, ctl.Text.Length));
+                if (m.Success)
+                {
+                    ctl.SelectionStart = m.Index;
+                    ctl.SelectionLength = m.Length;
+                    ctl.ScrollToCaret();
+                    return true;
                 }
             }
             else
